@@ -1,0 +1,93 @@
+using UnityEngine;
+
+public class ArcherHead : MonoBehaviour {
+	public bool allowXRotation;
+	public bool allowYRotation;
+	public bool isPlayerHead;
+	public Transform attachmentTransform;
+	public Transform parentTransform;
+	public Renderer[] livingRenderers;
+	public Collider[] livingColliders;
+	public GameObject deadHeadPrefab;
+	private GameObject deadHeadInstance;
+	public Transform eyesLocation;
+
+	private Vector3 previousPosition;
+	
+	void Update () {
+		if (isPlayerHead)
+		{
+			transform.localRotation = Quaternion.identity;
+			return;
+		}
+
+		if (!allowXRotation)
+		{
+			if (Vector3.Angle(transform.forward, parentTransform.forward) > 85)
+			{
+				Vector3 cross = Vector3.Cross(transform.forward, parentTransform.forward);
+				if (Vector3.Angle(transform.forward, Quaternion.AngleAxis(20, cross) * parentTransform.forward) > 85)
+				{
+					//Up
+					attachmentTransform.rotation = Quaternion.LookRotation(Quaternion.AngleAxis(-90, parentTransform.right) * parentTransform.forward, parentTransform.up);
+				}
+				else
+				{
+					//Down
+					attachmentTransform.rotation = Quaternion.LookRotation(Quaternion.AngleAxis(90, parentTransform.right) * parentTransform.forward, parentTransform.up);;
+				}
+			}
+			else
+			{
+				attachmentTransform.localRotation = Quaternion.LookRotation(parentTransform.forward);
+			}
+		}
+		else
+		{
+			attachmentTransform.localRotation = Quaternion.LookRotation(parentTransform.forward);
+		}
+
+		if (!allowYRotation)
+		{
+			attachmentTransform.localRotation = Quaternion.LookRotation(Vector3.forward, Vector3.up) * attachmentTransform.localRotation;
+		}
+	}
+
+	public void Die() {
+		for (int i = 0; i < livingRenderers.Length; i++)
+		{
+			livingRenderers[i].enabled = false;
+		}
+
+		for (int i = 0; i < livingColliders.Length; i++)
+		{
+			livingColliders[i].enabled = false;
+		}
+
+		if (deadHeadPrefab)
+		{
+			deadHeadInstance = Instantiate(deadHeadPrefab, transform.position, transform.rotation) as GameObject;
+		}
+
+		transform.localScale = Vector3.zero;
+	}
+
+	public void Recreate() {
+		for (int i = 0; i < livingRenderers.Length; i++)
+		{
+			livingRenderers[i].enabled = true;
+		}
+
+		for (int i = 0; i < livingColliders.Length; i++)
+		{
+			livingColliders[i].enabled = true;
+		}
+
+		if (deadHeadInstance)
+		{
+			Destroy(deadHeadInstance);
+		}
+		
+		transform.localScale = Vector3.one;
+	}
+}

@@ -1,0 +1,7 @@
+/*
+ * Declares an empty MonoBehaviour with no fields or behaviour of its own.
+ */
+using UnityEngine;
+
+public class SceneVolume : MonoBehaviour {
+}

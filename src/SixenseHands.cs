@@ -1,0 +1,6 @@
+	public enum SixenseHands
+	{
+		UNKNOWN = 0x00,
+		LEFT    = 0x01,
+		RIGHT   = 0x02
+	}

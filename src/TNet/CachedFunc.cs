@@ -1,0 +1,11 @@
+using System.Reflection;
+
+namespace TNet
+{
+public struct CachedFunc
+{
+	public byte id;
+	public object obj;
+	public MethodInfo func;
+}
+}

@@ -1,0 +1,10 @@
+using System.Net;
+
+namespace TNet
+{
+public struct Datagram
+{
+	public Buffer buffer;
+	public IPEndPoint ip;
+}
+}

@@ -1,0 +1,5 @@
+public enum vp_GlobalEventMode
+{
+	DONT_REQUIRE_LISTENER,
+	REQUIRE_LISTENER
+}
