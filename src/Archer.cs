@@ -155,7 +155,7 @@ public class Archer : MonoBehaviour {
 	//Children archers - used if previously some archers co-operated, but now this one player is spread
 	//across this many archers. Children archers will mirror the movements of the main archer.
 	[System.NonSerialized]
-	public List<Archer> childArchers = new List<Archer>(50);
+	public System.Collections.Generic.List<Archer> childArchers = new System.Collections.Generic.List<Archer>(50);
 
 	public static int PreviousHeadType = -1;
 	public static int PreviousArmType = -1;
@@ -1015,7 +1015,7 @@ public class Archer : MonoBehaviour {
 		{
 			if (TNManager.isConnected)
 			{
-				List<float> allRotations = new List<float>();
+				System.Collections.Generic.List<float> allRotations = new System.Collections.Generic.List<float>();
 				for (int i = 0; i < childJoints.Length; i++)
 				{
 					if (childJoints[i].syncRotationAxisX)

@@ -11,8 +11,45 @@ public class ArcherHead : MonoBehaviour {
 	public GameObject deadHeadPrefab;
 	private GameObject deadHeadInstance;
 	public Transform eyesLocation;
+	public GameObject[] aliveObjects;		// Define the GameObjects that will get activated and deactivated for life and death
+	public GameObject[] deadObjects;
+	public Renderer[] hideWhenSelf;			// Renderers that will get disabled in HeadCamera view
+	public Collider[] colliders;
+	public bool dead;						// Is the archer dead right now
 
 	private Vector3 previousPosition;
+
+	protected virtual void OnEnable()
+	{
+		MessageManager.RegisterReceiver( "ExternalCamera", new MessageManager.ReceiveMessage( ShowSelfHidden ) );
+		MessageManager.RegisterReceiver( "HeadCamera", new MessageManager.ReceiveMessage( HideSelfHidden ) );
+	}
+
+	protected virtual void OnDisable()
+	{
+		MessageManager.UnregisterReceiver( "ExternalCamera", new MessageManager.ReceiveMessage( ShowSelfHidden ) );
+		MessageManager.UnregisterReceiver( "HeadCamera", new MessageManager.ReceiveMessage( HideSelfHidden ) );
+	}
+
+	// Show internal meshes
+	public virtual void ShowSelfHidden()
+	{
+		if( !isPlayerHead )
+			return;
+
+		for( int i = 0; i < hideWhenSelf.Length; i++ )
+			hideWhenSelf[ i ].enabled = true;
+	}
+
+	// Hide internal meshes
+	public virtual void HideSelfHidden()
+	{
+		if( !isPlayerHead )
+			return;
+
+		for( int i = 0; i < hideWhenSelf.Length; i++ )
+			hideWhenSelf[ i ].enabled = false;
+	}
 	
 	void Update () {
 		if (isPlayerHead)
@@ -53,7 +90,14 @@ public class ArcherHead : MonoBehaviour {
 		}
 	}
 
-	public void Die() {
+	// Kill the head
+	public virtual void Die() {
+		for( int i = 0; i < aliveObjects.Length; i++ )
+			aliveObjects[ i ].SetActive( false );
+
+		for( int i = 0; i < deadObjects.Length; i++ )
+			deadObjects[ i ].SetActive( true );
+
 		for (int i = 0; i < livingRenderers.Length; i++)
 		{
 			livingRenderers[i].enabled = false;
@@ -70,9 +114,17 @@ public class ArcherHead : MonoBehaviour {
 		}
 
 		transform.localScale = Vector3.zero;
+		dead = true;
 	}
 
-	public void Recreate() {
+	// Head back to life
+	public virtual void Recreate() {
+		for( int i = 0; i < aliveObjects.Length; i++ )
+			aliveObjects[ i ].SetActive( true );
+
+		for( int i = 0; i < deadObjects.Length; i++ )
+			deadObjects[ i ].SetActive( false );
+
 		for (int i = 0; i < livingRenderers.Length; i++)
 		{
 			livingRenderers[i].enabled = true;
@@ -89,5 +141,6 @@ public class ArcherHead : MonoBehaviour {
 		}
 		
 		transform.localScale = Vector3.one;
+		dead = false;
 	}
 }

@@ -31,8 +31,8 @@ public class MultiplayerDeathmatchSetup : MultiplayerSetup
 
 	bool[] spawnPointsUsedSide1 = new bool[MaxPlayersPerTeam];
 	bool[] spawnPointsUsedSide2 = new bool[MaxPlayersPerTeam];
-	List<Archer> spawnedArchersSide1 = new List<Archer>(MaxPlayersPerTeam);
-	List<Archer> spawnedArchersSide2 = new List<Archer>(MaxPlayersPerTeam);
+	System.Collections.Generic.List<Archer> spawnedArchersSide1 = new System.Collections.Generic.List<Archer>(MaxPlayersPerTeam);
+	System.Collections.Generic.List<Archer> spawnedArchersSide2 = new System.Collections.Generic.List<Archer>(MaxPlayersPerTeam);
 
 	const float minSideDistance = 25.0f;
 	const float maxSideDistance = 50.0f;
@@ -56,8 +56,8 @@ public class MultiplayerDeathmatchSetup : MultiplayerSetup
 
 	public static byte PlayerTeam = 255;
 	public static bool HasHadAMatch = false;
-	static List<Player> GreenPlayers = new List<Player>();
-	static List<Player> RedPlayers = new List<Player>();
+	static System.Collections.Generic.List<Player> GreenPlayers = new System.Collections.Generic.List<Player>();
+	static System.Collections.Generic.List<Player> RedPlayers = new System.Collections.Generic.List<Player>();
 	static Dictionary<Player, bool> GreenPlayersLiving = new Dictionary<Player, bool>();
 	static Dictionary<Player, bool> RedPlayersLiving = new Dictionary<Player, bool>();
 	public UILabel[] redNameLabels = new UILabel[0];
@@ -426,7 +426,7 @@ public class MultiplayerDeathmatchSetup : MultiplayerSetup
 		tempArchers.Add(archer);
 	}
 
-	List<Archer> tempArchers = new List<Archer>(MaxPlayersPerTeam);
+	System.Collections.Generic.List<Archer> tempArchers = new System.Collections.Generic.List<Archer>(MaxPlayersPerTeam);
 	public Archer GetRandomArcherSide1()
 	{
 		int random = Random.Range( 0,spawnedArchersSide1.Count );

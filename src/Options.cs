@@ -121,7 +121,7 @@ public class Options : MonoBehaviour
 				easyWristsCheckbox.value = SettingsManager.GetValueBool("EasyWrists");
 				altInputCheckbox.value = SettingsManager.GetValueBool("AltInput");
 
-				useRiftCheckbox.value = CameraManager.currentCameraMode == CameraManager.CameraMode.Oculus;
+				useRiftCheckbox.value = CameraManager.CurrentCameraMode == CameraManager.CameraMode.Oculus;
 				superSamplingCheckbox.value = SettingsManager.GetValueBool("RiftSS");
 				superSamplingCheckbox1_5.value = SettingsManager.GetValueBool("RiftSS15");
 				chromaticAberrationCheckbox.value = SettingsManager.GetValueBool("RiftCA");

@@ -83,7 +83,7 @@ public class SeqAct_Graph : SequenceAction
 
         if(originalSequence != null && Application.isPlaying)
         {
-            instantiatedSequence = Instantiate(originalSequence) as Sequence;
+            instantiatedSequence = originalSequence.CloneObject(originalSequence) as Sequence;
             if(instantiatedSequence != null)
             {
                 instantiatedSequence.transform.parent = originalSequence.transform.parent;

@@ -92,7 +92,7 @@ public class Sequence : MonoBehaviour
             {
                 foreach (SequenceLink link in sequenceLinks)
                 {
-                    if (link.type == SequenceLink.Type.Event)
+                    if (link.type == SequenceLink.Type.Flow)
                     {
                         if (link.linkFrom == sequenceActions.IndexOf(act))
                         {
@@ -278,7 +278,7 @@ public class Sequence : MonoBehaviour
         foreach (SequenceLink link in sequenceLinks)
         {
             // Don't add a link if we already have it
-            if (link.type == SequenceLink.Type.Event && link.linkFrom == linkFromInt && link.linkTo == linkToInt &&
+            if (link.type == SequenceLink.Type.Flow && link.linkFrom == linkFromInt && link.linkTo == linkToInt &&
                 link.linkFromIndex == linkFromIndex && link.linkToIndex == linkToIndex)
                 return;
         }

@@ -2,6 +2,7 @@ using UnityEngine;
 
 [System.Serializable]
 public class SequenceAction {
+   public static bool DEBUG = false;
    public string type = string.Empty; //name of SequenceAction class
 
    public string category = string.Empty;

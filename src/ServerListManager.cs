@@ -384,7 +384,7 @@ public class ServerListManager : MonoBehaviour
 		//Check if any addresses haven't been seen for a while and remove them
 		serversEnumerator = servers.GetEnumerator();
 
-		List<uint> toRemove = new List<uint>();
+		System.Collections.Generic.List<uint> toRemove = new System.Collections.Generic.List<uint>();
 		while(serversEnumerator.MoveNext())
 		{
 			ServerInfo cur = serversEnumerator.Current.Value;

@@ -1,0 +1,10 @@
+// Stand-in for TNet's Packet: the packet types the game writes.
+namespace TNet
+{
+	public enum Packet
+	{
+		Empty,
+		RequestPing,
+		ResponsePing,
+	}
+}

@@ -1,0 +1,83 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class FoundationTests : GameTest
+{
+	[Fact]
+	public void SettingsAreSavedAndBackAtTheNextStart()
+	{
+		SettingsManager.Init();
+		SettingsManager.SetValue(SettingsManager.Setting_MusicVolume, 0.25f);
+		SettingsManager.SetValue(SettingsManager.Setting_VSYNC, false);
+
+		Restart();
+		SettingsManager.Init();
+
+		Assert.Equal(0.25f, SettingsManager.GetValueFloat(SettingsManager.Setting_MusicVolume));
+		Assert.False(SettingsManager.GetValueBool(SettingsManager.Setting_VSYNC));
+		Assert.True(SettingsManager.GetValueBool(SettingsManager.Setting_LightShafts));
+		Assert.Equal(string.Empty, SettingsManager.GetValueString(SettingsManager.Setting_PlayerName));
+		Assert.False(PlayerPrefs.HasKey(SettingsManager.Setting_PlayerName));
+	}
+
+	[Fact]
+	public void MessagesReachTheirReceiversUntilUnregistered()
+	{
+		int heard = 0;
+		MessageManager.ReceiveMessage receiver = () => heard++;
+		MessageManager.RegisterReceiver("Paused", receiver);
+		MessageManager.SendMessage("Paused");
+		MessageManager.SendMessage("Unpaused");
+		MessageManager.UnregisterReceiver("Paused", receiver);
+		MessageManager.SendMessage("Paused");
+		Assert.Equal(1, heard);
+	}
+
+	static SequenceAction Node(Sequence sequence, string type, params object[] values)
+	{
+		sequence.AddAction(type);
+		SequenceAction node = sequence.sequenceActions.Last();
+		node.actionArgs = node.actionArgs ?? new SequenceAttribute[0]; // as the scene's serializer leaves it
+		for (int i = 0; i < values.Length; i++)
+			if (values[i] != null) node.actionArgs[i].value = values[i];
+		foreach (SequenceAttribute arg in node.actionArgs) arg.SetSavedValue();
+		return node;
+	}
+
+	[Theory]
+	[InlineData(1f, "Branch taken", "Branch not taken")]
+	[InlineData(-1f, "Branch not taken", "Branch taken")]
+	public void SequenceRunsItsNodesOverFramesAndFollowsTheBranch(float value, string logged, string notLogged)
+	{
+		GameObject target = new GameObject("Target");
+		Sequence sequence = null;
+		Build("Sequence", go =>
+		{
+			sequence = go.AddComponent<Sequence>();
+			sequence.SetupStartAction();
+			SequenceAction start = sequence.sequenceActions[0];
+			SequenceAction wait = Node(sequence, "SeqAct_Wait", 0.5f);
+			SequenceAction move = Node(sequence, "SeqAct_SetPosition", target.transform, false, 1, new Vector3(1, 2, 3), 0f);
+			SequenceAction compare = Node(sequence, "SeqAct_ValueCompare", 2, value, 0f);
+			SequenceAction yes = Node(sequence, "SeqAct_Log", "Branch taken");
+			SequenceAction no = Node(sequence, "SeqAct_Log", "Branch not taken");
+			SequenceAction complete = Node(sequence, "SeqAct_Complete");
+			sequence.AddLink(start, wait, 0, 0);
+			sequence.AddLink(wait, move, 0, 0);
+			sequence.AddLink(move, compare, 0, 0);
+			sequence.AddLink(compare, yes, 0, 0);
+			sequence.AddLink(compare, no, 1, 0);
+			sequence.AddLink(yes, complete, 0, 0);
+			sequence.AddLink(no, complete, 0, 0);
+		});
+
+		Frames(10);
+		Assert.Equal(Vector3.zero, target.transform.position);
+		Frames(30);
+		Assert.Equal(new Vector3(1, 2, 3), target.transform.position);
+		Assert.Contains(logged, Debug.Lines);
+		Assert.DoesNotContain(notLogged, Debug.Lines);
+		Assert.True(sequence.sequenceComplete);
+	}
+}
