@@ -4,12 +4,10 @@ namespace UnityEngine
 	public class Cloth : Component
 	{
 		public bool enabled = true;
-		public bool useGravity = true;
 	}
 
 	public class InteractiveCloth : Cloth
 	{
-		public float tearFactor;
 		/// <summary>Get-only in Unity; settable here so a host or test can stand in for a tear.</summary>
 		public bool isTeared;
 	}

@@ -83,9 +83,5 @@ namespace UnityEngine
 	}
 
 	/// <summary>No mesh is read: the shape is the unit box of the object.</summary>
-	public class MeshCollider : Collider
-	{
-		public bool convex;
-		public bool smoothSphereCollisions;
-	}
+	public class MeshCollider : Collider { }
 }

@@ -1,6 +1,7 @@
 // Stand-in for Unity's joints: they hold their data, and plainly keep a body fixed to the world or to its connected body until they break.
 namespace UnityEngine
 {
+	[RequireComponent(typeof(Rigidbody))]
 	public class Joint : Component
 	{
 		public Rigidbody connectedBody;

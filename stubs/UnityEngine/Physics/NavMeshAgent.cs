@@ -21,7 +21,6 @@ namespace UnityEngine
 
 		public Vector3 destination { get { return pathSet ? target : transform.position; } set { SetDestination(value); } }
 		public bool hasPath { get { return pathSet; } }
-		public bool pathPending { get { return false; } }
 		/// <summary>Every point is reachable on the straight line.</summary>
 		public NavMeshPathStatus pathStatus { get { return NavMeshPathStatus.PathComplete; } }
 		public float remainingDistance { get { return pathSet ? Vector3.Distance(transform.position, target) : 0f; } }

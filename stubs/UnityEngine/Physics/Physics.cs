@@ -197,7 +197,7 @@ namespace UnityEngine
 			for (int pass = 0; pass < 3 && delta.sqrMagnitude > 1e-12f; pass++)
 			{
 				Hit hit;
-				bool found = Advance(own, root, ref delta, out hit);
+				bool found = Advance(own, root, delta, out hit);
 				if (!found || body.destroyed || body.isKinematic || !hit.own.Usable || !hit.other.Usable) return;
 
 				long key = Key(hit.own, hit.other);
@@ -208,6 +208,8 @@ namespace UnityEngine
 				body.StopAgainst(hit.normal);
 				if (known == null || known.trigger)
 				{
+					Rigidbody struck = hit.other.attachedRigidbody;
+					if (struck != null && struck.IsSleeping()) struck.WakeUp();
 					contacts[key] = new Contact { a = hit.own, b = hit.other, point = point, normal = hit.normal, enteredStep = stepCount };
 					SendCollision("OnCollisionEnter", hit.own, hit.other, point, hit.normal, relative);
 					SendCollision("OnCollisionEnter", hit.other, hit.own, point, -hit.normal, -relative);
@@ -231,7 +233,7 @@ namespace UnityEngine
 			for (int pass = 0; pass < 4 && motion.sqrMagnitude > 1e-12f; pass++)
 			{
 				Hit hit;
-				if (!Advance(own, root, ref motion, out hit) || controller.destroyed) break;
+				if (!Advance(own, root, motion, out hit) || controller.destroyed) break;
 				if (hit.normal.y > 0.7f) flags |= CollisionFlags.Below;
 				else if (hit.normal.y < -0.7f) flags |= CollisionFlags.Above;
 				else flags |= CollisionFlags.Sides;
@@ -246,7 +248,7 @@ namespace UnityEngine
 		/// One sweep of the colliders in own (moving with root) by delta: moves root up to the first solid hit (or all the
 		/// way), sends OnTriggerEnter for new trigger pairs crossed on the way. Returns whether a solid hit stopped it.
 		/// </summary>
-		static bool Advance(List<Collider> own, Transform root, ref Vector3 delta, out Hit first)
+		static bool Advance(List<Collider> own, Transform root, Vector3 delta, out Hit first)
 		{
 			first = new Hit { t = 2f };
 			if (own.Count == 0) { root.position += delta; return false; }
