@@ -1,5 +1,7 @@
-// Stand-in for Unity's WWW: an HTTP GET on a background task (HttpClient, which honours http_proxy).
+// Stand-in for Unity's WWW: an HTTP GET on a background task through the proxy that http_proxy names at the time of the request.
 using System;
+using System.Collections.Generic;
+using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 
@@ -7,7 +9,7 @@ namespace UnityEngine
 {
 	public class WWW : IDisposable
 	{
-		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+		static readonly Dictionary<string, HttpClient> clients = new Dictionary<string, HttpClient>();
 		readonly Task task;
 		byte[] data = new byte[0];
 		string failure;
@@ -24,11 +26,23 @@ namespace UnityEngine
 		{
 			try
 			{
-				HttpResponseMessage response = await client.GetAsync(url).ConfigureAwait(false);
+				HttpResponseMessage response = await Client().GetAsync(url).ConfigureAwait(false);
 				data = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
 				if (!response.IsSuccessStatusCode) failure = (int)response.StatusCode + " " + response.ReasonPhrase;
 			}
 			catch (Exception e) { failure = e.InnerException?.Message ?? e.Message; }
+		}
+
+		// HttpClient reads http_proxy once per process; the variable is read here for each request instead.
+		static HttpClient Client()
+		{
+			string proxy = Environment.GetEnvironmentVariable("http_proxy") ?? "";
+			lock (clients)
+			{
+				if (!clients.TryGetValue(proxy, out HttpClient client))
+					clients[proxy] = client = new HttpClient(new HttpClientHandler { Proxy = proxy == "" ? null : new WebProxy(proxy), UseProxy = proxy != "" }) { Timeout = TimeSpan.FromSeconds(10) };
+				return client;
+			}
 		}
 
 		public bool isDone { get { return task.IsCompleted; } }
