@@ -1,0 +1,192 @@
+// Stand-in for the built game's start scene and Menu scene, which are assets: builds the objects these two scenes
+// hold, with the game's own classes, blank placeholders where a scene holds art, and NGUI buttons wired to their
+// handlers by name (UIButtonMessage), as the scenes wire them. Tests build the very same objects.
+using System;
+using UnityEngine;
+
+public static class StartScene
+{
+	/// <summary>The start scene: the kept GameManager object holding the managers the game reaches through statics,
+	/// the music, the camera rig, and the SceneLoader of "Menu". steam false: the non-Steam version's scene.</summary>
+	public static void Build(bool steam = true)
+	{
+		EngineLoop.RegisterLevel(GameManager.menuLevelName, BuildMenu);
+
+		GameObject manager = Root("GameManager");
+		GameManager game = manager.AddComponent<GameManager>();
+		game.steam = steam;
+		manager.AddComponent<DontDestroyObject>();
+		manager.AddComponent<ControlManager>();
+		game.steamObject = Child("Steam", manager.transform, typeof(Stats));
+		game.steamObject.SetActive(false);
+		Child("LanLobby", Child("NetworkManager", manager.transform, typeof(NetworkManager)).transform, typeof(TNUdpLobbyClient));
+		Child("ServerListManager", manager.transform, typeof(ServerListManager));
+		Child("NetConnection", manager.transform, typeof(NetConnection));
+		manager.SetActive(true);
+
+		GameObject music = Root("MusicManager");
+		music.AddComponent<MusicManager>().musicSource = music.AddComponent<AudioSource>();
+		music.SetActive(true);
+
+		GameObject rig = Root("CameraRig");
+		CameraManager cameras = rig.AddComponent<CameraManager>();
+		cameras.mainCamera = Child("MainCamera", rig.transform, typeof(Camera), typeof(AudioListener)).GetComponent<Camera>();
+		GameObject rift = Child("OVRCameraController", rig.transform, typeof(OVRCameraController));
+		cameras.riftController = rift.GetComponent<OVRCameraController>();
+		cameras.leftRiftCamera = Child("CameraLeft", rift.transform, typeof(Camera)).GetComponent<Camera>();
+		cameras.rightRiftCamera = Child("CameraRight", rift.transform, typeof(Camera)).GetComponent<Camera>();
+		Renderer fade = Child("Fade", rig.transform, typeof(MeshRenderer)).GetComponent<Renderer>();
+		fade.sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
+		cameras.fadeRenderers = new[] { fade };
+		rig.SetActive(true);
+
+		GameObject loader = Root("SceneLoader");
+		loader.AddComponent<SceneLoader>().sceneName = GameManager.menuLevelName;
+		loader.SetActive(true);
+	}
+
+	/// <summary>The Menu scene: its SceneSetup, and the UI root with the Menu script and HUDManager, the UI camera,
+	/// and the scene, multiplayer (server browser, host, password, search and error panels) and options panels.</summary>
+	public static void BuildMenu()
+	{
+		GameObject setupObject = Root("SceneSetup");
+		SceneSetup setup = setupObject.AddComponent<SceneSetup>();
+		setup.inMenu = true;
+		setup.startsImmediately = true;
+
+		GameObject ui = Root("UI Root");
+		ui.AddComponent<HUDManager>();
+		Menu menu = ui.AddComponent<Menu>();
+		menu.isMainMenu = true;
+		GameObject uiCamera = Child("Camera", ui.transform, typeof(Camera), typeof(UICamera));
+		setup.uiCamera = uiCamera.GetComponent<Camera>();
+		setup.uiCamera.orthographic = true;
+
+		Transform scene = Panel("ScenePanel", uiCamera.transform, a => a.scene = true);
+		menu.targetsButton = Button("Targets", scene, ui, "Targets");
+		menu.wtellButton = Button("WTell", scene, ui, "WTell");
+		menu.BerserkerButton = Button("Berserker", scene, ui, "ChargingGuy");
+		menu.advancedTargetsButton = Button("AdvancedTargets", scene, ui, "AdvancedTargets");
+		menu.hordeButton = Button("Warband", scene, ui, "Horde");
+		menu.eggsButton = Button("Eggsterminator", scene, ui, "Eggsterminator");
+		menu.hangmanButton = Button("Hangman", scene, ui, "Hangman");
+		menu.spaceButton = Button("Space", scene, ui, "Space");
+		menu.optionsButton = Button("Options", scene, ui, "OptionButton");
+		menu.quitButton = Button("Quit", scene, ui, "Exit");
+		Button("Multiplayer", scene, ui, "Multiplayer");
+		Button("VideoTutorial", scene, ui, "VideoTutorial");
+		Button("ZombieSoccer", scene, ui, "MainZoccerButton");
+		menu.netTextLabel = Label("NetText", scene);
+		Wire(menu.netTextLabel.gameObject, ui, "NetTextButton");
+		menu.versionLabel = Label("Version", scene);
+		menu.aButton = Child("AButton", scene, typeof(UISprite));
+		menu.aButton.SetActive(false);
+
+		Transform multiplayer = Panel("MultiplayerPanel", uiCamera.transform, a => a.multiplayer = true);
+		ServerBrowser browser = multiplayer.gameObject.AddComponent<ServerBrowser>();
+		menu.serverBrowserFilterLabel = Label("ModeFilter", multiplayer);
+		Wire(menu.serverBrowserFilterLabel.gameObject, ui, "ServerBrowserFilter");
+		Button("Refresh", multiplayer, ui, "RefreshServerList");
+		Button("Back", multiplayer, ui, "MultiplayerBack");
+		foreach (string mode in new[] { "DM", "Horde", "Zoccer" })
+		{
+			Button("Quick" + mode, multiplayer, ui, "MPButton" + mode + "Quick");
+			Button("Host" + mode, multiplayer, ui, "MPButton" + mode + "Host");
+		}
+		browser.uiTable = Child("ServerTable", multiplayer, typeof(UITable)).GetComponent<UITable>();
+		browser.listParent = browser.uiTable.transform;
+		browser.columnServerName = Label("ColumnName", multiplayer);
+		UIButtonMessageParam join = browser.columnServerName.gameObject.AddComponent<UIButtonMessageParam>();
+		join.target = multiplayer.gameObject;
+		join.functionName = "JoinServerSB";
+		browser.columnServerName.gameObject.AddComponent<TweenColorMultiple>();
+		browser.columnServerMode = Label("ColumnMode", multiplayer);
+		browser.columnServerPlayers = Label("ColumnPlayers", multiplayer);
+		browser.columnServerPing = Label("ColumnPing", multiplayer);
+		browser.columnServerLocked = Child("Locked", multiplayer, typeof(UISprite)).GetComponent<UISprite>();
+		browser.columnServerUnlocked = Child("Unlocked", multiplayer, typeof(UISprite)).GetComponent<UISprite>();
+		browser.columnServerError = Child("VersionError", multiplayer, typeof(UISprite)).GetComponent<UISprite>();
+		foreach (Component template in new Component[] { browser.columnServerName, browser.columnServerMode, browser.columnServerPlayers, browser.columnServerPing, browser.columnServerLocked, browser.columnServerUnlocked, browser.columnServerError })
+			template.gameObject.SetActive(false);
+
+		menu.hostDMPanel = HostPanel("HostDeathmatch", multiplayer, ui, "HostDeathmatch", "CancelDMHost", out menu.deathmatchServerName, out menu.deathmatchPassword, out menu.deathmatchMaxPlayers);
+		menu.hostHordePanel = HostPanel("HostHorde", multiplayer, ui, "HostHorde", "CancelHordeHost", out menu.hordeServerName, out menu.hordePassword, out menu.hordeMaxPlayers);
+		menu.hostZoccerPanel = HostPanel("HostZoccer", multiplayer, ui, "HostZoccer", "CancelZoccerHost", out menu.zoccerServerName, out menu.zoccerPassword, out menu.zoccerMaxPlayers);
+		menu.passwordPanel = Child("PasswordPanel", multiplayer);
+		menu.passwordInput = Child("Password", menu.passwordPanel.transform, typeof(UIInput)).GetComponent<UIInput>();
+		Button("Join", menu.passwordPanel.transform, multiplayer.gameObject, "JoinServerSBPassword");
+		Button("Cancel", menu.passwordPanel.transform, ui, "CancelPasswordInput");
+		menu.findingServerPanel = Child("FindingServerPanel", multiplayer);
+		menu.quickJoinLabel = Label("Searching", menu.findingServerPanel.transform).gameObject.AddComponent<DotsOnLabel>();
+		Button("Cancel", menu.findingServerPanel.transform, ui, "CancelQuickLaunch");
+		menu.errorPanel = Child("ErrorPanel", multiplayer);
+		menu.errorLabel = Label("Error", menu.errorPanel.transform);
+		Button("Close", menu.errorPanel.transform, ui, "CloseError");
+		foreach (GameObject panel in new[] { menu.passwordPanel, menu.findingServerPanel, menu.errorPanel })
+			panel.SetActive(false);
+
+		Transform options = Panel("OptionsPanel", uiCamera.transform, a => a.options = true);
+		menu.optionsHorizontal = new GameObject[5];
+		string[] rows = { "Display", "Sound", "Controls", "Rift", "Character" };
+		for (int i = 0; i < rows.Length; i++)
+			menu.optionsHorizontal[i] = Child(rows[i], options, typeof(UISprite), typeof(UIButton));
+		menu.resolutionPopup = Child("Resolution", options, typeof(UIPopupList)).GetComponent<UIPopupList>();
+		menu.optionsBackButton = Button("Back", options, ui, "OptionBackButton");
+
+		setupObject.SetActive(true);
+		ui.SetActive(true);
+	}
+
+	static GameObject Root(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		return go;
+	}
+
+	static GameObject Child(string name, Transform parent, params Type[] components)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		foreach (Type type in components) go.AddComponent(type);
+		return go;
+	}
+
+	static Transform Panel(string name, Transform parent, Action<HUDAssignPanel> slots)
+	{
+		GameObject panel = Child(name, parent, typeof(UIPanel), typeof(HUDAssignPanel));
+		slots(panel.GetComponent<HUDAssignPanel>());
+		return panel.transform;
+	}
+
+	static UILabel Label(string name, Transform parent)
+	{
+		return Child(name, parent, typeof(UILabel)).GetComponent<UILabel>();
+	}
+
+	static void Wire(GameObject button, GameObject target, string handler)
+	{
+		UIButtonMessage message = button.AddComponent<UIButtonMessage>();
+		message.target = target;
+		message.functionName = handler;
+	}
+
+	static GameObject Button(string name, Transform parent, GameObject target, string handler)
+	{
+		GameObject button = Child(name, parent, typeof(UISprite), typeof(UIButton));
+		Wire(button, target, handler);
+		return button;
+	}
+
+	static GameObject HostPanel(string name, Transform parent, GameObject ui, string host, string cancel, out UIInput serverName, out UIInput password, out HUDMaxPlayers maxPlayers)
+	{
+		GameObject panel = Child(name, parent);
+		serverName = Child("ServerName", panel.transform, typeof(UIInput)).GetComponent<UIInput>();
+		password = Child("Password", panel.transform, typeof(UIInput)).GetComponent<UIInput>();
+		maxPlayers = Child("MaxPlayers", panel.transform, typeof(UILabel), typeof(HUDMaxPlayers)).GetComponent<HUDMaxPlayers>();
+		Button("Host", panel.transform, ui, host);
+		Button("Cancel", panel.transform, ui, cancel);
+		panel.SetActive(false);
+		return panel;
+	}
+}
