@@ -1,5 +1,6 @@
-// Stand-in for Unity's WWW: an HTTP GET on a background task (HttpClient, which honours http_proxy).
+// Stand-in for Unity's WWW: an HTTP GET on a background task (HttpClient, through the proxy http_proxy names when the request starts).
 using System;
+using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 
@@ -7,7 +8,8 @@ namespace UnityEngine
 {
 	public class WWW : IDisposable
 	{
-		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+		static HttpClient client;
+		static string clientProxy;
 		readonly Task task;
 		byte[] data = new byte[0];
 		string failure;
@@ -17,6 +19,15 @@ namespace UnityEngine
 		public WWW(string url)
 		{
 			this.url = url;
+			// HttpClient reads http_proxy once per process; a new value (a new web-services port) needs a new client.
+			string proxy = Environment.GetEnvironmentVariable("http_proxy");
+			if (client == null || proxy != clientProxy)
+			{
+				HttpClientHandler handler = new HttpClientHandler { UseProxy = !string.IsNullOrEmpty(proxy) };
+				if (handler.UseProxy) handler.Proxy = new WebProxy(proxy);
+				client = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(10) };
+				clientProxy = proxy;
+			}
 			task = Fetch();
 		}
 
