@@ -90,7 +90,7 @@ public class TNManager
 		Queue(delegate { Broadcast("OnNetworkDisconnect"); });
 	}
 
-	/// <summary>Joins (or opens) a channel of the server: loads the level, then sends OnNetworkJoinChannel once it is loaded.</summary>
+	/// <summary>Joins (or opens) a channel of the server: checks an existing channel's password, loads the channel's level, then sends OnNetworkJoinChannel once it is loaded.</summary>
 	public static void JoinChannel(int channelID, string levelName, bool persistent, int playerLimit, string password)
 	{
 		if (!connected)
@@ -105,12 +105,17 @@ public class TNManager
 			ch = new GameServer.Channel { id = channelID, level = levelName, persistent = persistent, playerLimit = playerLimit, password = password };
 			TNServerInstance.game.channels.Add(ch);
 		}
+		else if (!string.IsNullOrEmpty(ch.password) && ch.password != password)
+		{
+			Queue(delegate { Broadcast("OnNetworkJoinChannel", false, "Wrong password"); });
+			return;
+		}
 		if (!ch.players.Contains(local)) ch.players.Add(local);
 		Queue(delegate { gameClient.isInChannel = true; Broadcast("OnNetworkJoinChannel", true, null); });
-		if (!string.IsNullOrEmpty(levelName))
+		if (!string.IsNullOrEmpty(ch.level))
 		{
 			loadingLevel = true;
-			Application.LoadLevel(levelName);
+			Application.LoadLevel(ch.level);
 		}
 	}
 
