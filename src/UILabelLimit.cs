@@ -28,8 +28,7 @@ public class UILabelLimit : MonoBehaviour {
 				}
 			}
 		}
-
-		outText = uiInput.value;
+		else outText = newText;
 		outText = outText.TrimStart(new char[0]);
 
 		if(outText.Length < minCharacters && associatedButton != null)
