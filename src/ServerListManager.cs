@@ -223,7 +223,7 @@ public class ServerListManager : MonoBehaviour
 		WWW listDownload = new WWW(BaseURL + GetServerListPage);
 		yield return listDownload;
 
-		if (!enabled || !string.IsNullOrEmpty(listDownload.error))
+		if (!enabled)
 			yield break;
 
 		string[] lines = Regex.Split(listDownload.text, "<br>");
@@ -251,7 +251,7 @@ public class ServerListManager : MonoBehaviour
 			Debug.LogError("Incorrect server list data from server. " + lines[0]);
 		}
 		
-		ServerInfo[] currentServers = null;
+		ServerInfo[] currentServers = new ServerInfo[0];
 
 		if(!failedRead)
 		{
@@ -276,7 +276,7 @@ public class ServerListManager : MonoBehaviour
 			servers.Values.CopyTo(currentServers, 0);
 		}
 
-		// On failure the callback gets false and a null array; on success it gets a snapshot of
+		// On failure the callback gets false and an empty array; on success it gets a snapshot of
 		// the dictionary's values.
 		callback(!failedRead, currentServers);
 
