@@ -27,7 +27,7 @@ public class NetworkTests : GameTest, IDisposable
 		Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + web.Port);
 	}
 
-	void IDisposable.Dispose() { web.Stop(); Dispose(); }
+	void IDisposable.Dispose() { web.Stop(); Environment.SetEnvironmentVariable("http_proxy", null); Dispose(); }
 
 	/// <summary>Another machine lists its server on the web list.</summary>
 	void Listed(string name, int mode, int players, int max, int password = 0, string version = "1.0.4")
