@@ -24,8 +24,8 @@ public abstract class GameTest : IDisposable
 	protected static void Restart()
 	{
 		EngineLoop.Reset();
-		TNManager.ResetState();
 		ResetStatics(typeof(MessageManager).Assembly);
+		TNManager.ResetState();
 	}
 
 	public void Dispose()
