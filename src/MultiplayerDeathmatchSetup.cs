@@ -268,7 +268,7 @@ public class MultiplayerDeathmatchSetup : MultiplayerSetup
 	[RFC(TNet_MatchEnded)]void EndMatch(int winningSide)
 	{
 		MatchComplete = true;
-		if( PlayerSide == winningSide )
+		if( PlayerTeam == winningSide )
 		{
 			Stats.IncrementStat( "MPWon_Deathmatch",1 );
 		}
@@ -400,7 +400,7 @@ public class MultiplayerDeathmatchSetup : MultiplayerSetup
 
 	public override void SetPlayer()
 	{
-		CommonPlayerSetup( GameManager.PlayerArcher,MultiplayerSetup.PlayerSide );
+		CommonPlayerSetup( GameManager.PlayerArcher,PlayerTeam );
 		GameManager.PlayerArcher.DoSyncMultiplayerSetup();
 		GameManager.PlayerArcher.DoSyncArcher();
 		CameraManager.ResetRiftOrientation(0);

@@ -1,0 +1,284 @@
+using System;
+using System.Linq;
+using TNet;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Jobs 32-37: multiplayer modes, remote players, stats. The start scene's managers are built, the host's
+/// level is built as its scene holds it, and the server is started through NetworkManager.HostServer.</summary>
+public class MultiplayerTests : GameTest
+{
+	// ---- building what the scenes hold ----
+	static GameObject Go(string name, Transform parent = null, float x = 0, float y = 0, float z = 0)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		go.transform.localPosition = new Vector3(x, y, z);
+		return go;
+	}
+	static T Add<T>(GameObject go, Action<T> set = null) where T : Component { T c = go.AddComponent<T>(); set?.Invoke(c); return c; }
+	static UILabel Label(string name) { return Add<UILabel>(Go(name)); }
+	static UILabel[] Labels(string name) { return Enumerable.Range(0, 5).Select(i => Label(name + i)).ToArray(); }
+	static T Box<T>(GameObject go, float size) where T : Collider { T c = go.AddComponent<T>(); if (c is BoxCollider b) b.size = Vector3.one * size; return c; }
+
+	static Transform prefabs;
+	/// <summary>A prefab: an asset that wakes only in its clones.</summary>
+	static GameObject Prefab(string name, Action<GameObject> setup)
+	{
+		if (prefabs == null || !prefabs) { prefabs = Go("Prefabs").transform; prefabs.gameObject.SetActive(false); UnityEngine.Object.DontDestroyOnLoad(prefabs.gameObject); }
+		GameObject go = Go(name, prefabs);
+		setup(go);
+		return go;
+	}
+
+	/// <summary>The start scene: GameManager with its Steam object, the camera rig, NetworkManager.</summary>
+	static void StartScene()
+	{
+		prefabs = null;
+		Build("GameManager", g =>
+		{
+			Add<DontDestroyObject>(g);
+			GameObject steam = Go("Steam", g.transform);
+			steam.SetActive(false);
+			Add<Stats>(steam);
+			Add<GameManager>(g, m => m.steamObject = steam);
+		});
+		Build("CameraRig", g =>
+		{
+			GameObject cam = Go("Main Camera", g.transform);
+			cam.tag = "MainCamera";
+			Add<CameraManager>(g, m => m.mainCamera = Add<Camera>(cam));
+		});
+		Build("NetworkManager", g => { Add<DontDestroyObject>(g); Add<NetworkManager>(g); });
+		Build("ObjectManager", g => Add<ObjectManager>(Add<DontDestroyObject>(g).gameObject, o => { o.heads = new GameObject[0]; o.explosion = new[] { Prefab("Explosion", e => { }) }; }));
+		Frames(60);
+	}
+
+	/// <summary>Hosts the level through the menu's call and steps until the channel is joined.</summary>
+	static void Host(string level, int mode, Action build)
+	{
+		EngineLoop.RegisterLevel(level, build);
+		NetworkManager.HostServer("Test server", mode, level, "", 10);
+		for (int i = 0; i < 10 && !TNManager.isInChannel; i++) Frames(1);
+		Assert.True(TNManager.isInChannel);
+	}
+
+	/// <summary>What every multiplayer level holds: its SceneSetup and the chat window.</summary>
+	static void LevelBasics()
+	{
+		Build("SceneSetup", g => Add<SceneSetup>(g, s => { s.multiplayer = true; s.uiCamera = Add<Camera>(Go("UICamera")); }));
+		Build("Chat", g =>
+		{
+			Add<TNObject>(g);
+			GameObject line = Go("ChatLine");
+			line.SetActive(false);
+			Add<UILabel>(line);
+			Add<ChatInput>(g, c => { c.linePrefab = Add<ChatLabel>(line); c.table = Add<UITable>(Go("Table", g.transform)); });
+		});
+	}
+	static string[] Chat() { return ChatInput.ChatWindow.table.GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray(); }
+	static int Stat(string key) { int v; ((ManagedSteam.SteamStats)Stats.SteamsStats).Ints.TryGetValue(key, out v); return v; }
+
+	/// <summary>The multiplayer archer: arms, a bow and arrows as the archer prefab holds them.</summary>
+	static GameObject ArcherPrefab()
+	{
+		GameObject arrow = Prefab("Arrow", a =>
+		{
+			a.layer = LayerMask.NameToLayer("Arrow");
+			Add<Rigidbody>(a);
+			Box<BoxCollider>(a, 0.1f);
+			Add<TrailRenderer>(a);
+			Add<Arrow>(a, r => { r.rendererObject = Go("Mesh", a.transform); r.flyAudio = Add<AudioSource>(a); });
+		});
+		return ProbablyArcheryDefinitions.ArcherPrefab = Prefab("Archer", g =>
+		{
+			Add<TNObject>(g);
+			Transform arm = Go("RightArm", g.transform, 0.2f, 1.5f).transform;
+			GameObject bowGo = Go("Bow", g.transform, 0, 1.5f, 0.5f);
+			Bow bow = Add<Bow>(bowGo, b =>
+			{
+				b.arrowGuide = Go("Guide", bowGo.transform).transform;
+				b.stringCenter = Go("String", bowGo.transform, 0, 0, -0.1f).transform;
+				b.stringRopeAttachment = Go("Rope", bowGo.transform).transform;
+				b.drawSound = Add<AudioSource>(bowGo);
+				b.shootSound = Add<AudioSource>(bowGo);
+				b.bowDrawAnimator = Add<Animator>(bowGo);
+			});
+			Add<Archer>(g, a =>
+			{
+				a.currentWeapon = bow;
+				a.rightArmBase = arm;
+				a.arrowPrefab = arrow;
+				a.arrowAttachPoint = Go("ArrowAttach", g.transform, 0, 1.5f, 0.4f).transform;
+				a.maleArmsRenderer = Add<MeshRenderer>(Go("ArmsMale", g.transform));
+				a.femaleArmsRenderer = Add<MeshRenderer>(Go("ArmsFemale", g.transform));
+				a.robotArmsRenderers = new Renderer[0];
+				a.livingRenderers = new Renderer[0];
+				a.livingColliders = new Collider[] { Box<BoxCollider>(g, 1f) };
+			});
+		});
+	}
+	static Archer ArcherOf(Player p) { return UnityEngine.Object.FindObjectsOfType<Archer>().Single(a => a.owningPlayer == p); }
+
+	// ---- 32: team deathmatch ----
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void Job32_DeathmatchTeamsCountdownSpawnAndWipeOut(bool hostPicksGreen)
+	{
+		StartScene();
+		ArcherPrefab();
+		MultiplayerDeathmatchSetup dm = null;
+		Transform[] red = null, green = null;
+		int loads = 0;
+		Host("MPDeathmatch", 0, () =>
+		{
+			loads++;
+			LevelBasics();
+			red = new[] { Go("RedSpawn0", null, -1, 0, -30).transform, Go("RedSpawn1", null, 1, 0, -30).transform };
+			green = new[] { Go("GreenSpawn0", null, -1, 0, 30).transform, Go("GreenSpawn1", null, 1, 0, 30).transform };
+			foreach (Transform t in green) t.rotation = Quaternion.Euler(0, 180, 0);
+			Build("Deathmatch", g =>
+			{
+				Add<TNObject>(g);
+				dm = Add<MultiplayerDeathmatchSetup>(g, d =>
+				{
+					d.side1SpawnPoints = green; // the scene's side 1 is the green team's end
+					d.side2SpawnPoints = red;
+					d.pauseCamPosition = Go("PauseCam").transform;
+					d.redTeamCamera = Go("RedCam").transform;
+					d.greenTeamCamera = Go("GreenCam").transform;
+					d.redTeamJoinSprite = Go("RedJoin"); d.greenTeamJoinSprite = Go("GreenJoin");
+					d.redTeamJoinedSprite = Go("RedJoined"); d.greenTeamJoinedSprite = Go("GreenJoined");
+					d.hostMatchSettings = Go("HostSettings"); d.teamList = Go("TeamList"); d.panelGameplay = Go("Gameplay");
+					d.redWinLabel = Go("RedWins"); d.greenWinLabel = Go("GreenWins");
+					d.redNameLabels = Labels("RedName"); d.greenNameLabels = Labels("GreenName");
+					d.matchJoinInfoLabel = Label("JoinInfo");
+					d.toggleMidMatch = Add<UIToggle>(Go("MidMatch"));
+				});
+			});
+		});
+		Frames(2);
+		if (hostPicksGreen) dm.JoinGreen();
+		Assert.Equal("Waiting for players...", dm.matchJoinInfoLabel.text);
+
+		Player bob = TNManager.AddRemotePlayer("Bob");
+		int bobTeam = hostPicksGreen ? 0 : 1;
+		RemoteRFC setup = TNManager.SentToRemote.Last(r => r.rfcID == 10 && r.to == bob);
+		Assert.Equal((byte)bobTeam, setup.args[0]);
+		TNManager.DeliverFromRemote(bob, dm.tnObject, 7, (byte)bobTeam, bob.id); // Bob's client answers with his team
+		TNManager.DeliverFromRemote(bob, dm.tnObject, 7, (byte)(1 - bobTeam), bob.id); // leaving his team empty: refused
+		string hostTeam = hostPicksGreen ? "Blue" : "Red", bobTeamName = hostPicksGreen ? "Red" : "Blue";
+		Assert.Equal(new[] { "SteamPlayer joined Red Team" }.Concat(hostPicksGreen ? new[] { "SteamPlayer joined Blue Team" } : new string[0])
+			.Concat(new[] { "Bob joined " + bobTeamName + " Team" }), Chat());
+		Assert.Equal("Bob", (hostPicksGreen ? dm.redNameLabels : dm.greenNameLabels)[0].text.Replace("[666666]", "").Replace("[-]", ""));
+
+		Frames(30);
+		Assert.Equal("Round will begin in 4 seconds", dm.matchJoinInfoLabel.text);
+		Frames(230);
+		Assert.Contains("Match Started", Chat());
+		Archer mine = GameManager.PlayerArcher;
+		Archer his = TNManager.CreateFromRemote(bob, ProbablyArcheryDefinitions.ArcherPrefab, Vector3.zero, Quaternion.identity).GetComponent<Archer>();
+		Assert.Equal(hostPicksGreen ? green[0] : red[0], mine.transform.parent);
+		Assert.Equal(hostPicksGreen ? red[0] : green[0], his.transform.parent);
+		Assert.True(Vector3.Dot(mine.transform.forward, his.transform.position - mine.transform.position) > 10f);
+		Assert.True(Vector3.Dot(his.transform.forward, mine.transform.position - his.transform.position) > 10f);
+		Assert.Equal(1, Stat("MPMatch_Deathmatch"));
+
+		TNManager.DeliverFromRemote(bob, his.tnObject, 8); // Bob's archer falls: his team is wiped out
+		Assert.True((hostPicksGreen ? dm.greenWinLabel : dm.redWinLabel).activeSelf);
+		Assert.False((hostPicksGreen ? dm.redWinLabel : dm.greenWinLabel).activeSelf);
+		Assert.Equal(1, Stat("MPWon_Deathmatch"));
+		Assert.Equal(0, Stat("MPLost_Deathmatch"));
+		Frames(260);
+		Assert.Equal(2, loads);
+		Assert.False(dm.redWinLabel.activeSelf || dm.greenWinLabel.activeSelf);
+	}
+
+	// ---- 33: co-op horde ----
+	static GameObject EnemyPrefab()
+	{
+		return Prefab("AppleHead", g =>
+		{
+			Add<TNObject>(g);
+			Add<BoxCollider>(g, b => { b.center = Vector3.up; b.size = Vector3.one * 2; });
+			Add<HordeEnemy>(g, e => { e.detachOnDeath = new Transform[0]; e.aliveSounds = e.deathSounds = e.createAfterDestroy = e.footstepSounds = new GameObject[0]; });
+		});
+	}
+	static MultiplayerHordeSetup HordeLevel(float teamHealth = 10)
+	{
+		LevelBasics();
+		MultiplayerHordeSetup horde = null;
+		SpawnPoint Spawn(SpawnPoint.SpawnPointType type, float x, float z)
+		{
+			SpawnPoint p = Add<SpawnPoint>(Go(type + "Spawn", null, x, 0, z), s => s.type = type);
+			p.transform.rotation = Quaternion.Euler(0, z > 0 ? 180 : 0, 0);
+			return p;
+		}
+		Build("Horde", g =>
+		{
+			Add<TNObject>(g);
+			HordeWave wave = Add<HordeWave>(Go("Wave1", g.transform));
+			wave.waveEvents.Add(new HordeWaveEvent(0f, Spawn(SpawnPoint.SpawnPointType.AppleHead, -2, 20)));
+			wave.waveEvents.Add(new HordeWaveEvent(0.5f, Spawn(SpawnPoint.SpawnPointType.AppleHead, 2, 20)));
+			horde = Add<MultiplayerHordeSetup>(g, h =>
+			{
+				h.playerSpawnPoints = new[] { Spawn(SpawnPoint.SpawnPointType.Player, -2, 0), Spawn(SpawnPoint.SpawnPointType.Player, 2, 0) };
+				h.waves = new[] { wave };
+				h.maxTeamHealth = teamHealth;
+				h.enemyPrefabs = new[] { null, EnemyPrefab() };
+				h.pauseCamPosition = Go("PauseCam").transform;
+				h.waveLabel = Label("Wave");
+				h.teamHealthBar = Add<UISlider>(Go("TeamHealth"));
+			});
+		});
+		return horde;
+	}
+
+	[Theory]
+	[InlineData(10f, true)]
+	[InlineData(1f, false)]
+	public void Job33_HordeEnemiesTargetArchersDamageTheTeamAndKillsAreCredited(float teamHealth, bool won)
+	{
+		StartScene();
+		ArcherPrefab();
+		MultiplayerHordeSetup horde = null;
+		Host("MPHorde", 1, () => { horde = HordeLevel(teamHealth); });
+		Player bob = TNManager.AddRemotePlayer("Bob");
+		Frames(2);
+		Assert.Equal(1, Stat("MPMatch_Horde"));
+		Archer his = TNManager.CreateFromRemote(bob, ProbablyArcheryDefinitions.ArcherPrefab, Vector3.zero, Quaternion.identity).GetComponent<Archer>();
+		Assert.Equal(new Vector3(2, 0, 0), his.transform.position);
+		Assert.Equal(new Vector3(-2, 0, 0), GameManager.PlayerArcher.transform.position);
+
+		Frames(290); // the first wave comes
+		Assert.Equal("Wave 1", horde.waveLabel.text);
+		HordeEnemy[] enemies = UnityEngine.Object.FindObjectsOfType<HordeEnemy>();
+		Assert.Equal(2, enemies.Length);
+		foreach (HordeEnemy e in enemies) // each walks at an archer
+			Assert.True(new[] { -2, 2 }.Min(x => Vector3.Angle(e.transform.forward, new Vector3(x, 0, 0) - e.transform.position)) < 1f);
+
+		Action<bool> shoot = fromBow =>
+		{
+			TNManager.DeliverFromRemote(bob, his.tnObject, 3); // Bob grabs an arrow and lets it go
+			Vector3 from = his.transform.position + new Vector3(0, 1.2f, 1);
+			TNManager.DeliverFromRemote(bob, his.tnObject, 4, from, (enemies[1].transform.position + Vector3.up - from).normalized, 50f, fromBow);
+			Frames(40);
+		};
+		shoot(false); // dropped, not shot: it does no harm
+		Assert.True(enemies[1].enabled);
+		shoot(true);
+		Assert.False(enemies[1].enabled);
+		Assert.Equal(1, MultiplayerHordeSetup.Kills[bob.id]);
+		Assert.Contains(TNManager.SentToRemote, r => r.rfcID == 5 && (int)r.args[0] == bob.id && (int)r.args[1] == 1);
+
+		Frames(320); // the other reaches the archers
+		Assert.False(enemies[0].enabled);
+		Assert.Equal((teamHealth - 1) / teamHealth, horde.teamHealthBar.value);
+		GameObject blast = GameObject.Find("Explosion(Clone)");
+		Assert.InRange(blast.transform.position.z, 0f, 0.5f);
+		Assert.True(SceneSetup.LevelFinished);
+		Assert.Equal(won ? 1 : 0, Stat("MPWon_Horde"));
+		Assert.Equal(won ? 0 : 1, Stat("MPLost_Horde"));
+	}
+}
