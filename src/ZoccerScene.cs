@@ -1025,7 +1025,7 @@ public class ZoccerScene : MonoBehaviour
     [RFC((byte)TNet_KilledSomeone)]
     public void KilledSomeone(int killedPlayer, byte damageType)
     {
-        if(killedPlayer != TNManager.playerID) return;
+        if(killedPlayer == TNManager.playerID) return;
 
         if(damageType == DamageType_Bat)
             Stats.IncrementStat("GP_MP_Kills_Zoccer_Bat", 1);

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using TNet;
 using UnityEngine;
 using Xunit;
@@ -8,6 +9,10 @@ using Xunit;
 /// level is built as its scene holds it, and the server is started through NetworkManager.HostServer.</summary>
 public class MultiplayerTests : GameTest
 {
+	// GameTest's reset puts back the first instances of TNManager's player list, player and client, which keep what
+	// earlier tests added; the stand-in's own reset after it gives this test fresh ones.
+	public MultiplayerTests() { TNManager.ResetState(); }
+
 	// ---- building what the scenes hold ----
 	static GameObject Go(string name, Transform parent = null, float x = 0, float y = 0, float z = 0)
 	{
@@ -17,8 +22,20 @@ public class MultiplayerTests : GameTest
 		return go;
 	}
 	static T Add<T>(GameObject go, Action<T> set = null) where T : Component { T c = go.AddComponent<T>(); set?.Invoke(c); return c; }
-	static UILabel Label(string name) { return Add<UILabel>(Go(name)); }
-	static UILabel[] Labels(string name) { return Enumerable.Range(0, 5).Select(i => Label(name + i)).ToArray(); }
+	/// <summary>Gives a scene script's empty UI, sound, effect and marker slots blank objects of their own.</summary>
+	static void Fill(Component c)
+	{
+		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+		{
+			Type t = f.FieldType, e = t.IsArray ? t.GetElementType() : t;
+			object v = f.GetValue(c);
+			if (f.IsDefined(typeof(NonSerializedAttribute)) || v is Array a && a.Length > 0 || v is UnityEngine.Object o && o || t.IsArray && e == typeof(Transform)) continue;
+			if (e != typeof(GameObject) && e != typeof(Transform) && !new[] { typeof(UIRect), typeof(UISlider), typeof(UIToggle), typeof(UIInput), typeof(AudioSource), typeof(ParticleSystem), typeof(Renderer) }.Any(b => b.IsAssignableFrom(e))) continue;
+			Func<int, object> make = i => e == typeof(GameObject) ? Go(f.Name + i) : e == typeof(Transform) ? (object)Go(f.Name).transform : Go(f.Name + i).AddComponent(e == typeof(Renderer) ? typeof(MeshRenderer) : e);
+			if (!t.IsArray) f.SetValue(c, make(0));
+			else { Array arr = Array.CreateInstance(e, 5); for (int i = 0; i < 5; i++) arr.SetValue(make(i), i); f.SetValue(c, arr); }
+		}
+	}
 	static T Box<T>(GameObject go, float size) where T : Collider { T c = go.AddComponent<T>(); if (c is BoxCollider b) b.size = Vector3.one * size; return c; }
 
 	static Transform prefabs;
@@ -112,8 +129,6 @@ public class MultiplayerTests : GameTest
 				a.arrowAttachPoint = Go("ArrowAttach", g.transform, 0, 1.5f, 0.4f).transform;
 				a.maleArmsRenderer = Add<MeshRenderer>(Go("ArmsMale", g.transform));
 				a.femaleArmsRenderer = Add<MeshRenderer>(Go("ArmsFemale", g.transform));
-				a.robotArmsRenderers = new Renderer[0];
-				a.livingRenderers = new Renderer[0];
 				a.livingColliders = new Collider[] { Box<BoxCollider>(g, 1f) };
 			});
 		});
@@ -145,16 +160,7 @@ public class MultiplayerTests : GameTest
 				{
 					d.side1SpawnPoints = green; // the scene's side 1 is the green team's end
 					d.side2SpawnPoints = red;
-					d.pauseCamPosition = Go("PauseCam").transform;
-					d.redTeamCamera = Go("RedCam").transform;
-					d.greenTeamCamera = Go("GreenCam").transform;
-					d.redTeamJoinSprite = Go("RedJoin"); d.greenTeamJoinSprite = Go("GreenJoin");
-					d.redTeamJoinedSprite = Go("RedJoined"); d.greenTeamJoinedSprite = Go("GreenJoined");
-					d.hostMatchSettings = Go("HostSettings"); d.teamList = Go("TeamList"); d.panelGameplay = Go("Gameplay");
-					d.redWinLabel = Go("RedWins"); d.greenWinLabel = Go("GreenWins");
-					d.redNameLabels = Labels("RedName"); d.greenNameLabels = Labels("GreenName");
-					d.matchJoinInfoLabel = Label("JoinInfo");
-					d.toggleMidMatch = Add<UIToggle>(Go("MidMatch"));
+					Fill(d);
 				});
 			});
 		});
@@ -202,7 +208,7 @@ public class MultiplayerTests : GameTest
 		{
 			Add<TNObject>(g);
 			Add<BoxCollider>(g, b => { b.center = Vector3.up; b.size = Vector3.one * 2; });
-			Add<HordeEnemy>(g, e => { e.detachOnDeath = new Transform[0]; e.aliveSounds = e.deathSounds = e.createAfterDestroy = e.footstepSounds = new GameObject[0]; });
+			Add<HordeEnemy>(g);
 		});
 	}
 	static MultiplayerHordeSetup HordeLevel(float teamHealth = 10)
@@ -227,9 +233,7 @@ public class MultiplayerTests : GameTest
 				h.waves = new[] { wave };
 				h.maxTeamHealth = teamHealth;
 				h.enemyPrefabs = new[] { null, EnemyPrefab() };
-				h.pauseCamPosition = Go("PauseCam").transform;
-				h.waveLabel = Label("Wave");
-				h.teamHealthBar = Add<UISlider>(Go("TeamHealth"));
+				Fill(h);
 			});
 		});
 		return horde;
@@ -280,5 +284,137 @@ public class MultiplayerTests : GameTest
 		Assert.True(SceneSetup.LevelFinished);
 		Assert.Equal(won ? 1 : 0, Stat("MPWon_Horde"));
 		Assert.Equal(won ? 0 : 1, Stat("MPLost_Horde"));
+	}
+
+	// ---- 34: zombie soccer ----
+	static GameObject ZoccerPlayerPrefab()
+	{
+		return Prefab("ZoccerPlayer", g =>
+		{
+			Add<Animation>(g, a => { foreach (string n in "idle runsound sprintsound Kick Hit BatHold GunPose Shoot".Split(' ')) a.AddClip(new AnimationClip(n, 1), n); });
+			Add<Ragdoll>(g);
+			GameObject head = Go("Head", g.transform, 0, 1.6f);
+			Add<BoxCollider>(head);
+			Add<HitDamage>(head);
+			ZoccerPlayer p = Add<ZoccerPlayer>(g);
+			Fill(p);
+			p.zoccerApple = Add<ZoccerApple>(g, a =>
+			{
+				a.zoccerPlayer = p;
+				a.renderer = Add<MeshRenderer>(head);
+				a.batRenderer = p.batRenderer;
+				a.batRenderer.sharedMaterials = new Material[2];
+				a.materials = a.batMaterials = new[] { new Material((Shader)null) { name = "Red" }, new Material((Shader)null) { name = "Green" }, new Material((Shader)null) { name = "Blue" } };
+				a.appleChildCollider = Add<AppleChildCollider>(head);
+				a.matchingAppleChunks = new GameObject[3];
+			});
+		});
+	}
+	static ZoccerScene ZoccerLevel()
+	{
+		LevelBasics();
+		ZoccerScene zoccer = null;
+		Add<BoxCollider>(Go("Ground", null, 0, -0.5f), b => b.size = new Vector3(100, 1, 100));
+		GameObject ball = Go("Soccer Ball", null, 0, 0.61f);
+		Add<SphereCollider>(ball);
+		Rigidbody body = Add<Rigidbody>(ball, r => r.mass = 40);
+		GameObject me = Build("Player", g =>
+		{
+			Add<CharacterController>(g);
+			Add<vp_FPPlayerEventHandler>(g);
+			Add<vp_PlayerDamageHandler>(g);
+			Fill(Add<BallHit>(g, h => h.ballRigidbody = body));
+		});
+		Build("GreenGoal", g =>
+		{
+			g.transform.position = new Vector3(0, 1, 20);
+			Add<BoxCollider>(g, b => { b.isTrigger = true; b.size = Vector3.one * 6; });
+			Add<Goal>(g, o => { o.soccerBall = ball.transform; o.goalSide = 1; });
+		});
+		GameObject zombie = Prefab("Zombie", g =>
+		{
+			Add<TNObject>(g); Add<NavMeshAgent>(g); Add<LODGroup>(g); Add<Animator>(g);
+			Add<Zombie>(g, z => z.zombieSounds = new[] { new AudioClip() });
+		});
+		Build("ZombieSpawn", g =>
+		{
+			SpawnArea area = Add<SpawnArea>(g, a => { a.minPoint = new Vector3(-8, 0, -4); a.maxPoint = new Vector3(-6, 0, 0); });
+			Add<SoccerSpawn>(g, z => { z.spawnObjects = new[] { zombie }; z.spawnAreas = new[] { area }; z.fieldArea = area; });
+		});
+		Build("Zoccer", g =>
+		{
+			Add<TNObject>(g);
+			zoccer = Add<ZoccerScene>(g, z =>
+			{
+				z.playerTransform = me.transform;
+				z.player = me.GetComponent<vp_FPPlayerEventHandler>();
+				z.playerDamageHandler = me.GetComponent<vp_PlayerDamageHandler>();
+				z.fpCamera = Add<vp_FPCamera>(Go("FPCamera"));
+				z.ballRigidbody = body;
+				z.ghostBallRigidbody = Add<Rigidbody>(Go("GhostBall"));
+				z.kickClips = new[] { new AudioClip() };
+				z.zoccerPlayerPrefab = ZoccerPlayerPrefab();
+				z.redSpawns = new[] { Go("RedSpawn", null, 0, 0.61f, -2).transform };
+				z.greenSpawns = new[] { Go("GreenSpawn", null, 0, 0.61f, 2).transform };
+				Fill(z);
+			});
+		});
+		return zoccer;
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void Job34_ZoccerTeamsKickGoalLimitZombiesWeaponsDeathsAndColourblind(bool scoreLimit)
+	{
+		StartScene();
+		ZoccerScene z = null;
+		int loads = 0;
+		Host("Zoccer", 2, () => { loads++; z = ZoccerLevel(); });
+		TNObject tn = z.GetComponent<TNObject>();
+		(scoreLimit ? z.scoreLimitToggle : z.timeLimitToggle).value = true; // the host's match settings
+		if (scoreLimit) z.ToggleChangedPoints(); else z.ToggleChangedTime();
+		(scoreLimit ? z.scoreLimitInput : z.timeLimitInput).value = "1";
+		z.StartMatch();
+		Assert.Equal(scoreLimit ? "First to 1 wins" : "", z.scoreLimitLabel.text);
+		z.JoinRed();
+		Player bob = TNManager.AddRemotePlayer("Bob");
+		TNManager.DeliverFromRemote(bob, tn, 17, (byte)1, bob.id);
+		z.JoinGreen(); // too soon to change teams
+		Frames(5);
+		Assert.Equal(new[] { "SteamPlayer joined Red Team", "Match Started", "Bob joined Green Team" }, Chat());
+		Assert.Equal("Can't change teams for 29 seconds", z.cantChangeTeamsLabel.text);
+		Assert.Equal(new[] { "SteamPlayer", "Bob" }, new[] { z.redNameLabels[0].text, z.greenNameLabels[0].text });
+		ZoccerPlayer his = z.zoccerPlayers[bob];
+		Assert.Equal(1, his.team);
+
+		TNManager.DeliverFromRemote(bob, tn, 25, TNManager.playerID, 20f, ZoccerScene.DamageType_Bat, bob.id); // Bob's bat
+		z.player.CurrentWeaponID.Set(2);
+		his.GetComponentInChildren<HitDamage>().SendMessage("Damage", 2f); // and ours
+		Assert.Contains(TNManager.SentToRemote, r => r.to == bob && r.rfcID == 3 && (float)r.args[0] == 20f);
+		TNManager.DeliverFromRemote(bob, tn, 24, bob.id, ZoccerScene.DamageType_Bat); // Bob's machine: he died of it
+		Assert.Equal(1, Stat("GP_MP_Kills_Zoccer_Bat"));
+		Frames(300); // respawned among the zombies
+		Assert.Equal(new[] { "SteamPlayer was battered by Bob", "SteamPlayer was torn apart by a zombie" }, Chat().Skip(3).Distinct());
+		Assert.True(Stat("GP_Zoccer_ZombieDeaths") > 0);
+		Assert.Equal(0, Stat("GP_Zoccer_Kills_Total") - Stat("GP_MP_Kills_Zoccer_Bat"));
+
+		Input.SetKey(KeyCode.Space, true); // kick
+		Frames(5);
+		Input.SetKey(KeyCode.Space, false);
+		Frames(100);
+		Assert.Equal("[FF0000]1[-] - [00FF00]0[-]", z.scoreLabel.text);
+		Assert.Contains("SteamPlayer scored a goal!", Chat());
+		Assert.Equal(1, Stat("GP_Zoccer_GoalsScored"));
+		Assert.Equal(scoreLimit ? "" : "00:51", z.timeLimitLabel.text);
+		if (!scoreLimit) Frames(2600);
+		Assert.True(z.redTeamWins.activeSelf);
+		Assert.Equal(1, Stat("MPWon_Zoccer"));
+		z.toggleColourblind.value = true;
+		z.SetColourblind();
+		Assert.Equal("[FF0000]1[-] - [0066FF]0[-]", z.scoreLabel.text);
+		Assert.True(SettingsManager.GetValueBool("Colourblind"));
+		Frames(250);
+		Assert.Equal(2, loads);
 	}
 }
