@@ -417,4 +417,70 @@ public class MultiplayerTests : GameTest
 		Frames(250);
 		Assert.Equal(2, loads);
 	}
+
+	// ---- 35: siege and the 1v1 battle ----
+	static void Key(KeyCode key) { Input.SetKey(key, true); Frames(1); Input.SetKey(key, false); Frames(1); }
+
+	[Theory]
+	[InlineData(KeyCode.Alpha1, KeyCode.Alpha2)]
+	[InlineData(KeyCode.Alpha2, KeyCode.Alpha1)]
+	public void Job35_SiegeSidesWarriorsAlongPathsAndSideHealthBars(KeyCode pick, KeyCode changeOfMind)
+	{
+		StartScene();
+		ArcherPrefab();
+		MultiplayerSiegeSetup siege = null;
+		HealthHUD[] bars = null;
+		Host("Siege", 0, () =>
+		{
+			LevelBasics();
+			GameObject warrior = Prefab("Warrior", g =>
+			{
+				Add<TNObject>(g);
+				Add<Animation>(g, a => a.AddClip(new AnimationClip("run", 1), "run"));
+				Add<ChargingGuy>(g);
+			});
+			WaypointPath Path(float x) { return Add<WaypointPath>(Go("Path"), w => w.waypoints.AddRange(new[] { Go("A", null, x).transform, Go("B", null, x, 0, 10).transform })); }
+			Build("Siege", g => siege = Add<MultiplayerSiegeSetup>(g, m =>
+			{
+				m.side1SpawnPoints = new[] { Go("Side1Spawn", null, 0, 0, -2).transform };
+				m.side2SpawnPoints = new[] { Go("Side2Spawn", null, 0, 0, 12).transform };
+				m.side1Warriors = m.side2Warriors = new[] { warrior };
+				m.side1Path = new[] { Path(-6), Path(-4) };
+				m.side2Path = new[] { Path(4), Path(6) };
+			}));
+			bars = new[] { true, false }.Select(side1 => Build("HealthBar", g => Add<HealthHUD>(g, h => { h.connectToSide1 = side1; h.quad = Go("Quad").transform; }))).Select(g => g.GetComponent<HealthHUD>()).ToArray();
+		});
+		Key(pick);
+		Key(changeOfMind); // the side is picked once
+		Archer me = GameManager.PlayerArcher;
+		Assert.Equal(pick == KeyCode.Alpha1 ? siege.side1SpawnPoints[0] : siege.side2SpawnPoints[0], me.transform.parent);
+		Assert.Equal(pick == KeyCode.Alpha1 ? 1 : 2, me.multiplayerSide);
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<Archer>());
+
+		float width = bars[0].quad.localScale.x;
+		Frames(200); // a warrior for each side sets off along a path
+		ChargingGuy[] warriors = UnityEngine.Object.FindObjectsOfType<ChargingGuy>();
+		Assert.Equal(new[] { -4f, 6f }, warriors.Select(w => w.transform.position.x).OrderBy(x => x));
+		Assert.Equal(new[] { 4.2f, 5.8f }, warriors.Select(w => (float)Math.Round(w.transform.position.z, 1)).OrderBy(z => z));
+		Frames(250); // both reach their path's end
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType<ChargingGuy>());
+		foreach (HealthHUD bar in bars) Assert.Equal(width * 0.98f, bar.quad.localScale.x, 4);
+	}
+
+	[Theory]
+	[InlineData(true, 0f, 0f)]
+	[InlineData(false, 6f, 180f)]
+	public void Job35_BattleSetupPlacesHostAndClientFacingEachOther(bool hosting, float z, float yaw)
+	{
+		StartScene();
+		ArcherPrefab();
+		Host("Battle", 0, () => { LevelBasics(); Build("Battle", g => Add<MultiplayerBattleSetup>(g)); });
+		Player bob = TNManager.AddRemotePlayer("Bob");
+		if (!hosting) TNManager.SetHost(bob); // Bob's server starts the next battle
+		TNManager.LoadLevel("Battle");
+		Frames(2);
+		Archer me = GameManager.PlayerArcher;
+		Assert.Equal(new Vector3(0, 0, z), me.transform.position);
+		Assert.Equal(yaw, me.transform.eulerAngles.y, 3);
+	}
 }

@@ -81,6 +81,7 @@ namespace UnityEngine
 			AudioSource.Advance(Time.deltaTime);
 			NavMeshAgent.Advance(Time.deltaTime);
 			foreach (MonoBehaviour b in Behaviours()) if (b.started && b.isActiveAndEnabled) Call(b, "LateUpdate", null);
+			foreach (MonoBehaviour b in Behaviours()) if (b.started && b.isActiveAndEnabled) Call(b, "OnGUI", null);
 			ResumeCoroutines(true);
 
 			foreach (KeyValuePair<Object, float> d in delayedDestroys.ToList())
