@@ -49,16 +49,16 @@ public class MultiplayerTests : GameTest
 	}
 
 	/// <summary>The start scene: GameManager with its Steam object, the camera rig, NetworkManager.</summary>
-	static void StartScene()
+	static void StartScene(bool steam = true)
 	{
 		prefabs = null;
 		Build("GameManager", g =>
 		{
 			Add<DontDestroyObject>(g);
-			GameObject steam = Go("Steam", g.transform);
-			steam.SetActive(false);
-			Add<Stats>(steam);
-			Add<GameManager>(g, m => m.steamObject = steam);
+			GameObject st = Go("Steam", g.transform);
+			st.SetActive(false);
+			Add<Stats>(st);
+			Add<GameManager>(g, m => { m.steamObject = st; m.steam = steam; });
 		});
 		Build("CameraRig", g =>
 		{
@@ -482,5 +482,77 @@ public class MultiplayerTests : GameTest
 		Archer me = GameManager.PlayerArcher;
 		Assert.Equal(new Vector3(0, 0, z), me.transform.position);
 		Assert.Equal(yaw, me.transform.eulerAngles.y, 3);
+	}
+
+	// ---- 36: remote players ----
+	[Fact]
+	public void Job36_RemoteArchersZoccerPlayersAndEnemiesFollowTheRemoteRFCs()
+	{
+		StartScene();
+		ArcherPrefab();
+		MultiplayerHordeSetup horde = null;
+		Host("MPHorde", 1, () => horde = HordeLevel());
+		Player bob = TNManager.AddRemotePlayer("Bob");
+		TNManager.SetHost(bob); // Bob's server runs the next match
+		TNManager.LoadLevel("MPHorde");
+		Frames(2);
+		TNManager.DeliverFromRemote(bob, horde.GetComponent<TNObject>(), 1);
+		Archer his = TNManager.CreateFromRemote(bob, ProbablyArcheryDefinitions.ArcherPrefab, Vector3.zero, Quaternion.identity).GetComponent<Archer>();
+		Assert.NotEqual(his, GameManager.PlayerArcher);
+		TNManager.DeliverFromRemote(bob, his.tnObject, 6, new Vector3(2, 0, 0), Quaternion.Euler(0, 90, 0));
+		TNManager.DeliverFromRemote(bob, his.tnObject, 8);
+		Assert.Equal(new Vector3(2, 0, 0), his.transform.position);
+		Assert.True(his.dead && !his.maleArmsRenderer.enabled);
+		TNObject enemy = TNManager.CreateFromRemote(bob, horde.enemyPrefabs[1], new Vector3(0, 0, 20), Quaternion.identity).GetComponent<TNObject>();
+		TNManager.DeliverFromRemote(bob, enemy, 1, new Vector3(2, 0, 20), 3f, new Vector3(2, 0, 0));
+		Frames(50);
+		Assert.Equal(17f, enemy.transform.position.z, 3);
+		TNManager.DeliverFromRemote(bob, enemy, 2, Vector3.zero, Vector3.zero);
+		TNManager.DeliverFromRemote(bob, enemy, 3); // only the host removes an enemy
+		Frames(2);
+		Assert.False(enemy.GetComponent<HordeEnemy>().enabled);
+		Assert.Equal(17f, enemy.transform.position.z, 3);
+
+		NetworkManager.Disconnect();
+		Frames(3);
+		ZoccerScene z = null;
+		Host("Zoccer", 2, () => z = ZoccerLevel());
+		bob = TNManager.AddRemotePlayer("Bob");
+		TNObject tn = z.GetComponent<TNObject>();
+		TNManager.DeliverFromRemote(bob, tn, 17, (byte)1, bob.id);
+		ZoccerPlayer avatar = z.zoccerPlayers[bob];
+		TNManager.DeliverFromRemote(bob, tn, 1, new Vector3(3, 0, 3), 90f, Vector3.zero, bob.id);
+		TNManager.DeliverFromRemote(bob, tn, 1, new Vector3(9, 0, 9), 0f, Vector3.zero, 99); // no such player
+		TNManager.DeliverFromRemote(bob, tn, 11, bob.id);
+		TNManager.DeliverFromRemote(bob, tn, 2, new Vector3(0, 0, 400), bob.id);
+		Frames(20);
+		Assert.Equal(new Vector3(3, 0, 3), avatar.transform.position);
+		Assert.Equal(90f, avatar.transform.eulerAngles.y, 3);
+		Assert.True(avatar.holdingGun && avatar.gunRenderer.enabled && !avatar.batRenderer.enabled);
+		Assert.True(avatar.animation["Kick"].weight > 0.9f);
+		Assert.True(z.ballRigidbody.transform.position.z > 3f);
+		TNManager.DeliverFromRemote(bob, tn, 15, bob.id);
+		Assert.True(avatar.dead);
+	}
+
+	// ---- 37: stats and achievements ----
+	[Theory]
+	[InlineData(true, true)]
+	[InlineData(false, true)]
+	[InlineData(true, false)] // a Steam build started without the Steam client
+	public void Job37_StatsAndAchievementsGoUpThroughSteamAndAreSkippedWithoutIt(bool steamBuild, bool steamRunning)
+	{
+		ManagedSteam.Steam.IsRunning = steamRunning;
+		StartScene(steamBuild); // the start counts Start_PC
+		Application.LoadLevel("Menu"); // stats go up at a level load
+		Frames(1);
+		bool steam = steamBuild && steamRunning;
+		ManagedSteam.SteamStats uploaded = (ManagedSteam.SteamStats)Stats.SteamsStats;
+		Assert.Equal(steam, uploaded != null && uploaded.StoredInts["Start_PC"] == 1);
+		Build("Table", g => { g.transform.rotation = Quaternion.Euler(90, 0, 0); Add<TableFlip>(g); }); // knocked over
+		Frames(60);
+		Assert.Equal(steam, uploaded != null && uploaded.StoredAchievements.Contains("ACH_FlipTable"));
+		Assert.Equal(steam, Achievements.GetAchievement(Achievements.ACH_FlipTable));
+		Assert.Equal(!steamRunning && steamBuild, Debug.Lines.Contains("Warning: Steam is not running"));
 	}
 }
