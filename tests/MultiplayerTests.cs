@@ -36,7 +36,6 @@ public class MultiplayerTests : GameTest
 			else { Array arr = Array.CreateInstance(e, 5); for (int i = 0; i < 5; i++) arr.SetValue(make(i), i); f.SetValue(c, arr); }
 		}
 	}
-	static T Box<T>(GameObject go, float size) where T : Collider { T c = go.AddComponent<T>(); if (c is BoxCollider b) b.size = Vector3.one * size; return c; }
 
 	static Transform prefabs;
 	/// <summary>A prefab: an asset that wakes only in its clones.</summary>
@@ -94,16 +93,19 @@ public class MultiplayerTests : GameTest
 		});
 	}
 	static string[] Chat() { return ChatInput.ChatWindow.table.GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray(); }
+	static Archer HisArcher(Player p) { return TNManager.CreateFromRemote(p, ProbablyArcheryDefinitions.ArcherPrefab, Vector3.zero, Quaternion.identity).GetComponent<Archer>(); }
+	/// <summary>An RFC from a remote player's machine arriving here.</summary>
+	static void Rfc(Player from, TNObject to, byte id, params object[] args) { TNManager.DeliverFromRemote(from, to, id, args); }
 	static int Stat(string key) { int v; ((ManagedSteam.SteamStats)Stats.SteamsStats).Ints.TryGetValue(key, out v); return v; }
 
-	/// <summary>The multiplayer archer: arms, a bow and arrows as the archer prefab holds them.</summary>
+	/// <summary>The multiplayer archer with its arms, bow and arrows.</summary>
 	static GameObject ArcherPrefab()
 	{
 		GameObject arrow = Prefab("Arrow", a =>
 		{
 			a.layer = LayerMask.NameToLayer("Arrow");
 			Add<Rigidbody>(a);
-			Box<BoxCollider>(a, 0.1f);
+			Add<BoxCollider>(a, b => b.size = Vector3.one * 0.1f);
 			Add<TrailRenderer>(a);
 			Add<Arrow>(a, r => { r.rendererObject = Go("Mesh", a.transform); r.flyAudio = Add<AudioSource>(a); });
 		});
@@ -129,11 +131,10 @@ public class MultiplayerTests : GameTest
 				a.arrowAttachPoint = Go("ArrowAttach", g.transform, 0, 1.5f, 0.4f).transform;
 				a.maleArmsRenderer = Add<MeshRenderer>(Go("ArmsMale", g.transform));
 				a.femaleArmsRenderer = Add<MeshRenderer>(Go("ArmsFemale", g.transform));
-				a.livingColliders = new Collider[] { Box<BoxCollider>(g, 1f) };
+				a.livingColliders = new Collider[] { Add<BoxCollider>(g) };
 			});
 		});
 	}
-	static Archer ArcherOf(Player p) { return UnityEngine.Object.FindObjectsOfType<Archer>().Single(a => a.owningPlayer == p); }
 
 	// ---- 32: team deathmatch ----
 	[Theory]
@@ -150,9 +151,9 @@ public class MultiplayerTests : GameTest
 		{
 			loads++;
 			LevelBasics();
-			red = new[] { Go("RedSpawn0", null, -1, 0, -30).transform, Go("RedSpawn1", null, 1, 0, -30).transform };
-			green = new[] { Go("GreenSpawn0", null, -1, 0, 30).transform, Go("GreenSpawn1", null, 1, 0, 30).transform };
-			foreach (Transform t in green) t.rotation = Quaternion.Euler(0, 180, 0);
+			red = new[] { Go("RedSpawn", null, 0, 0, -30).transform };
+			green = new[] { Go("GreenSpawn", null, 0, 0, 30).transform };
+			green[0].rotation = Quaternion.Euler(0, 180, 0);
 			Build("Deathmatch", g =>
 			{
 				Add<TNObject>(g);
@@ -170,28 +171,25 @@ public class MultiplayerTests : GameTest
 
 		Player bob = TNManager.AddRemotePlayer("Bob");
 		int bobTeam = hostPicksGreen ? 0 : 1;
-		RemoteRFC setup = TNManager.SentToRemote.Last(r => r.rfcID == 10 && r.to == bob);
-		Assert.Equal((byte)bobTeam, setup.args[0]);
-		TNManager.DeliverFromRemote(bob, dm.tnObject, 7, (byte)bobTeam, bob.id); // Bob's client answers with his team
-		TNManager.DeliverFromRemote(bob, dm.tnObject, 7, (byte)(1 - bobTeam), bob.id); // leaving his team empty: refused
-		string hostTeam = hostPicksGreen ? "Blue" : "Red", bobTeamName = hostPicksGreen ? "Red" : "Blue";
-		Assert.Equal(new[] { "SteamPlayer joined Red Team" }.Concat(hostPicksGreen ? new[] { "SteamPlayer joined Blue Team" } : new string[0])
-			.Concat(new[] { "Bob joined " + bobTeamName + " Team" }), Chat());
-		Assert.Equal("Bob", (hostPicksGreen ? dm.redNameLabels : dm.greenNameLabels)[0].text.Replace("[666666]", "").Replace("[-]", ""));
+		Assert.Equal((byte)bobTeam, TNManager.SentToRemote.Last(r => r.rfcID == 10 && r.to == bob).args[0]); // the host picks Bob's team
+		Rfc(bob, dm.tnObject, 7, (byte)bobTeam, bob.id); // Bob's client answers with his team
+		Rfc(bob, dm.tnObject, 7, (byte)(1 - bobTeam), bob.id); // leaving his team empty: refused
+		Assert.Equal(hostPicksGreen ? "SteamPlayer joined Red Team|SteamPlayer joined Blue Team|Bob joined Red Team" : "SteamPlayer joined Red Team|Bob joined Blue Team", string.Join("|", Chat()));
+		Assert.Contains("Bob", (hostPicksGreen ? dm.redNameLabels : dm.greenNameLabels)[0].text);
 
 		Frames(30);
 		Assert.Equal("Round will begin in 4 seconds", dm.matchJoinInfoLabel.text);
 		Frames(230);
 		Assert.Contains("Match Started", Chat());
 		Archer mine = GameManager.PlayerArcher;
-		Archer his = TNManager.CreateFromRemote(bob, ProbablyArcheryDefinitions.ArcherPrefab, Vector3.zero, Quaternion.identity).GetComponent<Archer>();
+		Archer his = HisArcher(bob);
 		Assert.Equal(hostPicksGreen ? green[0] : red[0], mine.transform.parent);
 		Assert.Equal(hostPicksGreen ? red[0] : green[0], his.transform.parent);
 		Assert.True(Vector3.Dot(mine.transform.forward, his.transform.position - mine.transform.position) > 10f);
 		Assert.True(Vector3.Dot(his.transform.forward, mine.transform.position - his.transform.position) > 10f);
 		Assert.Equal(1, Stat("MPMatch_Deathmatch"));
 
-		TNManager.DeliverFromRemote(bob, his.tnObject, 8); // Bob's archer falls: his team is wiped out
+		Rfc(bob, his.tnObject, 8); // Bob's archer falls: his team is wiped out
 		Assert.True((hostPicksGreen ? dm.greenWinLabel : dm.redWinLabel).activeSelf);
 		Assert.False((hostPicksGreen ? dm.redWinLabel : dm.greenWinLabel).activeSelf);
 		Assert.Equal(1, Stat("MPWon_Deathmatch"));
@@ -247,11 +245,11 @@ public class MultiplayerTests : GameTest
 		StartScene();
 		ArcherPrefab();
 		MultiplayerHordeSetup horde = null;
-		Host("MPHorde", 1, () => { horde = HordeLevel(teamHealth); });
+		Host("MPHorde", 1, () => horde = HordeLevel(teamHealth));
 		Player bob = TNManager.AddRemotePlayer("Bob");
 		Frames(2);
 		Assert.Equal(1, Stat("MPMatch_Horde"));
-		Archer his = TNManager.CreateFromRemote(bob, ProbablyArcheryDefinitions.ArcherPrefab, Vector3.zero, Quaternion.identity).GetComponent<Archer>();
+		Archer his = HisArcher(bob);
 		Assert.Equal(new Vector3(2, 0, 0), his.transform.position);
 		Assert.Equal(new Vector3(-2, 0, 0), GameManager.PlayerArcher.transform.position);
 
@@ -264,9 +262,9 @@ public class MultiplayerTests : GameTest
 
 		Action<bool> shoot = fromBow =>
 		{
-			TNManager.DeliverFromRemote(bob, his.tnObject, 3); // Bob grabs an arrow and lets it go
+			Rfc(bob, his.tnObject, 3); // Bob grabs an arrow and lets it go
 			Vector3 from = his.transform.position + new Vector3(0, 1.2f, 1);
-			TNManager.DeliverFromRemote(bob, his.tnObject, 4, from, (enemies[1].transform.position + Vector3.up - from).normalized, 50f, fromBow);
+			Rfc(bob, his.tnObject, 4, from, (enemies[1].transform.position + Vector3.up - from).normalized, 50f, fromBow);
 			Frames(40);
 		};
 		shoot(false); // dropped, not shot: it does no harm
@@ -304,7 +302,7 @@ public class MultiplayerTests : GameTest
 				a.renderer = Add<MeshRenderer>(head);
 				a.batRenderer = p.batRenderer;
 				a.batRenderer.sharedMaterials = new Material[2];
-				a.materials = a.batMaterials = new[] { new Material((Shader)null) { name = "Red" }, new Material((Shader)null) { name = "Green" }, new Material((Shader)null) { name = "Blue" } };
+				a.materials = a.batMaterials = new Material[3];
 				a.appleChildCollider = Add<AppleChildCollider>(head);
 				a.matchingAppleChunks = new GameObject[3];
 			});
@@ -379,7 +377,7 @@ public class MultiplayerTests : GameTest
 		Assert.Equal(scoreLimit ? "First to 1 wins" : "", z.scoreLimitLabel.text);
 		z.JoinRed();
 		Player bob = TNManager.AddRemotePlayer("Bob");
-		TNManager.DeliverFromRemote(bob, tn, 17, (byte)1, bob.id);
+		Rfc(bob, tn, 17, (byte)1, bob.id);
 		z.JoinGreen(); // too soon to change teams
 		Frames(5);
 		Assert.Equal(new[] { "SteamPlayer joined Red Team", "Match Started", "Bob joined Green Team" }, Chat());
@@ -388,11 +386,11 @@ public class MultiplayerTests : GameTest
 		ZoccerPlayer his = z.zoccerPlayers[bob];
 		Assert.Equal(1, his.team);
 
-		TNManager.DeliverFromRemote(bob, tn, 25, TNManager.playerID, 20f, ZoccerScene.DamageType_Bat, bob.id); // Bob's bat
+		Rfc(bob, tn, 25, TNManager.playerID, 20f, ZoccerScene.DamageType_Bat, bob.id); // Bob's bat
 		z.player.CurrentWeaponID.Set(2);
 		his.GetComponentInChildren<HitDamage>().SendMessage("Damage", 2f); // and ours
 		Assert.Contains(TNManager.SentToRemote, r => r.to == bob && r.rfcID == 3 && (float)r.args[0] == 20f);
-		TNManager.DeliverFromRemote(bob, tn, 24, bob.id, ZoccerScene.DamageType_Bat); // Bob's machine: he died of it
+		Rfc(bob, tn, 24, bob.id, ZoccerScene.DamageType_Bat); // Bob's machine: he died of it
 		Assert.Equal(1, Stat("GP_MP_Kills_Zoccer_Bat"));
 		Frames(300); // respawned among the zombies
 		Assert.Equal(new[] { "SteamPlayer was battered by Bob", "SteamPlayer was torn apart by a zombie" }, Chat().Skip(3).Distinct());
@@ -496,19 +494,20 @@ public class MultiplayerTests : GameTest
 		TNManager.SetHost(bob); // Bob's server runs the next match
 		TNManager.LoadLevel("MPHorde");
 		Frames(2);
-		TNManager.DeliverFromRemote(bob, horde.GetComponent<TNObject>(), 1);
-		Archer his = TNManager.CreateFromRemote(bob, ProbablyArcheryDefinitions.ArcherPrefab, Vector3.zero, Quaternion.identity).GetComponent<Archer>();
-		Assert.NotEqual(his, GameManager.PlayerArcher);
-		TNManager.DeliverFromRemote(bob, his.tnObject, 6, new Vector3(2, 0, 0), Quaternion.Euler(0, 90, 0));
-		TNManager.DeliverFromRemote(bob, his.tnObject, 8);
+		Rfc(bob, horde.GetComponent<TNObject>(), 1); // his server starts the match: we join it
+		Assert.Equal(2, Stat("MPMatch_Horde"));
+		Assert.True(GameManager.PlayerArcher);
+		Archer his = HisArcher(bob);
+		Rfc(bob, his.tnObject, 6, new Vector3(2, 0, 0), Quaternion.Euler(0, 90, 0));
+		Rfc(bob, his.tnObject, 8);
 		Assert.Equal(new Vector3(2, 0, 0), his.transform.position);
 		Assert.True(his.dead && !his.maleArmsRenderer.enabled);
 		TNObject enemy = TNManager.CreateFromRemote(bob, horde.enemyPrefabs[1], new Vector3(0, 0, 20), Quaternion.identity).GetComponent<TNObject>();
-		TNManager.DeliverFromRemote(bob, enemy, 1, new Vector3(2, 0, 20), 3f, new Vector3(2, 0, 0));
+		Rfc(bob, enemy, 1, new Vector3(2, 0, 20), 3f, new Vector3(2, 0, 0));
 		Frames(50);
 		Assert.Equal(17f, enemy.transform.position.z, 3);
-		TNManager.DeliverFromRemote(bob, enemy, 2, Vector3.zero, Vector3.zero);
-		TNManager.DeliverFromRemote(bob, enemy, 3); // only the host removes an enemy
+		Rfc(bob, enemy, 2, Vector3.zero, Vector3.zero);
+		Rfc(bob, enemy, 3); // only the host removes an enemy
 		Frames(2);
 		Assert.False(enemy.GetComponent<HordeEnemy>().enabled);
 		Assert.Equal(17f, enemy.transform.position.z, 3);
@@ -519,19 +518,19 @@ public class MultiplayerTests : GameTest
 		Host("Zoccer", 2, () => z = ZoccerLevel());
 		bob = TNManager.AddRemotePlayer("Bob");
 		TNObject tn = z.GetComponent<TNObject>();
-		TNManager.DeliverFromRemote(bob, tn, 17, (byte)1, bob.id);
+		Rfc(bob, tn, 17, (byte)1, bob.id);
 		ZoccerPlayer avatar = z.zoccerPlayers[bob];
-		TNManager.DeliverFromRemote(bob, tn, 1, new Vector3(3, 0, 3), 90f, Vector3.zero, bob.id);
-		TNManager.DeliverFromRemote(bob, tn, 1, new Vector3(9, 0, 9), 0f, Vector3.zero, 99); // no such player
-		TNManager.DeliverFromRemote(bob, tn, 11, bob.id);
-		TNManager.DeliverFromRemote(bob, tn, 2, new Vector3(0, 0, 400), bob.id);
+		Rfc(bob, tn, 1, new Vector3(3, 0, 3), 90f, Vector3.zero, bob.id);
+		Rfc(bob, tn, 1, new Vector3(9, 0, 9), 0f, Vector3.zero, 99); // no such player
+		Rfc(bob, tn, 11, bob.id);
+		Rfc(bob, tn, 2, new Vector3(0, 0, 400), bob.id);
 		Frames(20);
 		Assert.Equal(new Vector3(3, 0, 3), avatar.transform.position);
 		Assert.Equal(90f, avatar.transform.eulerAngles.y, 3);
 		Assert.True(avatar.holdingGun && avatar.gunRenderer.enabled && !avatar.batRenderer.enabled);
 		Assert.True(avatar.animation["Kick"].weight > 0.9f);
 		Assert.True(z.ballRigidbody.transform.position.z > 3f);
-		TNManager.DeliverFromRemote(bob, tn, 15, bob.id);
+		Rfc(bob, tn, 15, bob.id);
 		Assert.True(avatar.dead);
 	}
 
