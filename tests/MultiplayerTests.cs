@@ -11,7 +11,6 @@ public class MultiplayerTests : GameTest
 {
 	// GameTest's reset puts back the first instances of TNManager's player list, player and client, which keep what
 	// earlier tests added; the stand-in's own reset after it gives this test fresh ones.
-	public MultiplayerTests() { TNManager.ResetState(); }
 
 	// ---- building what the scenes hold ----
 	static GameObject Go(string name, Transform parent = null, float x = 0, float y = 0, float z = 0)
