@@ -7,7 +7,7 @@ public class IgnoreCollision : MonoBehaviour {
 	{
 		for(int i=0; i<ignoreColliders.Length; i++)
 		{
-			Physics.IgnoreCollision( collider, ignoreColliders[i], false );
+			Physics.IgnoreCollision( collider, ignoreColliders[i], true );
 		}
 	}
 }
