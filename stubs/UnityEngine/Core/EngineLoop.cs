@@ -81,6 +81,9 @@ namespace UnityEngine
 			AudioSource.Advance(Time.deltaTime);
 			NavMeshAgent.Advance(Time.deltaTime);
 			foreach (MonoBehaviour b in Behaviours()) if (b.started && b.isActiveAndEnabled) Call(b, "LateUpdate", null);
+			GUI.BeginPass();
+			foreach (MonoBehaviour b in Behaviours()) if (b.started && b.isActiveAndEnabled) Call(b, "OnGUI", null);
+			GUI.EndPass();
 			ResumeCoroutines(true);
 
 			foreach (KeyValuePair<Object, float> d in delayedDestroys.ToList())

@@ -1,4 +1,5 @@
-// Stand-in for Unity's immediate-mode GUI: nothing is drawn and nothing is clicked; buttons answer "not pressed" and fields return their input.
+// Stand-in for Unity's immediate-mode GUI: nothing is drawn; the texts of the labels and buttons of the last OnGUI pass are kept in
+// GUI.Shown, a button answers "pressed" in the pass after the host clicks it (GUI.Click), and fields return their input.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -111,11 +112,23 @@ namespace UnityEngine
 			set { currentSkin = value; }
 		}
 
-		public static void Label(Rect position, string text) { }
-		public static void Label(Rect position, string text, GUIStyle style) { }
+		/// <summary>The texts of the labels and buttons shown by the last frame's OnGUI pass.</summary>
+		public static readonly List<string> Shown = new List<string>();
+		static readonly List<string> drawing = new List<string>();
+		static readonly HashSet<string> clicks = new HashSet<string>();
+
+		/// <summary>The host's side: the button with this text is clicked in the coming OnGUI pass.</summary>
+		public static void Click(string text) { clicks.Add(text); }
+		internal static void BeginPass() { drawing.Clear(); }
+		internal static void EndPass() { Shown.Clear(); Shown.AddRange(drawing); clicks.Clear(); }
+		internal static void Show(string text) { drawing.Add(text ?? ""); }
+		internal static bool Pressed(string text) { Show(text); return clicks.Contains(text ?? ""); }
+
+		public static void Label(Rect position, string text) { Show(text); }
+		public static void Label(Rect position, string text, GUIStyle style) { Show(text); }
 		public static void Label(Rect position, Texture image) { }
-		public static void Label(Rect position, GUIContent content) { }
-		public static void Label(Rect position, GUIContent content, GUIStyle style) { }
+		public static void Label(Rect position, GUIContent content) { Show(content?.text); }
+		public static void Label(Rect position, GUIContent content, GUIStyle style) { Show(content?.text); }
 		public static void Box(Rect position, string text) { }
 		public static void Box(Rect position, string text, GUIStyle style) { }
 		public static void Box(Rect position, Texture image) { }
@@ -126,12 +139,12 @@ namespace UnityEngine
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend, float imageAspect) { }
 
-		public static bool Button(Rect position, string text) { return false; }
-		public static bool Button(Rect position, string text, GUIStyle style) { return false; }
+		public static bool Button(Rect position, string text) { return Pressed(text); }
+		public static bool Button(Rect position, string text, GUIStyle style) { return Pressed(text); }
 		public static bool Button(Rect position, Texture image) { return false; }
 		public static bool Button(Rect position, Texture image, GUIStyle style) { return false; }
-		public static bool Button(Rect position, GUIContent content) { return false; }
-		public static bool Button(Rect position, GUIContent content, GUIStyle style) { return false; }
+		public static bool Button(Rect position, GUIContent content) { return Pressed(content?.text); }
+		public static bool Button(Rect position, GUIContent content, GUIStyle style) { return Pressed(content?.text); }
 		public static bool RepeatButton(Rect position, string text) { return false; }
 		public static bool Toggle(Rect position, bool value, string text) { return value; }
 		public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return value; }
@@ -171,6 +184,7 @@ namespace UnityEngine
 			color = backgroundColor = contentColor = Color.white;
 			enabled = true; changed = false; depth = 0; tooltip = "";
 			matrix = Matrix4x4.identity;
+			Shown.Clear(); drawing.Clear(); clicks.Clear();
 		}
 	}
 
@@ -187,20 +201,20 @@ namespace UnityEngine
 		public static GUILayoutOption ExpandWidth(bool expand) { return new GUILayoutOption("ExpandWidth", expand ? 1f : 0f); }
 		public static GUILayoutOption ExpandHeight(bool expand) { return new GUILayoutOption("ExpandHeight", expand ? 1f : 0f); }
 
-		public static void Label(string text, params GUILayoutOption[] options) { }
-		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
+		public static void Label(string text, params GUILayoutOption[] options) { GUI.Show(text); }
+		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.Show(text); }
 		public static void Label(Texture image, params GUILayoutOption[] options) { }
-		public static void Label(GUIContent content, params GUILayoutOption[] options) { }
-		public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { }
+		public static void Label(GUIContent content, params GUILayoutOption[] options) { GUI.Show(content?.text); }
+		public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { GUI.Show(content?.text); }
 		public static void Box(string text, params GUILayoutOption[] options) { }
 		public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) { }
 		public static void Box(GUIContent content, params GUILayoutOption[] options) { }
 
-		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
-		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return false; }
+		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Pressed(text); }
+		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Pressed(text); }
 		public static bool Button(Texture image, params GUILayoutOption[] options) { return false; }
-		public static bool Button(GUIContent content, params GUILayoutOption[] options) { return false; }
-		public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { return false; }
+		public static bool Button(GUIContent content, params GUILayoutOption[] options) { return GUI.Pressed(content?.text); }
+		public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { return GUI.Pressed(content?.text); }
 		public static bool RepeatButton(string text, params GUILayoutOption[] options) { return false; }
 		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
 		public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) { return value; }
