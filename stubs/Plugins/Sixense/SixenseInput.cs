@@ -1,4 +1,4 @@
-// Stand-in for the Sixense plug-in's SixenseInput: no controllers are attached here, so none is bound and no button is down unless the host says so through State and Controller.Buttons.
+// Stand-in for the Sixense plug-in's SixenseInput: no controllers are attached here, so none is bound and no button is down and no controller moves unless the host says so through State and each Controller's Buttons, Position (millimetres) and Rotation.
 public static class SixenseInput
 {
 	public enum ControllerManagerState
@@ -11,6 +11,8 @@ public static class SixenseInput
 	public class Controller
 	{
 		public SixenseButtons Buttons;
+		public UnityEngine.Vector3 Position;
+		public UnityEngine.Quaternion Rotation = UnityEngine.Quaternion.identity;
 
 		public bool GetButton(SixenseButtons button) { return (Buttons & button) != 0; }
 	}
