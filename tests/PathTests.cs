@@ -1,0 +1,52 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class PathTests : GameTest
+{
+	[Theory]
+	[InlineData(false, false, 0)] // by time along an open path: speeds up, slows down, stops at its end
+	[InlineData(true, true, 1)]   // by distance round a looped path, once round and on to its end again
+	[InlineData(true, false, 1)]  // a loop count on a path that does not loop: refused, it stays put
+	public void PathFollowerMovesAlongItsPathAndStops(bool byDistance, bool loop, int loops)
+	{
+		Transform a = null, c = null;
+		WaypointPath path = Build("Path", g =>
+		{
+			WaypointPath p = g.AddComponent<WaypointPath>();
+			p.loop = loop;
+			foreach (Vector3 at in new[] { Vector3.zero, new Vector3(10, 0, 0), new Vector3(10, 0, 10) })
+			{
+				Transform w = new GameObject("Waypoint").transform;
+				w.position = at;
+				p.waypoints.Add(w);
+			}
+			a = p.FirstWaypoint; c = p.LastWaypoint;
+		}).GetComponent<WaypointPath>();
+		PathFollower follower = Build("Egg", g =>
+		{
+			g.transform.position = new Vector3(0, 5, 0);
+			PathFollower f = g.AddComponent<PathFollower>();
+			f.path = path; f.travellingByDistance = byDistance; f.numberOfLoops = loops;
+			f.maxSpeed = 5; f.accelerationRate = 20; f.decelerationRate = 20;
+		}).GetComponent<PathFollower>();
+
+		List<Vector3> track = new List<Vector3>();
+		for (int i = 0; i < 700; i++) { Frames(1); track.Add(follower.transform.position); }
+
+		if (loops > 0 && !loop)
+		{
+			Assert.Contains("Your path doesn't loop but loopcount is more than 0", Debug.Lines);
+			Assert.Equal(new Vector3(0, 5, 0), follower.transform.position);
+			return;
+		}
+		Assert.InRange(track[49].x, 3.5f, 5f); // about 5 units along the first leg after a second
+		Assert.Equal(0f, track[49].z);
+		Assert.True(Vector3.Distance(c.position, follower.transform.position) < 0.001f);
+		Assert.False(follower.onPath);
+		Assert.Equal(PathFollower.FollowerState.Idle, follower.followerState);
+		int firstAtC = track.FindIndex(p => Vector3.Distance(p, c.position) < 0.3f);
+		bool backAtA = track.FindIndex(firstAtC, p => Vector3.Distance(p, a.position) < 0.3f) > 0;
+		Assert.Equal(loop, backAtA);
+	}
+}
