@@ -269,7 +269,7 @@ namespace UnityEngine
 					Vector3 e = boxes[i].extents;
 					float t;
 					Vector3 normal;
-					if (!SweepPoint(boxes[i].center, delta, target.min - e, target.max + e, Skin, out t, out normal) || t > 1f) continue;
+					if (!SweepPoint(boxes[i].center, delta, target.min - e, target.max + e, Skin, out t, out normal, !Dynamic(other)) || t > 1f) continue;
 					Hit hit = new Hit { own = own[i], other = other, t = t, normal = normal };
 					if (own[i].isTrigger || other.isTrigger) triggers.Add(hit);
 					else if (t < first.t) first = hit;
@@ -292,9 +292,10 @@ namespace UnityEngine
 
 		/// <summary>
 		/// A point moving by delta (t from 0 to 1; or a ray, t in distance) against the box min..max. t is the entry time and
-		/// normal the face entered. A start inside the box is no hit, unless within skin of the face it moves into.
+		/// normal the face entered. A start inside the box is no hit, unless within skin of the face it moves into, or (movedOnto:
+		/// a box that moves without physics came onto the mover) less deep in than the move, as a touching contact would be.
 		/// </summary>
-		static bool SweepPoint(Vector3 p, Vector3 delta, Vector3 min, Vector3 max, float skin, out float t, out Vector3 normal)
+		static bool SweepPoint(Vector3 p, Vector3 delta, Vector3 min, Vector3 max, float skin, out float t, out Vector3 normal, bool movedOnto = false)
 		{
 			t = 0f;
 			normal = Vector3.zero;
@@ -316,7 +317,7 @@ namespace UnityEngine
 			if (axis < 0 || enter > exit || exit < 0f) return false;
 			if (enter < 0f)
 			{
-				if (-enter * Math.Abs(delta[axis]) > skin) return false;
+				if (-enter * Math.Abs(delta[axis]) > skin && !(movedOnto && enter > -1f)) return false;
 				enter = 0f;
 			}
 			t = enter;
