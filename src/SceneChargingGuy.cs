@@ -66,6 +66,7 @@ public class SceneChargingGuy : MonoBehaviour {
 	IEnumerator StartNextWave() {
 		
 		currentWave++;
+		int wave = currentWave;
 		
 		TweenAlpha.Begin(wavesLabels[currentWave].gameObject, 1.0f, 1.0f);
 		yield return new WaitForSeconds(1.0f);
@@ -73,7 +74,7 @@ public class SceneChargingGuy : MonoBehaviour {
 		waves[currentWave].SetActive(true);
 		
 		yield return new WaitForSeconds(2.0f);
-		TweenAlpha.Begin(wavesLabels[currentWave].gameObject, 1.0f, 0.0f);
+		TweenAlpha.Begin(wavesLabels[wave].gameObject, 1.0f, 0.0f);
 	}
 	
 	IEnumerator Win() {

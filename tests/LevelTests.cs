@@ -1,0 +1,245 @@
+using System;
+using System.Linq;
+using ManagedSteam;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>The single-player levels, each built as its scene holds it and loaded after a start scene.</summary>
+public class LevelTests : GameTest
+{
+	readonly GameObject assets;
+	readonly SteamStats steam;
+	readonly GameObject arrowPrefab;
+	GameObject won, lost;
+
+	// The start scene: Steam, the camera rig, and the object manager with the archer, explosion and hit-text prefabs.
+	public LevelTests()
+	{
+		assets = new GameObject("Assets");
+		assets.SetActive(false);
+		Object.DontDestroyOnLoad(assets);
+		Object.DontDestroyOnLoad(Build("Steam", g => g.AddComponent<Stats>()));
+		Stats.Instance.Init();
+		steam = (SteamStats)Stats.SteamsStats;
+		Build("CameraRig", g => { GameObject c = Child(g, "Camera"); c.tag = "MainCamera"; g.AddComponent<CameraManager>().mainCamera = c.AddComponent<Camera>(); });
+		arrowPrefab = Prefab("Arrow", g =>
+		{
+			g.layer = LayerMask.NameToLayer("Arrow");
+			g.AddComponent<Rigidbody>();
+			Arrow arrow = g.AddComponent<Arrow>();
+			arrow.rendererObject = Child(g, "Shaft");
+			BoxCollider tip = arrow.rendererObject.AddComponent<BoxCollider>();
+			tip.center = new Vector3(0, 0, 0.3f);
+			tip.size = new Vector3(0.02f, 0.02f, 0.1f);
+			arrow.rendererObject.AddComponent<TrailRenderer>();
+			arrow.flyAudio = g.AddComponent<AudioSource>();
+		});
+		GameObject archer = Prefab("Archer", g =>
+		{
+			Archer a = g.AddComponent<Archer>();
+			a.owned = true;
+			a.arrowPrefab = arrowPrefab;
+			a.maleArmsRenderer = g.AddComponent<MeshRenderer>();
+		});
+		Object.DontDestroyOnLoad(Build("ObjectManager", g =>
+		{
+			ObjectManager m = g.AddComponent<ObjectManager>();
+			m.archerNormal = archer;
+			m.explosion = new[] { Prefab("Explosion", e => e.AddComponent<Explosion>().thisParticleSystem = e.AddComponent<ParticleSystem>()) };
+			m.targetHitText = Prefab("HitText", t => { t.AddComponent<TextMesh>(); t.AddComponent<TextMeshText>(); });
+		}));
+	}
+
+	static GameObject Child(GameObject parent, string name, float x = 0, float y = 0, float z = 0)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		go.transform.localPosition = new Vector3(x, y, z);
+		return go;
+	}
+
+	/// <summary>A prefab: an asset that is not in the scene, copied by Instantiate.</summary>
+	GameObject Prefab(string name, Action<GameObject> setup) { return Build(name, setup, assets.transform); }
+
+	/// <summary>Loads a level holding a SceneSetup, the "ArcherSpawn" marker, won and lost panels, and what build adds.</summary>
+	SceneSetup Level(string name, Action<SceneSetup> setup, Action build)
+	{
+		SceneSetup scene = null;
+		EngineLoop.RegisterLevel(name, () =>
+		{
+			won = Build("WonPanel");
+			lost = Build("LostPanel");
+			won.SetActive(false);
+			lost.SetActive(false);
+			Build("ArcherSpawn");
+			scene = Build("SceneSetup", g =>
+			{
+				scene = g.AddComponent<SceneSetup>();
+				scene.uiCamera = Child(g, "UICamera").AddComponent<Camera>();
+				scene.showWhenWon = new[] { won };
+				scene.showWhenLost = new[] { lost };
+				setup?.Invoke(scene);
+			}).GetComponent<SceneSetup>();
+			build();
+		});
+		GameManager.loadedLevelName = name; // as the start scene's GameManager records each level it loads
+		Application.LoadLevel(name);
+		Frames(2);
+		return scene;
+	}
+
+	/// <summary>The player's arrow as Archer.GrabArrow and ReleaseArrow hand it on: attached, drawn or not, fired; aimed over the drop.</summary>
+	static Arrow Shoot(Vector3 at, bool drawn = true, float speed = 40f)
+	{
+		Archer archer = GameManager.PlayerArcher;
+		Arrow arrow = ((GameObject)Object.Instantiate(archer.arrowPrefab)).GetComponent<Arrow>();
+		arrow.AttachArrowToArcher(archer.arrowAttachPoint, archer);
+		arrow.shotFromBow = drawn;
+		Vector3 from = archer.transform.position + Vector3.up * 1.5f;
+		float t = (at - from).magnitude / speed;
+		arrow.Fire(from, (at - from - Physics.gravity * 0.5f * t * t).normalized, speed);
+		return arrow;
+	}
+
+	/// <summary>A Sequence as a scene holds it: a component sets the target, a name calls its method (SeqAct_CallMethod), a number waits.</summary>
+	static Sequence Seq(string name, bool enabled, params object[] steps)
+	{
+		Sequence seq = null;
+		Build(name, g =>
+		{
+			seq = g.AddComponent<Sequence>();
+			seq.enabled = enabled;
+			seq.SetupStartAction();
+			Component target = null;
+			foreach (object step in steps)
+			{
+				if (step is Component c) { target = c; continue; }
+				SequenceAction last = seq.sequenceActions.Last();
+				seq.AddAction(step is float ? "SeqAct_Wait" : "SeqAct_CallMethod");
+				SequenceAction node = seq.sequenceActions.Last();
+				object[] args = step is float ? new[] { step } : new object[] { target.gameObject, target.GetType().Name, step, false };
+				for (int i = 0; i < args.Length; i++) node.actionArgs[i].value = args[i];
+				foreach (SequenceAttribute arg in node.actionArgs) arg.SetSavedValue();
+				seq.AddLink(last, node, 0, 0);
+			}
+		});
+		return seq;
+	}
+
+	/// <summary>A charging enemy as the levels hold it: ragdoll, animation, kinematic body; it runs along -z towards the player.</summary>
+	static ChargingGuy Charger(Vector3 at, Transform parent = null, float speed = 3f)
+	{
+		return Build("Charger", g =>
+		{
+			g.transform.position = at;
+			g.transform.rotation = Quaternion.Euler(0, 180, 0);
+			BoxCollider body = g.AddComponent<BoxCollider>();
+			body.center = Vector3.up;
+			body.size = new Vector3(1, 2, 1);
+			g.AddComponent<Rigidbody>().isKinematic = true;
+			g.AddComponent<Animation>();
+			g.AddComponent<Ragdoll>();
+			ChargingGuy guy = g.AddComponent<ChargingGuy>();
+			guy.speed = speed;
+			guy.explodeWhenLessThanZ = 1;
+		}, parent).GetComponent<ChargingGuy>();
+	}
+
+	int Stat(string key) { return steam.Ints.TryGetValue(key, out int v) ? v : 0; }
+
+	static string[] Texts() { return Object.FindObjectsOfType<TextMesh>().Select(t => t.text).ToArray(); }
+
+	[Fact]
+	public void TargetsScoreTheirRingsAndTheLastOneWinsTheLevel()
+	{
+		Material hit = new Material((Shader)null);
+		RoundTarget[] targets = new RoundTarget[3];
+		Level("Targets", s => s.startsImmediately = true, () =>
+		{
+			Build("Rules", g => g.AddComponent<SceneTargets>().numTargets = 3);
+			for (int i = 0; i < 3; i++)
+				targets[i] = Build("Target" + i, g =>
+				{
+					g.transform.position = new Vector3(i * 2, 1.5f, 8);
+					g.AddComponent<BoxCollider>().size = new Vector3(1, 1, 0.1f);
+					g.AddComponent<Rigidbody>().useGravity = false;
+					g.AddComponent<MeshRenderer>();
+					g.AddComponent<TargetHit>().hitMaterial = hit;
+					g.AddComponent<RoundTarget>().radii = new[] { 0.1f, 0.2f, 0.3f, 0.4f, 0.5f };
+				}).GetComponent<RoundTarget>();
+		});
+
+		Shoot(targets[0].transform.position);
+		Frames(15);
+		Assert.Equal(new[] { "BULLSEYE!" }, Texts());
+		Assert.Same(hit, targets[0].renderer.sharedMaterial);
+		Shoot(targets[0].transform.position + new Vector3(0.25f, 0, 0)); // the same target again counts nothing
+		Shoot(targets[1].transform.position + new Vector3(0.25f, 0, 0));
+		Frames(15);
+		Assert.Equal(new[] { "BULLSEYE!", "Ring 2" }, Texts());
+		Assert.False(won.activeSelf);
+		Shoot(targets[2].transform.position + new Vector3(0, 0.45f, 0));
+		Frames(15);
+
+		Assert.Equal(new[] { "BULLSEYE!", "Ring 2", "Ring 4" }, Texts());
+		Assert.Equal(new[] { 1, 0, 1, 0, 1 }, Enumerable.Range(0, 5).Select(i => Stat("TargetHit_" + i)));
+		Assert.Subset(steam.Achievements, new[] { "ACH_HitATarget", "ACH_Bullseye", "ACH_Impossible" }.ToHashSet());
+		Assert.True(won.activeSelf && SceneSetup.LevelFinished);
+		Assert.Equal(1, Stat("LevelWon_Targets1"));
+	}
+
+	[Theory, InlineData(true), InlineData(false)]
+	public void BerserkerWavesChargeUntilAllAreKilledOrOneReachesThePlayer(bool defend)
+	{
+		GameObject[] waves = new GameObject[4];
+		UILabel[] labels = new UILabel[4];
+		Level("Berserker", s => s.startsImmediately = true, () =>
+		{
+			for (int w = 0; w < 4; w++)
+			{
+				waves[w] = Build("Wave" + w);
+				for (int i = 0; i <= w % 2; i++)
+					Charger(new Vector3(w / 2 * 6 + w % 2 * 2 + i * 2 - 5, 0, 12), waves[w].transform);
+				waves[w].SetActive(false);
+				labels[w] = Build("WaveLabel" + w, g => { g.AddComponent<UILabel>().alpha = 0; g.AddComponent<TweenAlpha>().enabled = false; }).GetComponent<UILabel>();
+			}
+			Build("Rules", g =>
+			{
+				SceneChargingGuy rules = g.AddComponent<SceneChargingGuy>();
+				rules.waves = waves;
+				rules.wavesLabels = labels.Select(l => l.GetComponent<TweenAlpha>()).ToArray();
+				rules.endGameSequence = Seq("Lost", false);
+				rules.wonGameSequence = Seq("Won", false);
+			});
+		});
+
+		for (int w = 0; w < (defend ? 4 : 1); w++)
+		{
+			Frames(55);
+			Assert.True(waves[w].activeSelf);
+			Assert.Equal(1f, labels[w].alpha);
+			ChargingGuy[] guys = waves[w].GetComponentsInChildren<ChargingGuy>();
+			if (w == 0)
+			{
+				Shoot(guys[0].transform.position + Vector3.up, drawn: false); // an arrow dropped, not shot from the bow
+				Frames(15);
+				Assert.True(guys[0].enabled);
+			}
+			if (!defend) break;
+			foreach (ChargingGuy guy in guys) Shoot(guy.transform.position + Vector3.up);
+			Frames(20);
+		}
+		Frames(defend ? 150 : 250);
+
+		Assert.Equal(defend, won.activeSelf);
+		Assert.Equal(!defend, lost.activeSelf);
+		Assert.Equal(defend, steam.Achievements.Contains("ACH_WinBerserker"));
+		Assert.Equal(defend ? 6 : 0, Stat("GP_SP_Kills_AH"));
+		Assert.Equal(defend ? 1 : 0, Stat("LevelWon_Berserker"));
+		Assert.Equal(defend ? 0 : 1, Stat("LevelLost_Berserker"));
+		Assert.Equal(!defend, Object.FindObjectOfType<Explosion>() != null);
+		Assert.Equal(defend, waves[1].activeSelf); // the exploded charger's death does not start the next wave
+		Assert.Equal(0f, labels[3].alpha);
+	}
+}
