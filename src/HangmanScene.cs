@@ -67,6 +67,7 @@ public class HangmanScene : MonoBehaviour {
 				}
 				balloon.localScale = Vector3.one * Mathf.Lerp( minScale, maxScale, progress );
 				healthPanel.value = 1 - progress;
+				if( healthChangedCallback != null ) healthChangedCallback( healthPanel.value );
 			}
 			yield return 0;
 		}
@@ -78,6 +79,7 @@ public class HangmanScene : MonoBehaviour {
 		progress = 1;
 		balloonPop.Play();
 		healthPanel.value = 0;
+		if( healthChangedCallback != null ) healthChangedCallback( 0 );
 		balloonParticlesGO.SetActive( true );
 		balloon.gameObject.SetActive( false );
 	}

@@ -99,6 +99,7 @@ public class LevelTests : GameTest
 		Vector3 from = archer.transform.position + Vector3.up * 1.5f;
 		float t = (at - from).magnitude / speed;
 		arrow.Fire(from, (at - from - Physics.gravity * 0.5f * t * t).normalized, speed);
+		Frames(1); // one arrow a frame, as a player shoots them
 		return arrow;
 	}
 
@@ -241,5 +242,100 @@ public class LevelTests : GameTest
 		Assert.Equal(!defend, Object.FindObjectOfType<Explosion>() != null);
 		Assert.Equal(defend, waves[1].activeSelf); // the exploded charger's death does not start the next wave
 		Assert.Equal(0f, labels[3].alpha);
+	}
+
+	[Theory, InlineData(true), InlineData(false)]
+	public void WarbandWalksUpAfterTheSkippedIntroAndTwentyTwoKillsWin(bool shootTheLast)
+	{
+		ChargingGuy[] guys = new ChargingGuy[22];
+		Level("Warband", null, () =>
+		{
+			for (int i = 0; i < 22; i++)
+				guys[i] = Charger(new Vector3(i * 1.5f - 15.75f, 0, 40), null, 2).gameObject.AddComponent<HordePositioning>().GetComponent<ChargingGuy>();
+			Build("Horde", g =>
+			{
+				HordeScene horde = g.AddComponent<HordeScene>();
+				horde.introSequence = Seq("Intro", true, 30f);
+				horde.startSequence = Seq("Start", true, horde, "StartLevel");
+				horde.startSequence.gameObject.SetActive(false);
+				horde.wonSequence = Seq("Won", false, horde, "WinLevel");
+				horde.lostSequence = Seq("Lost", false, horde, "LoseLevel");
+			});
+		});
+		Input.SetKey(KeyCode.Return, true); // skips the intro
+		Frames(1);
+		Input.SetKey(KeyCode.Return, false);
+		Frames(3);
+
+		Assert.True(SceneSetup.GameplayStarted);
+		Assert.InRange(guys[0].transform.position.z, 13.8f, 14f); // where the intro walk would have brought them
+		foreach (ChargingGuy guy in guys.Take(21)) Shoot(guy.transform.TransformPoint(0, 1, 1.3f)); // where it will meet the arrow
+		Frames(30);
+		Assert.False(won.activeSelf);
+		if (shootTheLast) Shoot(guys[21].transform.TransformPoint(0, 1, 1.3f));
+		Frames(shootTheLast ? 30 : 360);
+
+		Assert.Equal(shootTheLast, won.activeSelf);
+		Assert.Equal(!shootTheLast, lost.activeSelf);
+		Assert.Equal(shootTheLast, GameManager.PlayerArcherObject != null);
+		Assert.Equal(shootTheLast ? 1 : 0, Stat("LevelWon_Warband"));
+		Assert.Equal(shootTheLast ? 0 : 1, Stat("LevelLost_Warband"));
+	}
+
+	[Theory, InlineData(true), InlineData(false)]
+	public void HangmanBalloonGrowsAndTheHealthBarFallsUntilTheRopeIsShot(bool inTime)
+	{
+		HangmanScene hangman = null;
+		Transform quad = null, rope = null;
+		ChargingGuy[] guys = new ChargingGuy[2];
+		Level("Hangman", null, () =>
+		{
+			hangman = Build("Hangman", g =>
+			{
+				hangman = g.AddComponent<HangmanScene>();
+				hangman.balloon = Child(g, "Balloon", 0, 5, 10).transform;
+				hangman.balloonParticlesGO = Child(g, "BalloonParticles");
+				hangman.balloonParticlesGO.SetActive(false);
+				hangman.balloonPop = g.AddComponent<AudioSource>();
+				hangman.healthPanel = g.AddComponent<UISlider>();
+				hangman.introSequence = Seq("Intro", true, 0.5f, hangman, "StartGameplay");
+				hangman.introSequence.gameObject.SetActive(false);
+				hangman.startSequence = Seq("Start", true, hangman, "StartGameplay");
+				hangman.startSequence.gameObject.SetActive(false);
+			}).GetComponent<HangmanScene>();
+			quad = Build("HealthHUD", g => g.AddComponent<HangmanHUD>().quad = Child(g, "Quad").transform).GetComponent<HangmanHUD>().quad;
+			Build("Rope", g =>
+			{
+				RopeMesh mesh = g.AddComponent<RopeMesh>();
+				mesh.ropePoints = Enumerable.Range(0, 4).Select(i => Child(g, "Point" + i, 0, 4.5f - i * 0.5f, 10).transform).ToArray();
+				rope = mesh.ropePoints[2];
+				rope.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.1f, 0.5f, 0.1f);
+				RopeSplitPiece piece = rope.gameObject.AddComponent<RopeSplitPiece>();
+				piece.ropeMesh = mesh;
+				piece.hangmanScene = hangman;
+			});
+			for (int i = 0; i < 2; i++) guys[i] = Charger(new Vector3(i * 6 - 3, 0, 10), null, 0);
+		});
+		float fullBar = quad.localScale.x;
+		Frames(30);
+		Assert.True(SceneSetup.GameplayStarted);
+		for (int i = 0; i < (inTime ? 2 : 1); i++) Shoot(guys[i].transform.position + Vector3.up);
+		Frames(220);
+		Assert.InRange(hangman.balloon.localScale.x, 0.9f, 1f);
+		Assert.InRange(quad.localScale.x / fullBar, 0.5f, 0.6f);
+		if (!inTime) Frames(300);
+		Shoot(rope.position); // too late once the balloon has burst
+		Frames(15);
+
+		Assert.Equal(2, Object.FindObjectsOfType<RopeMesh>().Length);
+		Assert.Equal(inTime, won.activeSelf);
+		Assert.Equal(!inTime, lost.activeSelf);
+		Assert.Equal(inTime, steam.Achievements.Contains("ACH_Hangman2Guys"));
+		Assert.Equal(inTime ? 0.5f : 1.5f, hangman.balloon.localScale.x, 1);
+		Assert.Equal(inTime, hangman.balloon.gameObject.activeSelf);
+		Assert.Equal(!inTime, hangman.balloonParticlesGO.activeSelf);
+		Assert.Equal(inTime ? 0.5f : 0f, quad.localScale.x / fullBar, 1);
+		Assert.Equal(inTime ? 1 : 0, Stat("LevelWon_Hangman"));
+		Assert.Equal(inTime ? 0 : 1, Stat("LevelLost_Hangman"));
 	}
 }
