@@ -62,8 +62,8 @@ public class LevelTests : GameTest
 	/// <summary>A prefab: an asset that is not in the scene, copied by Instantiate.</summary>
 	GameObject Prefab(string name, Action<GameObject> setup) { return Build(name, setup, assets.transform); }
 
-	/// <summary>Loads a level holding a SceneSetup, the "ArcherSpawn" marker, won and lost panels, and what build adds.</summary>
-	SceneSetup Level(string name, Action<SceneSetup> setup, Action build)
+	/// <summary>Loads a level holding a SceneSetup, the "ArcherSpawn" marker (spawn), won and lost panels, and what build adds.</summary>
+	SceneSetup Level(string name, Action<SceneSetup> setup, Action build, bool spawn = true)
 	{
 		SceneSetup scene = null;
 		EngineLoop.RegisterLevel(name, () =>
@@ -72,7 +72,7 @@ public class LevelTests : GameTest
 			lost = Build("LostPanel");
 			won.SetActive(false);
 			lost.SetActive(false);
-			Build("ArcherSpawn");
+			if (spawn) Build("ArcherSpawn");
 			scene = Build("SceneSetup", g =>
 			{
 				scene = g.AddComponent<SceneSetup>();
@@ -337,5 +337,134 @@ public class LevelTests : GameTest
 		Assert.Equal(inTime ? 0.5f : 0f, quad.localScale.x / fullBar, 1);
 		Assert.Equal(inTime ? 1 : 0, Stat("LevelWon_Hangman"));
 		Assert.Equal(inTime ? 0 : 1, Stat("LevelLost_Hangman"));
+	}
+
+	[Theory, InlineData("WTell", "WTell", -9.81f), InlineData("Eggsterminator", "BreakStuff", -9.81f), InlineData("Space", "Space", 0f)]
+	public void EggsOnRandomPathsBreakIntoPooledChunksUnderTheLevelsGravity(string level, string key, float gravity)
+	{
+		GameObject[] eggs = new GameObject[3];
+		Level(level, s => { s.startsImmediately = true; s.gravity = new Vector3(0, gravity, 0); }, () =>
+		{
+			Build("Rules", g => g.AddComponent<SceneTargets>().numTargets = 2);
+			Build("Pool", g => g.AddComponent<PoolManager>());
+			GameObject chunks = Prefab("Chunks", g => { g.AddComponent<AppleChunksExplode>(); Child(g, "Piece").AddComponent<Rigidbody>(); });
+			WaypointPath[] paths = new WaypointPath[2];
+			for (int p = 0; p < 2; p++)
+				paths[p] = Build("Path" + p, g =>
+				{
+					WaypointPath path = g.AddComponent<WaypointPath>();
+					path.loop = true;
+					foreach (Vector2 corner in new[] { new Vector2(1, 1), new Vector2(4, 1), new Vector2(4, 3), new Vector2(1, 3) })
+						path.waypoints.Add(Child(g, "Waypoint", (p * 2 - 1) * corner.x, corner.y, 8).transform);
+				}).GetComponent<WaypointPath>();
+			for (int i = 0; i < 3; i++)
+				eggs[i] = Build("Egg", g =>
+				{
+					g.AddComponent<BoxCollider>().size = Vector3.one * 0.8f;
+					g.AddComponent<MeshRenderer>();
+					g.AddComponent<PathFollower>().maxSpeed = 0.5f;
+					g.AddComponent<BreakShitEgg>().paths = paths;
+					AppleChildCollider breakable = g.AddComponent<AppleChildCollider>();
+					breakable.appleChunks = chunks;
+					breakable.sendMessageOnBreak = "TargetHit";
+					breakable.velocityRequirement = 5;
+				});
+		});
+		Vector3[] start = eggs.Select(e => e.transform.position).ToArray();
+		Frames(20);
+
+		Assert.Equal(new Vector3(0, gravity, 0), Physics.gravity);
+		Assert.All(eggs, e => Assert.Equal(8f, e.transform.position.z));
+		Assert.DoesNotContain(eggs, e => start.Contains(e.transform.position));
+		foreach (GameObject egg in eggs) { Shoot(egg.transform.position); Frames(12); }
+		Frames(10);
+
+		Assert.DoesNotContain(eggs, e => e.renderer.enabled);
+		Assert.Equal(3, Object.FindObjectsOfType<AppleChunksExplode>().Length);
+		Assert.Equal(gravity == 0, Object.FindObjectsOfType<AppleChunksExplode>().All(c => c.GetComponentInChildren<Rigidbody>().transform.position.y > 0.9f)); // the chunks fall or float
+		Assert.True(won.activeSelf);
+		Assert.Equal(1, Stat("Level_" + key));
+		Assert.Equal(1, Stat("LevelWon_" + key)); // the third egg does not win again
+		Assert.Equal(gravity != 0, steam.Floats.ContainsKey("GP_Total_ArrowDistance"));
+	}
+
+	[Theory, InlineData(true), InlineData(false)]
+	public void CrossbowShootoutRunsItsStepsAndEndsOnTheEnemysDeathOrTheSixthShot(bool killTheEnemy)
+	{
+		Archer rambo = null;
+		ChargingGuy enemy = null;
+		GameObject crossbow = null, dead = null;
+		GameObject[] help = null, effects = null;
+		BodyJoint[] joints = null;
+		Level("Rambo", null, () =>
+		{
+			rambo = Build("Rambo", g =>
+			{
+				rambo = g.AddComponent<Archer>();
+				rambo.owned = true;
+				rambo.arrowPrefab = arrowPrefab;
+				rambo.maleArmsRenderer = g.AddComponent<MeshRenderer>();
+				rambo.armsAnimator = g.AddComponent<Animator>();
+				rambo.arrowAttachPoint = rambo.rightArmBase = Child(g, "Hand", 0, 1.5f, 0.3f).transform;
+				Bow bow = Child(g, "Bow", 0, 1.5f, 0.4f).AddComponent<Bow>();
+				bow.arrowGuide = bow.transform;
+				bow.stringCenter = Child(bow.gameObject, "String", 0, 0, -0.1f).transform;
+				bow.stringRopeAttachment = Child(bow.gameObject, "StringRope", 0, 0, -0.1f).transform;
+				bow.bowDrawAnimator = bow.gameObject.AddComponent<Animator>();
+				bow.drawSound = bow.shootSound = bow.gameObject.AddComponent<AudioSource>();
+				rambo.currentWeapon = bow;
+				joints = Enumerable.Range(0, 8).Select(i => Child(g, "Joint" + i).AddComponent<BodyJoint>()).ToArray();
+				foreach (BodyJoint joint in joints) joint.parentArcher = rambo;
+			}).GetComponent<Archer>();
+			enemy = Charger(new Vector3(0, 0, 12), null, 0);
+			crossbow = Child(enemy.gameObject, "BigCrossbow", 0.8f, 1, 0);
+			crossbow.AddComponent<Rigidbody>().isKinematic = true;
+			WaypointPath path = Build("Path", g => g.AddComponent<WaypointPath>().waypoints.AddRange(new[] { Child(g, "From", 0, 0, 12).transform, Child(g, "To", 0, 0, 60).transform })).GetComponent<WaypointPath>();
+			PathFollower run = enemy.gameObject.AddComponent<PathFollower>();
+			run.path = path;
+			run.accelerationRate = 10;
+			dead = Build("DeadArcher");
+			help = new[] { Build("Help") };
+			effects = Enumerable.Range(0, 6).Select(i => Build("Shot" + i)).ToArray();
+			foreach (GameObject o in effects.Concat(help).Append(dead)) o.SetActive(false);
+			Build("Shootout", g =>
+			{
+				RamboScene scene = g.AddComponent<RamboScene>();
+				scene.enemyFollower = run;
+				scene.ramboFollower = g.AddComponent<PathFollower>();
+				scene.ramboArcher = rambo;
+				scene.bigCrossbow = crossbow;
+				scene.smallCrossbow = Build("SmallCrossbow", c => { c.AddComponent<MeshRenderer>().enabled = false; GunFire gun = c.AddComponent<GunFire>(); gun.flareObject = Child(c, "Flare"); gun.shotAudio = arrowPrefab; });
+				scene.lClav = joints[0]; scene.lUpperArm = joints[1]; scene.lForearm = joints[2]; scene.lHand = joints[3];
+				scene.rClav = joints[4]; scene.rUpperArm = joints[5]; scene.rForearm = joints[6]; scene.rHand = joints[7];
+				scene.deadArcher = dead;
+				scene.lastEffects = effects;
+				scene.startHelp = help;
+				scene.endSequence = Seq("End", false);
+				Seq("Steps", true, scene, "ThrowGun", "GrabSmallGun", "EnemyRun", "RamboLastMove", "SetJointsForFire", "GrabArrow", "NockArrow", 0.3f,
+					Object.FindObjectOfType<SceneSetup>(), "GameplayStart", scene, "LastShoot");
+			});
+		}, spawn: false);
+		Frames(30);
+
+		Assert.Null(crossbow.transform.parent);
+		Assert.True(crossbow.transform.position.x > 1.5f); // thrown along the enemy's right
+		Assert.True(Object.FindObjectOfType<GunFire>().renderer.enabled);
+		Assert.InRange(enemy.transform.position.z, 13.5f, 15f); // running past its walk (1 m/s)
+		Assert.True(Quaternion.Angle(Quaternion.identity, joints[7].transform.localRotation) > 20f);
+		Assert.Equal(rambo.currentArrow.transform.position, rambo.currentWeapon.GetComponent<Bow>().stringRopeAttachment.position); // nocked
+		Assert.True(help[0].activeSelf);
+		if (killTheEnemy) Input.SetAxis("Fire1", 1); else Input.SetKey(KeyCode.Space, true);
+		Frames(2);
+		Input.ReleaseAll();
+		Assert.False(help[0].activeSelf);
+		if (killTheEnemy) Shoot(enemy.transform.position + Vector3.up);
+		Frames(900);
+
+		Assert.Equal(killTheEnemy, won.activeSelf);
+		Assert.Equal(!killTheEnemy, lost.activeSelf);
+		Assert.Equal(killTheEnemy ? 0 : 6, effects.Count(e => e.activeSelf)); // a won shootout fires no more shots
+		Assert.Equal(!killTheEnemy, dead.activeSelf);
+		Assert.Equal(killTheEnemy, rambo.gameObject.activeSelf);
 	}
 }
