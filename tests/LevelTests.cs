@@ -46,7 +46,7 @@ public class LevelTests : GameTest
 		{
 			ObjectManager m = g.AddComponent<ObjectManager>();
 			m.archerNormal = archer;
-			m.explosion = new[] { Prefab("Explosion", e => e.AddComponent<Explosion>().thisParticleSystem = e.AddComponent<ParticleSystem>()) };
+			m.explosion = new[] { Prefab("Explosion", e => { Explosion x = e.AddComponent<Explosion>(); x.thisParticleSystem = e.AddComponent<ParticleSystem>(); x.emissionTime = 1; x.destroyTime = 3; }) };
 			m.targetHitText = Prefab("HitText", t => { t.AddComponent<TextMesh>(); t.AddComponent<TextMeshText>(); });
 		}));
 	}
@@ -63,9 +63,8 @@ public class LevelTests : GameTest
 	GameObject Prefab(string name, Action<GameObject> setup) { return Build(name, setup, assets.transform); }
 
 	/// <summary>Loads a level holding a SceneSetup, the "ArcherSpawn" marker (spawn), won and lost panels, and what build adds.</summary>
-	SceneSetup Level(string name, Action<SceneSetup> setup, Action build, bool spawn = true)
+	void Level(string name, Action<SceneSetup> setup, Action build, bool spawn = true)
 	{
-		SceneSetup scene = null;
 		EngineLoop.RegisterLevel(name, () =>
 		{
 			won = Build("WonPanel");
@@ -73,20 +72,19 @@ public class LevelTests : GameTest
 			won.SetActive(false);
 			lost.SetActive(false);
 			if (spawn) Build("ArcherSpawn");
-			scene = Build("SceneSetup", g =>
+			Build("SceneSetup", g =>
 			{
-				scene = g.AddComponent<SceneSetup>();
+				SceneSetup scene = g.AddComponent<SceneSetup>();
 				scene.uiCamera = Child(g, "UICamera").AddComponent<Camera>();
 				scene.showWhenWon = new[] { won };
 				scene.showWhenLost = new[] { lost };
 				setup?.Invoke(scene);
-			}).GetComponent<SceneSetup>();
+			});
 			build();
 		});
 		GameManager.loadedLevelName = name; // as the start scene's GameManager records each level it loads
 		Application.LoadLevel(name);
 		Frames(2);
-		return scene;
 	}
 
 	/// <summary>The player's arrow as Archer.GrabArrow and ReleaseArrow hand it on: attached, drawn or not, fired; aimed over the drop.</summary>
@@ -290,7 +288,7 @@ public class LevelTests : GameTest
 		ChargingGuy[] guys = new ChargingGuy[2];
 		Level("Hangman", null, () =>
 		{
-			hangman = Build("Hangman", g =>
+			Build("Hangman", g =>
 			{
 				hangman = g.AddComponent<HangmanScene>();
 				hangman.balloon = Child(g, "Balloon", 0, 5, 10).transform;
@@ -302,7 +300,7 @@ public class LevelTests : GameTest
 				hangman.introSequence.gameObject.SetActive(false);
 				hangman.startSequence = Seq("Start", true, hangman, "StartGameplay");
 				hangman.startSequence.gameObject.SetActive(false);
-			}).GetComponent<HangmanScene>();
+			});
 			quad = Build("HealthHUD", g => g.AddComponent<HangmanHUD>().quad = Child(g, "Quad").transform).GetComponent<HangmanHUD>().quad;
 			Build("Rope", g =>
 			{
@@ -398,7 +396,7 @@ public class LevelTests : GameTest
 		BodyJoint[] joints = null;
 		Level("Rambo", null, () =>
 		{
-			rambo = Build("Rambo", g =>
+			Build("Rambo", g =>
 			{
 				rambo = g.AddComponent<Archer>();
 				rambo.owned = true;
@@ -415,7 +413,7 @@ public class LevelTests : GameTest
 				rambo.currentWeapon = bow;
 				joints = Enumerable.Range(0, 8).Select(i => Child(g, "Joint" + i).AddComponent<BodyJoint>()).ToArray();
 				foreach (BodyJoint joint in joints) joint.parentArcher = rambo;
-			}).GetComponent<Archer>();
+			});
 			enemy = Charger(new Vector3(0, 0, 12), null, 0);
 			crossbow = Child(enemy.gameObject, "BigCrossbow", 0.8f, 1, 0);
 			crossbow.AddComponent<Rigidbody>().isKinematic = true;
@@ -434,7 +432,7 @@ public class LevelTests : GameTest
 				scene.ramboFollower = g.AddComponent<PathFollower>();
 				scene.ramboArcher = rambo;
 				scene.bigCrossbow = crossbow;
-				scene.smallCrossbow = Build("SmallCrossbow", c => { c.AddComponent<MeshRenderer>().enabled = false; GunFire gun = c.AddComponent<GunFire>(); gun.flareObject = Child(c, "Flare"); gun.shotAudio = arrowPrefab; });
+				scene.smallCrossbow = Build("SmallCrossbow", c => { c.AddComponent<MeshRenderer>().enabled = false; GunFire gun = c.AddComponent<GunFire>(); gun.flareObject = Child(c, "Flare"); gun.shotAudio = Prefab("ShotAudio", null); });
 				scene.lClav = joints[0]; scene.lUpperArm = joints[1]; scene.lForearm = joints[2]; scene.lHand = joints[3];
 				scene.rClav = joints[4]; scene.rUpperArm = joints[5]; scene.rForearm = joints[6]; scene.rHand = joints[7];
 				scene.deadArcher = dead;
@@ -452,7 +450,7 @@ public class LevelTests : GameTest
 		Assert.True(Object.FindObjectOfType<GunFire>().renderer.enabled);
 		Assert.InRange(enemy.transform.position.z, 13.5f, 15f); // running past its walk (1 m/s)
 		Assert.True(Quaternion.Angle(Quaternion.identity, joints[7].transform.localRotation) > 20f);
-		Assert.Equal(rambo.currentArrow.transform.position, rambo.currentWeapon.GetComponent<Bow>().stringRopeAttachment.position); // nocked
+		Assert.Equal(rambo.currentArrow.transform.position, ((Bow)rambo.currentWeapon).stringRopeAttachment.position); // nocked
 		Assert.True(help[0].activeSelf);
 		if (killTheEnemy) Input.SetAxis("Fire1", 1); else Input.SetKey(KeyCode.Space, true);
 		Frames(2);
@@ -466,5 +464,69 @@ public class LevelTests : GameTest
 		Assert.Equal(killTheEnemy ? 0 : 6, effects.Count(e => e.activeSelf)); // a won shootout fires no more shots
 		Assert.Equal(!killTheEnemy, dead.activeSelf);
 		Assert.Equal(killTheEnemy, rambo.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void EffectsAndSpawnersActOnTheirOwn()
+	{
+		GameObject crate = null, balloon = null, wall = null;
+		Level("Effects", s => s.startsImmediately = true, () =>
+		{
+			Build("Floor", g => { g.transform.position = new Vector3(0, -0.5f, 0); g.AddComponent<BoxCollider>().size = new Vector3(100, 1, 100); });
+			Build("Effects", g => g.AddComponent<EffectManager>().effectObject = new[] { Prefab("BloodEffect", null) });
+			wall = Build("Zombie", g => { g.transform.position = new Vector3(0, 1, 6); g.AddComponent<BoxCollider>().size = new Vector3(4, 2, 1); g.AddComponent<HitDamage>(); });
+			crate = Build("Crate", g =>
+			{
+				g.transform.position = new Vector3(-5, 0.5f, 3);
+				g.AddComponent<BoxCollider>();
+				g.AddComponent<Rigidbody>().velocity = Vector3.right * 3; // sliding along the floor
+				g.AddComponent<ImpactEffects>().impactSounds = new[] { AudioClip.Create("Thud", 441000, 1, 44100, false) };
+			});
+			Build("Balloon", g =>
+			{
+				balloon = Child(g, "Balloon");
+				balloon.AddComponent<BalloonMovement>();
+				BalloonExploder exploder = g.AddComponent<BalloonExploder>();
+				exploder.balloon = balloon;
+				exploder.explodeParticles = Prefab("Pop", p => p.AddComponent<ParticleSystem>());
+				g.AddComponent<FloatingBallooon>();
+				Seq("PopBalloon", true, exploder, "Explode");
+			});
+			Build("Spawner", g =>
+			{
+				SpawnArea area = Child(g, "Area", 10, 3, 10).AddComponent<SpawnArea>();
+				area.maxPoint = new Vector3(4, 0, 4);
+				RandomSpawn spawn = g.AddComponent<RandomSpawn>();
+				spawn.spawnAreas = new[] { area };
+				spawn.spawnObjects = new[] { Prefab("Pickup", p => { PickupMove move = p.AddComponent<PickupMove>(); move.bounceCurve = AnimationCurve.Linear(0, 1, 1, 1); move.dropDistance = 2; move.dropSpeed = 2; }) };
+				spawn.spawnFrequency = 1;
+			});
+		});
+		foreach (float speed in new[] { 5f, 15f }) // a soft bump, then a hard hit
+			Build("Soccer Ball", g => { g.transform.position = new Vector3(speed / 5 - 2, 1, 0); g.AddComponent<SphereCollider>().radius = 0.2f; g.AddComponent<Rigidbody>().velocity = Vector3.forward * speed; });
+		Arrow arrow = Shoot(wall.transform.position + Vector3.up * 0.5f);
+		arrow.explode = true; // as the exploding arrow's prefab has it
+		Frames(70);
+		Transform pickup = Object.FindObjectOfType<PickupMove>().transform;
+		float spawnedAt = pickup.position.x;
+
+		Vector3 hit = arrow.transform.position + arrow.transform.forward * arrow.arrowLength;
+		Explosion explosion = Object.FindObjectOfType<Explosion>();
+		Assert.True(Vector3.Distance(hit, explosion.transform.position) < 0.5f);
+		Assert.False(explosion.thisParticleSystem.enableEmission);
+		Assert.Equal(new[] { 1f }, Object.FindObjectsOfType<Transform>().Where(t => t.name == "BloodEffect(Clone)").Select(t => t.position.x));
+		Assert.Equal(10, Object.FindObjectsOfType<AudioSource>().Count(a => a.clip != null && a.clip.name == "Thud")); // the impact sound budget
+		Assert.True(crate.transform.position.x > -2f);
+		Frames(110);
+
+		Assert.Null(Object.FindObjectOfType<Explosion>());
+		Assert.False(balloon.activeSelf);
+		Assert.True(Object.FindObjectOfType<ParticleSystem>().transform.position.y > 0f); // popped where the balloon had floated to
+		Assert.InRange(balloon.transform.localPosition.y, -0.12f, 0.12f); // bobbing
+		PickupMove[] pickups = Object.FindObjectsOfType<PickupMove>();
+		Assert.Equal(3, pickups.Length);
+		Assert.All(pickups, p => Assert.InRange(p.transform.position.z, 10f, 14f));
+		Assert.InRange(pickup.position.y, 0.4f, 1.6f); // dropped 2 m, bouncing
+		Assert.InRange(pickup.position.x, spawnedAt - 1.7f, spawnedAt - 1.5f); // then moving along x
 	}
 }
