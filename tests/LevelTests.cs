@@ -149,12 +149,12 @@ public class LevelTests : GameTest
 
 	static string[] Texts() { return Object.FindObjectsOfType<TextMesh>().Select(t => t.text).ToArray(); }
 
-	[Fact]
-	public void TargetsScoreTheirRingsAndTheLastOneWinsTheLevel()
+	[Theory, InlineData("Targets", "Targets1"), InlineData("AdvancedTargets", "Targets2")]
+	public void TargetsScoreTheirRingsAndTheLastOneWinsTheLevel(string level, string key)
 	{
 		Material hit = new Material((Shader)null);
 		RoundTarget[] targets = new RoundTarget[3];
-		Level("Targets", s => s.startsImmediately = true, () =>
+		Level(level, s => s.startsImmediately = true, () =>
 		{
 			Build("Rules", g => g.AddComponent<SceneTargets>().numTargets = 3);
 			for (int i = 0; i < 3; i++)
@@ -185,7 +185,7 @@ public class LevelTests : GameTest
 		Assert.Equal(new[] { 1, 0, 1, 0, 1 }, Enumerable.Range(0, 5).Select(i => Stat("TargetHit_" + i)));
 		Assert.Subset(steam.Achievements, new[] { "ACH_HitATarget", "ACH_Bullseye", "ACH_Impossible" }.ToHashSet());
 		Assert.True(won.activeSelf && SceneSetup.LevelFinished);
-		Assert.Equal(1, Stat("LevelWon_Targets1"));
+		Assert.Equal(1, Stat("LevelWon_" + key));
 	}
 
 	[Theory, InlineData(true), InlineData(false)]
