@@ -4,7 +4,7 @@ using ManagedSteam.SteamTypes;
 
 namespace ManagedSteam
 {
-	public enum LobbyType { Private = 0, FriendsOnly = 1, Public = 2, Invisible = 3 }
+	public enum LobbyType { FriendsOnly = 1 }
 
 	public interface IMatchmaking
 	{

@@ -7,7 +7,6 @@ namespace ManagedSteam.SteamTypes
 
 		public SteamID(ulong id) { ID = id; }
 
-		public bool IsValid { get { return ID != 0; } }
 		public override string ToString() { return ID.ToString(); }
 	}
 }

@@ -5,6 +5,5 @@ namespace TNet
 	{
 		Empty,
 		RequestPing,
-		ResponsePing,
 	}
 }

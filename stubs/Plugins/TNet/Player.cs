@@ -6,7 +6,6 @@ namespace TNet
 		public int id;
 		public string name = "Guest";
 
-		public Player() { }
 		public Player(string playerName) { name = playerName; }
 	}
 }

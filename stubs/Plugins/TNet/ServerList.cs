@@ -8,7 +8,6 @@ namespace TNet
 		public class Entry
 		{
 			public string name;
-			public int playerCount;
 			public IPEndPoint externalAddress;
 			public IPEndPoint internalAddress;
 		}

@@ -153,23 +153,6 @@ public class TNManager
 		return p;
 	}
 
-	/// <summary>A remote player leaves; sends OnNetworkPlayerLeave at once.</summary>
-	public static void RemoveRemotePlayer(Player p)
-	{
-		if (!others.Remove(p)) return;
-		TNServerInstance.game.players.Remove(p);
-		foreach (GameServer.Channel ch in TNServerInstance.game.channels) ch.players.Remove(p);
-		Broadcast("OnNetworkPlayerLeave", p);
-	}
-
-	/// <summary>A remote player renames itself; sends OnNetworkPlayerRenamed at once.</summary>
-	public static void RenameRemotePlayer(Player p, string name)
-	{
-		string previous = p.name;
-		p.name = name;
-		Broadcast("OnNetworkPlayerRenamed", p, previous);
-	}
-
 	/// <summary>Makes another player the channel's host, so that this one plays as a client (isHosting false).</summary>
 	public static void SetHost(Player p) { host = p.id; }
 
@@ -178,12 +161,6 @@ public class TNManager
 
 	/// <summary>Calls an RFC here at once, as if it came from that player.</summary>
 	public static void DeliverFromRemote(Player from, TNObject obj, byte rfcID, params object[] args) { obj.Execute(rfcID, args); }
-	public static void DeliverFromRemote(Player from, uint uid, byte rfcID, params object[] args)
-	{
-		TNObject obj = TNObject.Find(uid);
-		if (obj == null) Debug.LogError("[TNet] No object with id " + uid);
-		else obj.Execute(rfcID, args);
-	}
 
 	/// <summary>Clears all network state: offline, no server, no remote players, nothing recorded or pending.</summary>
 	public static void ResetState()

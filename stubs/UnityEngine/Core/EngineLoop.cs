@@ -46,7 +46,6 @@ namespace UnityEngine
 					throw new Exception("Exception in a game message: " + Exceptions[errors].Message, Exceptions[errors]);
 			}
 		}
-		public static void StepSeconds(float seconds) { Step(Mathf.CeilToInt(seconds / FrameStep - 0.001f)); }
 
 		static void Frame()
 		{
@@ -180,16 +179,6 @@ namespace UnityEngine
 			Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
 		}
 
-		internal static Type FindType(string name)
-		{
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type t = a.GetType(name) ?? a.GetType("UnityEngine." + name);
-				if (t != null) return t;
-			}
-			return null;
-		}
-
 		// ---- coroutines ----
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
 		{
@@ -248,10 +237,6 @@ namespace UnityEngine
 		{
 			foreach (Coroutine co in coroutines.Where(c => c.owner == owner && c.methodName == methodName).ToList()) { co.stopped = true; coroutines.Remove(co); }
 		}
-		internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-		{
-			foreach (Coroutine co in coroutines.Where(c => c.owner == owner && c.root == routine).ToList()) { co.stopped = true; coroutines.Remove(co); }
-		}
 		internal static void StopAll(Component owner)
 		{
 			foreach (Coroutine co in coroutines.Where(c => ReferenceEquals(c.owner, owner)).ToList()) { co.stopped = true; coroutines.Remove(co); }
@@ -265,10 +250,6 @@ namespace UnityEngine
 		internal static void CancelInvoke(MonoBehaviour target, string method)
 		{
 			invokes.RemoveAll(i => ReferenceEquals(i.target, target) && (method == null || i.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour target, string method)
-		{
-			return invokes.Any(i => ReferenceEquals(i.target, target) && (method == null || i.method == method));
 		}
 		static void RunInvokes()
 		{

@@ -10,7 +10,6 @@ namespace UnityEngine
 
 		public int value;
 		public static implicit operator int(LayerMask mask) { return mask.value; }
-		public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
 
 		public static int NameToLayer(string layerName)
 		{
@@ -18,17 +17,6 @@ namespace UnityEngine
 			if (i >= 0 && layerName != "") return i;
 			if (!names.Contains(layerName)) names.Add(layerName);
 			return 8 + names.IndexOf(layerName);
-		}
-		public static string LayerToName(int layer)
-		{
-			if (layer < builtIn.Length) return builtIn[layer];
-			return layer - 8 >= 0 && layer - 8 < names.Count ? names[layer - 8] : "";
-		}
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string n in layerNames) mask |= 1 << NameToLayer(n);
-			return mask;
 		}
 		internal static void ResetState() { names = new List<string>(); }
 	}

@@ -15,9 +15,7 @@ namespace UnityEngine
 				return new[] { new Resolution { width = 1024, height = 768 }, new Resolution { width = 1280, height = 720 }, new Resolution { width = 1280, height = 800 }, new Resolution { width = 1920, height = 1080 } };
 			}
 		}
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
 		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
-		public static void SetResolution(int w, int h, bool full, int refreshRate) { SetResolution(w, h, full); }
 
 		internal static void ResetState() { width = 1280; height = 720; fullScreen = false; lockCursor = false; showCursor = true; }
 	}
@@ -26,6 +24,5 @@ namespace UnityEngine
 	{
 		public int width;
 		public int height;
-		public int refreshRate;
 	}
 }

@@ -46,14 +46,12 @@ namespace UnityEngine
 		}
 
 		public bool isDone { get { return task.IsCompleted; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
 		public string error { get { return isDone ? failure : null; } }
 		public byte[] bytes { get { return isDone ? data : new byte[0]; } }
 		public string text { get { return isDone ? System.Text.Encoding.UTF8.GetString(data) : ""; } }
 		public void Dispose() { }
 
 		public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? ""); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s ?? ""); }
 	}
 
 	// Stand-in for Unity's Ping: a reachability check that always answers at once with a small time.

@@ -23,7 +23,6 @@ namespace UnityEngine
         public float value { get { return m_value; } set { m_value = value; } }
         public float inTangent { get { return m_inTangent; } set { m_inTangent = value; } }
         public float outTangent { get { return m_outTangent; } set { m_outTangent = value; } }
-        public int tangentMode { get { return m_tangentMode; } set { m_tangentMode = value; } }
     }
 
     public class AnimationCurve
@@ -32,8 +31,6 @@ namespace UnityEngine
 
         public WrapMode preWrapMode = WrapMode.ClampForever;
         public WrapMode postWrapMode = WrapMode.ClampForever;
-
-        public AnimationCurve() { }
 
         public AnimationCurve(params Keyframe[] keys)
         {
@@ -50,10 +47,6 @@ namespace UnityEngine
             }
         }
 
-        public int length { get { return m_keys.Count; } }
-
-        public Keyframe this[int index] { get { return m_keys[index]; } }
-
         void SortKeys()
         {
             // Stable sort by time.
@@ -66,54 +59,6 @@ namespace UnityEngine
             });
             m_keys.Clear();
             foreach (var kv in indexed) m_keys.Add(kv.Value);
-        }
-
-        int InsertSorted(Keyframe key)
-        {
-            for (int i = 0; i < m_keys.Count; i++)
-            {
-                if (m_keys[i].time == key.time) return -1;
-                if (m_keys[i].time > key.time) { m_keys.Insert(i, key); return i; }
-            }
-            m_keys.Add(key);
-            return m_keys.Count - 1;
-        }
-
-        public int AddKey(Keyframe key) { return InsertSorted(key); }
-
-        public int AddKey(float time, float value)
-        {
-            int i = InsertSorted(new Keyframe(time, value));
-            if (i >= 0) SmoothTangents(i, 0f);
-            return i;
-        }
-
-        public int MoveKey(int index, Keyframe key)
-        {
-            m_keys.RemoveAt(index);
-            int i = InsertSorted(key);
-            if (i < 0) { m_keys.Insert(index, key); SortKeys(); i = m_keys.IndexOf(key); }
-            return i;
-        }
-
-        public void RemoveKey(int index) { m_keys.RemoveAt(index); }
-
-        // Sets both tangents of a key to the slope through its neighbours (flattened toward 0 by weight).
-        public void SmoothTangents(int index, float weight)
-        {
-            if (index < 0 || index >= m_keys.Count) return;
-            Keyframe k = m_keys[index];
-            float slope = 0f;
-            if (index > 0 && index < m_keys.Count - 1)
-            {
-                Keyframe p = m_keys[index - 1], n = m_keys[index + 1];
-                float dt = n.time - p.time;
-                slope = dt != 0f ? (n.value - p.value) / dt : 0f;
-            }
-            slope *= 1f - Mathf.Clamp01(weight);
-            k.inTangent = slope;
-            k.outTangent = slope;
-            m_keys[index] = k;
         }
 
         public float Evaluate(float time)

@@ -1,6 +1,4 @@
 // Stand-in for Unity's UnityEngine.Gradient, GradientColorKey and GradientAlphaKey: plain math, no engine.
-using System;
-
 namespace UnityEngine
 {
     public struct GradientColorKey
@@ -28,42 +26,6 @@ namespace UnityEngine
         {
             m_colorKeys = new[] { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
             m_alphaKeys = new[] { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
-        }
-
-        public GradientColorKey[] colorKeys
-        {
-            get { return (GradientColorKey[])m_colorKeys.Clone(); }
-            set { m_colorKeys = SortColor(value); }
-        }
-
-        public GradientAlphaKey[] alphaKeys
-        {
-            get { return (GradientAlphaKey[])m_alphaKeys.Clone(); }
-            set { m_alphaKeys = SortAlpha(value); }
-        }
-
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-        {
-            m_colorKeys = SortColor(colorKeys);
-            m_alphaKeys = SortAlpha(alphaKeys);
-        }
-
-        static GradientColorKey[] SortColor(GradientColorKey[] keys)
-        {
-            var a = keys == null ? new GradientColorKey[0] : (GradientColorKey[])keys.Clone();
-            var order = new float[a.Length];
-            for (int i = 0; i < a.Length; i++) order[i] = a[i].time;
-            Array.Sort(order, a);
-            return a;
-        }
-
-        static GradientAlphaKey[] SortAlpha(GradientAlphaKey[] keys)
-        {
-            var a = keys == null ? new GradientAlphaKey[0] : (GradientAlphaKey[])keys.Clone();
-            var order = new float[a.Length];
-            for (int i = 0; i < a.Length; i++) order[i] = a[i].time;
-            Array.Sort(order, a);
-            return a;
         }
 
         public Color Evaluate(float time)

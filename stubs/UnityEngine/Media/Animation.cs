@@ -5,8 +5,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum AnimationBlendMode { Blend = 0 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 
@@ -34,19 +34,11 @@ namespace UnityEngine
 		internal List<AnimationEvent> eventList = new List<AnimationEvent>();
 
 		public WrapMode wrapMode;
-		public float frameRate = 60f;
 
-		public AnimationClip() { }
 		/// <summary>Stand-in convenience: a clip of the given length in seconds.</summary>
 		public AnimationClip(string name, float length) { this.name = name; clipLength = length; }
 
 		public float length { get { return clipLength; } }
-		public void AddEvent(AnimationEvent evt) { eventList.Add(evt); eventList.Sort((a, b) => a.time.CompareTo(b.time)); }
-		public AnimationEvent[] events
-		{
-			get { return eventList.ToArray(); }
-			set { eventList = new List<AnimationEvent>(value ?? new AnimationEvent[0]); eventList.Sort((a, b) => a.time.CompareTo(b.time)); }
-		}
 	}
 
 	public sealed class AnimationState : TrackedReference
@@ -78,7 +70,6 @@ namespace UnityEngine
 			set { speed = value * length; }
 		}
 
-		public void AddMixingTransform(Transform mix) { AddMixingTransform(mix, true); }
 		public void AddMixingTransform(Transform mix, bool recursive) { if (!mixingTransforms.Contains(mix)) mixingTransforms.Add(mix); }
 		public void RemoveMixingTransform(Transform mix) { mixingTransforms.Remove(mix); }
 
@@ -181,7 +172,6 @@ namespace UnityEngine
 
 		public bool playAutomatically = true;
 		public WrapMode wrapMode;
-		public bool animatePhysics;
 
 		List<AnimationState> States { get { return Own().states; } }
 
@@ -199,16 +189,6 @@ namespace UnityEngine
 			return table = t;
 		}
 
-		public AnimationClip clip
-		{
-			get { return defaultClip; }
-			set
-			{
-				defaultClip = value;
-				if (value != null && this[value.name] == null) AddClip(value, value.name);
-			}
-		}
-
 		public AnimationState this[string name]
 		{
 			get
@@ -219,7 +199,6 @@ namespace UnityEngine
 		}
 
 		public bool isPlaying { get { foreach (AnimationState s in States) if (s.enabled) return true; return false; } }
-		public int GetClipCount() { return States.Count; }
 
 		public void AddClip(AnimationClip clip, string newName)
 		{
@@ -229,16 +208,6 @@ namespace UnityEngine
 			s.clip = clip;
 			s.wrapMode = clip.wrapMode;
 		}
-		public void RemoveClip(string clipName)
-		{
-			AnimationState s = this[clipName];
-			if (s != null) { States.Remove(s); Own().queue.RemoveAll(q => q.state == s); }
-		}
-		public void RemoveClip(AnimationClip clip)
-		{
-			foreach (AnimationState s in States.ToArray()) if (s.clip == clip) RemoveClip(s.name);
-		}
-		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s != null ? s.clip : null; }
 
 		AnimationState Find(string name, string action)
 		{
@@ -268,7 +237,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		public void CrossFade(string animation) { CrossFade(animation, 0.3f, PlayMode.StopSameLayer); }
 		public void CrossFade(string animation, float fadeLength) { CrossFade(animation, fadeLength, PlayMode.StopSameLayer); }
 		public void CrossFade(string animation, float fadeLength, PlayMode mode)
 		{
@@ -281,8 +249,6 @@ namespace UnityEngine
 			s.FadeTo(1f, fadeLength, false);
 		}
 
-		public void Blend(string animation) { Blend(animation, 1f, 0.3f); }
-		public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
 		public void Blend(string animation, float targetWeight, float fadeLength)
 		{
 			AnimationState s = Find(animation, "blended");
@@ -292,12 +258,7 @@ namespace UnityEngine
 		}
 
 		public AnimationState PlayQueued(string animation) { return Enqueue(animation, 0f, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-		public AnimationState PlayQueued(string animation, QueueMode queue) { return Enqueue(animation, 0f, queue, PlayMode.StopSameLayer); }
-		public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode) { return Enqueue(animation, 0f, queue, mode); }
-		public AnimationState CrossFadeQueued(string animation) { return Enqueue(animation, 0.3f, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
 		public AnimationState CrossFadeQueued(string animation, float fadeLength) { return Enqueue(animation, fadeLength, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) { return Enqueue(animation, fadeLength, queue, PlayMode.StopSameLayer); }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue, PlayMode mode) { return Enqueue(animation, fadeLength, queue, mode); }
 
 		AnimationState Enqueue(string animation, float fade, QueueMode queue, PlayMode mode)
 		{
@@ -330,10 +291,6 @@ namespace UnityEngine
 			if (s != null) s.Halt();
 		}
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
-		public void Rewind() { foreach (AnimationState s in States) s.time = 0f; }
-		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0f; }
-		public void Sample() { }
-		public void SyncLayer(int layer) { }
 
 		public IEnumerator GetEnumerator() { return States.ToArray().GetEnumerator(); }
 

@@ -17,20 +17,12 @@ namespace UnityEngine
 			sampleCount = Mathf.RoundToInt(Mathf.Max(0f, length) * sampleRate);
 		}
 
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
-		{
-			return Create(name, lengthSamples, channels, frequency, stream);
-		}
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 		{
 			return new AudioClip { name = name, sampleCount = Mathf.Max(0, lengthSamples), channelCount = Mathf.Max(1, channels), sampleRate = Mathf.Max(1, frequency) };
 		}
 
 		public float length { get { return (float)sampleCount / sampleRate; } }
-		public int samples { get { return sampleCount; } }
-		public int frequency { get { return sampleRate; } }
-		public int channels { get { return channelCount; } }
-		public bool isReadyToPlay { get { return true; } }
 	}
 
 	public class AudioListener : Behaviour
@@ -56,13 +48,6 @@ namespace UnityEngine
 		public bool mute;
 		public bool playOnAwake = true;
 		public int priority = 128;
-		public float minDistance = 1f;
-		public float maxDistance = 500f;
-		public float dopplerLevel = 1f;
-		public float panLevel = 1f;
-		public bool ignoreListenerVolume;
-		public bool ignoreListenerPause;
-		public bool bypassEffects;
 
 		public float volume { get { return sourceVolume; } set { sourceVolume = Mathf.Clamp01(value); } }
 		public bool isPlaying { get { return (playing && !paused) || oneShots.Count > 0; } }
@@ -87,27 +72,12 @@ namespace UnityEngine
 			paused = false;
 			delay = 0f;
 		}
-		/// <summary>Plays after a delay given in samples of a 44100 Hz output.</summary>
-		public void Play(ulong delaySamples) { PlayDelayed(delaySamples / 44100f); }
-		public void PlayDelayed(float seconds)
-		{
-			Play();
-			if (playing) delay = Mathf.Max(0f, seconds);
-		}
-		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-		public void PlayOneShot(AudioClip clip, float volumeScale)
-		{
-			if (clip == null || !CanPlay()) return;
-			oneShots.Add(clip.length);
-		}
 		public void Stop()
 		{
 			playing = paused = false;
 			playTime = delay = 0f;
 			oneShots.Clear();
 		}
-		public void Pause() { if (playing) paused = true; }
-		public void UnPause() { paused = false; }
 
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { PlayClipAtPoint(clip, position, 1f); }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)

@@ -1,11 +1,6 @@
 // Stand-in for Unity's Camera: no drawing, but real viewport, screen and world conversions through a perspective or orthographic projection.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-	public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2 }
-
 	public class Camera : Behaviour
 	{
 		float aspectOverride;
@@ -13,17 +8,11 @@ namespace UnityEngine
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
-		public float depth;
 		public int cullingMask = -1;
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 		public RenderTexture targetTexture;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-		public Color backgroundColor = new Color(0.192f, 0.302f, 0.475f, 0.02f);
-		public DepthTextureMode depthTextureMode;
-		public bool hdr;
-		public bool useOcclusionCulling = true;
 
 		/// <summary>The first enabled camera on an active object tagged "MainCamera".</summary>
 		public static Camera main
@@ -35,20 +24,6 @@ namespace UnityEngine
 				return null;
 			}
 		}
-		/// <summary>The camera rendering now; nothing renders here, so none.</summary>
-		public static Camera current { get { return null; } }
-		public static Camera[] allCameras
-		{
-			get
-			{
-				List<Camera> list = new List<Camera>();
-				foreach (Camera c in Object.FindObjectsOfType<Camera>()) if (c.enabled) list.Add(c);
-				Camera[] sorted = list.ToArray();
-				System.Array.Sort(sorted, (a, b) => a.depth.CompareTo(b.depth));
-				return sorted;
-			}
-		}
-		public static int allCamerasCount { get { return allCameras.Length; } }
 
 		Vector2 TargetSize()
 		{
@@ -82,19 +57,6 @@ namespace UnityEngine
 			}
 			set { aspectOverride = value; }
 		}
-		public void ResetAspect() { aspectOverride = 0f; }
-
-		public void Render() { }
-		public void CopyFrom(Camera other)
-		{
-			if (other == null) return;
-			fieldOfView = other.fieldOfView; nearClipPlane = other.nearClipPlane; farClipPlane = other.farClipPlane;
-			depth = other.depth; cullingMask = other.cullingMask; orthographic = other.orthographic; orthographicSize = other.orthographicSize;
-			rect = other.rect; targetTexture = other.targetTexture; clearFlags = other.clearFlags; backgroundColor = other.backgroundColor;
-			aspectOverride = other.aspectOverride;
-			transform.position = other.transform.position;
-			transform.rotation = other.transform.rotation;
-		}
 
 		// Camera space: x right, y up, z forward (distance in front of the camera), scale ignored.
 		Vector3 ToCamera(Vector3 world) { return Quaternion.Inverse(transform.rotation) * (world - transform.position); }
@@ -125,13 +87,5 @@ namespace UnityEngine
 		}
 		public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
 		public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
-
-		public Ray ViewportPointToRay(Vector3 position)
-		{
-			Vector3 origin = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-			Vector3 direction = orthographic ? transform.forward : origin - transform.position;
-			return new Ray(origin, direction);
-		}
-		public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
 	}
 }

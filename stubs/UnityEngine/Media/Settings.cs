@@ -1,6 +1,4 @@
-// Stand-in for Unity's quality and render settings and its Resources folder: settings are kept, no asset is found.
-using System;
-
+// Stand-in for Unity's quality and render settings: settings are kept.
 namespace UnityEngine
 {
 	public static class QualitySettings
@@ -17,15 +15,6 @@ namespace UnityEngine
 		public static int maximumLODLevel;
 		public static int masterTextureLimit;
 
-		public static string[] names { get { return (string[])levelNames.Clone(); } }
-		public static int GetQualityLevel() { return level; }
-		public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = Mathf.Clamp(index, 0, levelNames.Length - 1); }
-		public static void IncreaseLevel() { SetQualityLevel(level + 1); }
-		public static void IncreaseLevel(bool applyExpensiveChanges) { IncreaseLevel(); }
-		public static void DecreaseLevel() { SetQualityLevel(level - 1); }
-		public static void DecreaseLevel(bool applyExpensiveChanges) { DecreaseLevel(); }
-
 		internal static void ResetState()
 		{
 			level = levelNames.Length - 1;
@@ -34,7 +23,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
+	public enum FogMode { ExponentialSquared = 3 }
 
 	public static class RenderSettings
 	{
@@ -55,18 +44,5 @@ namespace UnityEngine
 			fogStartDistance = 0f; fogEndDistance = 300f; ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f); skybox = null;
 			haloStrength = 0.5f; flareStrength = 1f;
 		}
-	}
-
-	/// <summary>No asset files exist here: every load finds nothing, as Unity does for a missing path.</summary>
-	public static class Resources
-	{
-		public static Object Load(string path) { return null; }
-		public static Object Load(string path, Type systemTypeInstance) { return null; }
-		public static T Load<T>(string path) where T : Object { return null; }
-		public static Object[] LoadAll(string path) { return new Object[0]; }
-		public static Object[] LoadAll(string path, Type systemTypeInstance) { return (Object[])Array.CreateInstance(systemTypeInstance, 0); }
-		public static Object[] FindObjectsOfTypeAll(Type type) { return Object.FindObjectsOfType(type); }
-		public static void UnloadAsset(Object assetToUnload) { }
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
 	}
 }

@@ -81,7 +81,4 @@ namespace UnityEngine
 			return s;
 		}
 	}
-
-	/// <summary>No mesh is read: the shape is the unit box of the object.</summary>
-	public class MeshCollider : Collider { }
 }

@@ -17,7 +17,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 relativeVelocity { get { return relVelocity; } }
-		public Collider collider { get { return otherCollider; } }
 		public Rigidbody rigidbody { get { return otherCollider != null ? otherCollider.attachedRigidbody : null; } }
 		/// <summary>The other side's Rigidbody object if it has one, else its collider's.</summary>
 		public GameObject gameObject
@@ -29,7 +28,6 @@ namespace UnityEngine
 				return otherCollider != null ? otherCollider.gameObject : null;
 			}
 		}
-		public Transform transform { get { GameObject go = gameObject; return go != null ? go.transform : null; } }
 		public ContactPoint[] contacts { get { return contactPoints; } }
 	}
 
@@ -45,7 +43,6 @@ namespace UnityEngine
 		}
 		public Vector3 point { get { return contactPoint; } }
 		public Vector3 normal { get { return contactNormal; } }
-		public Collider thisCollider { get { return own; } }
 		public Collider otherCollider { get { return other; } }
 	}
 
@@ -62,16 +59,5 @@ namespace UnityEngine
 		public Vector3 point { get { return hitPoint; } set { hitPoint = value; } }
 		public Vector3 normal { get { return hitNormal; } set { hitNormal = value; } }
 		public float distance { get { return hitDistance; } set { hitDistance = value; } }
-		public Collider collider { get { return hitCollider; } }
-		public Rigidbody rigidbody { get { return hitCollider != null ? hitCollider.attachedRigidbody : null; } }
-		public Transform transform
-		{
-			get
-			{
-				Rigidbody body = rigidbody;
-				if (body != null) return body.transform;
-				return hitCollider != null ? hitCollider.transform : null;
-			}
-		}
 	}
 }

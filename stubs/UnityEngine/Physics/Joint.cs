@@ -5,8 +5,6 @@ namespace UnityEngine
 	public class Joint : Component
 	{
 		public Rigidbody connectedBody;
-		public Vector3 anchor = Vector3.zero;
-		public Vector3 axis = Vector3.right;
 		public float breakForce = Mathf.Infinity;
 		public float breakTorque = Mathf.Infinity;
 
@@ -53,12 +51,8 @@ namespace UnityEngine
 
 	public class FixedJoint : Joint { }
 
-	/// <summary>Held like a fixed joint; the spring values are data only.</summary>
+	/// <summary>Held like a fixed joint.</summary>
 	public class SpringJoint : Joint
 	{
-		public float spring = 2f;
-		public float damper = 0.2f;
-		public float minDistance;
-		public float maxDistance;
 	}
 }

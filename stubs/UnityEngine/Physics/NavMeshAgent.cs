@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum NavMeshPathStatus { PathComplete = 0, PathPartial = 1, PathInvalid = 2 }
+	public enum NavMeshPathStatus { PathComplete = 0 }
 
 	public class NavMeshAgent : Behaviour
 	{
@@ -19,11 +19,9 @@ namespace UnityEngine
 
 		public NavMeshAgent() { agents.Add(this); }
 
-		public Vector3 destination { get { return pathSet ? target : transform.position; } set { SetDestination(value); } }
 		public bool hasPath { get { return pathSet; } }
 		/// <summary>Every point is reachable on the straight line.</summary>
 		public NavMeshPathStatus pathStatus { get { return NavMeshPathStatus.PathComplete; } }
-		public float remainingDistance { get { return pathSet ? Vector3.Distance(transform.position, target) : 0f; } }
 		public Vector3 velocity { get { return moveVelocity; } }
 
 		public bool SetDestination(Vector3 target)

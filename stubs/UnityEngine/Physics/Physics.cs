@@ -12,10 +12,6 @@ namespace UnityEngine
 	/// </summary>
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 1 << 2;
-		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-		public const int AllLayers = ~0;
-
 		/// <summary>How near two boxes count as touching.</summary>
 		const float Skin = 0.005f;
 		static readonly Vector3 DefaultGravity = new Vector3(0f, -9.81f, 0f);
@@ -77,15 +73,6 @@ namespace UnityEngine
 
 		// ---- queries ----
 
-		public static bool Raycast(Vector3 origin, Vector3 direction) { return Raycast(origin, direction, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { return Raycast(origin, direction, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask)
-		{
-			RaycastHit hit;
-			return Raycast(origin, direction, out hit, distance, layerMask);
-		}
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(origin, direction, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return Raycast(origin, direction, out hitInfo, distance, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
 		{
 			hitInfo = new RaycastHit();
@@ -93,37 +80,6 @@ namespace UnityEngine
 			foreach (RaycastHit hit in Cast(origin, direction, distance, layerMask))
 				if (!found || hit.distance < hitInfo.distance) { hitInfo = hit; found = true; }
 			return found;
-		}
-		public static bool Raycast(Ray ray) { return Raycast(ray.origin, ray.direction); }
-		public static bool Raycast(Ray ray, float distance) { return Raycast(ray.origin, ray.direction, distance); }
-		public static bool Raycast(Ray ray, float distance, int layerMask) { return Raycast(ray.origin, ray.direction, distance, layerMask); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray.origin, ray.direction, out hitInfo); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray.origin, ray.direction, out hitInfo, distance); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { return Raycast(ray.origin, ray.direction, out hitInfo, distance, layerMask); }
-
-		public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray.origin, ray.direction, Mathf.Infinity, DefaultRaycastLayers); }
-		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return RaycastAll(ray.origin, ray.direction, distance, DefaultRaycastLayers); }
-		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask) { return RaycastAll(ray.origin, ray.direction, distance, layerMask); }
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction) { return RaycastAll(origin, direction, Mathf.Infinity, DefaultRaycastLayers); }
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance) { return RaycastAll(origin, direction, distance, DefaultRaycastLayers); }
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask)
-		{
-			List<RaycastHit> hits = Cast(origin, direction, distance, layerMask);
-			hits.Sort((x, y) => x.distance.CompareTo(y.distance));
-			return hits.ToArray();
-		}
-
-		public static bool Linecast(Vector3 start, Vector3 end) { return Linecast(start, end, DefaultRaycastLayers); }
-		public static bool Linecast(Vector3 start, Vector3 end, int layerMask)
-		{
-			RaycastHit hit;
-			return Linecast(start, end, out hit, layerMask);
-		}
-		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo) { return Linecast(start, end, out hitInfo, DefaultRaycastLayers); }
-		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask)
-		{
-			Vector3 d = end - start;
-			return Raycast(start, d, out hitInfo, d.magnitude, layerMask);
 		}
 
 		/// <summary>Hits of a ray on the boxes of usable colliders whose layer is in the mask. A ray starting inside a box does not hit it.</summary>
@@ -221,27 +177,6 @@ namespace UnityEngine
 				float into = Vector3.Dot(delta, hit.normal);
 				if (into < 0f) delta -= hit.normal * into;
 			}
-		}
-
-		/// <summary>Moves a character controller by motion, sliding along what it hits; no collision messages, as in Unity.</summary>
-		internal static CollisionFlags MoveController(CharacterController controller, Vector3 motion)
-		{
-			CollisionFlags flags = CollisionFlags.None;
-			List<Collider> own = new List<Collider> { controller };
-			Rigidbody body = controller.attachedRigidbody;
-			Transform root = body != null ? body.transform : controller.transform;
-			for (int pass = 0; pass < 4 && motion.sqrMagnitude > 1e-12f; pass++)
-			{
-				Hit hit;
-				if (!Advance(own, root, motion, out hit) || controller.destroyed) break;
-				if (hit.normal.y > 0.7f) flags |= CollisionFlags.Below;
-				else if (hit.normal.y < -0.7f) flags |= CollisionFlags.Above;
-				else flags |= CollisionFlags.Sides;
-				motion = motion * (1f - hit.t);
-				float into = Vector3.Dot(motion, hit.normal);
-				if (into < 0f) motion -= hit.normal * into;
-			}
-			return flags;
 		}
 
 		/// <summary>

@@ -36,9 +36,6 @@ namespace UnityEngine
 		public void WakeUp() { sleeping = false; stillSteps = 0; }
 		public void Sleep() { sleeping = true; linearVelocity = spin = Vector3.zero; }
 
-		public void MovePosition(Vector3 position) { this.position = position; }
-		public void MoveRotation(Quaternion rotation) { this.rotation = rotation; }
-
 		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
@@ -54,7 +51,6 @@ namespace UnityEngine
 		}
 
 		/// <summary>Turning is plain: the body's inertia is taken as its mass about every axis.</summary>
-		public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
 		public void AddTorque(Vector3 torque, ForceMode mode)
 		{
 			if (kinematic) return;
