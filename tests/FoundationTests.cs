@@ -48,9 +48,16 @@ public class FoundationTests : GameTest
 	[Theory]
 	[InlineData(1f, "Branch taken", "Branch not taken")]
 	[InlineData(-1f, "Branch not taken", "Branch taken")]
-	public void SequenceRunsItsNodesOverFramesAndFollowsTheBranch(float value, string logged, string notLogged)
+	public void SequenceRunsItsNodesOverFramesFollowsTheBranchAndCallsItsSubGraph(float value, string logged, string notLogged)
 	{
 		GameObject target = new GameObject("Target");
+		Sequence subGraph = null;
+		Build("SubGraph", go =>
+		{
+			subGraph = go.AddComponent<Sequence>();
+			subGraph.SetupStartAction();
+			subGraph.AddLink(subGraph.sequenceActions[0], Node(subGraph, "SeqAct_Log", "Sub-graph ran"), 0, 0);
+		});
 		Sequence sequence = null;
 		Build("Sequence", go =>
 		{
@@ -62,14 +69,16 @@ public class FoundationTests : GameTest
 			SequenceAction compare = Node(sequence, "SeqAct_ValueCompare", 2, value, 0f);
 			SequenceAction yes = Node(sequence, "SeqAct_Log", "Branch taken");
 			SequenceAction no = Node(sequence, "SeqAct_Log", "Branch not taken");
+			SequenceAction graph = Node(sequence, "SeqAct_Graph", subGraph);
 			SequenceAction complete = Node(sequence, "SeqAct_Complete");
 			sequence.AddLink(start, wait, 0, 0);
 			sequence.AddLink(wait, move, 0, 0);
 			sequence.AddLink(move, compare, 0, 0);
 			sequence.AddLink(compare, yes, 0, 0);
 			sequence.AddLink(compare, no, 1, 0);
-			sequence.AddLink(yes, complete, 0, 0);
-			sequence.AddLink(no, complete, 0, 0);
+			sequence.AddLink(yes, graph, 0, 0);
+			sequence.AddLink(no, graph, 0, 0);
+			sequence.AddLink(graph, complete, 0, 0);
 		});
 
 		Frames(10);
@@ -78,6 +87,7 @@ public class FoundationTests : GameTest
 		Assert.Equal(new Vector3(1, 2, 3), target.transform.position);
 		Assert.Contains(logged, Debug.Lines);
 		Assert.DoesNotContain(notLogged, Debug.Lines);
+		Assert.Single(Debug.Lines, "Sub-graph ran");
 		Assert.True(sequence.sequenceComplete);
 	}
 }

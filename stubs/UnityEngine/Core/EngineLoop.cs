@@ -351,7 +351,8 @@ namespace UnityEngine
 			}
 			if (!type.IsValueType && type.IsSerializable && type.Assembly != typeof(object).Assembly)
 			{
-				object copy = Activator.CreateInstance(type, true);
+				object copy = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
+					? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
 				map[value] = copy;
 				for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
