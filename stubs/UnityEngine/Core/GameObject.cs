@@ -161,7 +161,7 @@ namespace UnityEngine
 
 		GameObject CopyTree(Dictionary<object, object> map, Transform parent)
 		{
-			GameObject g = new GameObject(name, true);
+			GameObject g = new GameObject(name);
 			g.selfActive = selfActive;
 			g.layer = layer;
 			g.tag = tag;
@@ -179,14 +179,6 @@ namespace UnityEngine
 			foreach (Transform child in ownTransform.children)
 				child.gameObject.CopyTree(map, g.ownTransform);
 			return g;
-		}
-
-		GameObject(string name, bool unregistered)
-		{
-			this.name = name;
-			ownTransform = new Transform();
-			Attach(ownTransform);
-			EngineLoop.Register(this);
 		}
 	}
 }
