@@ -1,5 +1,5 @@
 /*
- * Scrolls the credits up from startY until the local position reaches zero, then disables itself.
+ * Scrolls the credits up from startY until the local position reaches zero, then stays there.
  * Escape or joystick button 1 returns to the menu. With startY -1000 and speed 10, the scroll
  * takes 100 seconds.
  */
@@ -30,7 +30,6 @@ public class Credits : MonoBehaviour
         if (thisTransform.localPosition.y > 0)
         {
             thisTransform.localPosition = Vector3.zero;
-            this.enabled = false;
          }
 
         if(Input.GetKeyUp(KeyCode.Escape) || Input.GetKeyUp(KeyCode.JoystickButton1))
