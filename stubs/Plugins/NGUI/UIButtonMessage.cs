@@ -1,4 +1,4 @@
-// Stand-in for the NGUI plug-in's UIButtonMessage: a scene's wiring from a button to a handler; a click sends functionName to the target (this object if none), passing the button.
+// Stand-in for the NGUI plug-in's UIButtonMessage: a scene's wiring from a button to a handler; a click on an enabled button sends functionName to the target (this object if none), passing the button.
 using UnityEngine;
 
 public class UIButtonMessage : MonoBehaviour
@@ -9,6 +9,8 @@ public class UIButtonMessage : MonoBehaviour
 	void OnClick()
 	{
 		if (string.IsNullOrEmpty(functionName)) return;
+		UIButton button = GetComponent<UIButton>();
+		if (button != null && !button.isEnabled) return;
 		if (target == null) target = gameObject;
 		target.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
 	}
