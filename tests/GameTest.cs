@@ -1,9 +1,12 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using Stopwatch = System.Diagnostics.Stopwatch;
 using System.Runtime.CompilerServices;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -91,4 +94,61 @@ public abstract class GameTest : IDisposable
 	}
 
 	protected static void Frames(int count) { EngineLoop.Step(count); }
+}
+
+/// <summary>A test that starts the Player's own start scene and Menu (StartScene), with the web-services stand-in on a
+/// free port and http_proxy pointed at it, and clicks through that Menu as a player does.</summary>
+public abstract class PlayerTest : GameTest, IDisposable
+{
+	protected readonly WebServer web = WebServer.Start(0);
+	readonly string ownProxy = Environment.GetEnvironmentVariable("http_proxy");
+
+	protected PlayerTest()
+	{
+		Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + web.Port);
+	}
+
+	public new void Dispose()
+	{
+		web.Stop();
+		Environment.SetEnvironmentVariable("http_proxy", ownProxy);
+		base.Dispose();
+	}
+
+	/// <summary>Builds the Player's start scene and runs frames until its SceneLoader has loaded the Menu.</summary>
+	protected static Menu StartGame(bool steam = true)
+	{
+		StartScene.Build(steam);
+		Frames(2);
+		return Menu.MenuInstance;
+	}
+
+	/// <summary>The requests the web services received that hold this part, in order.</summary>
+	protected string[] Received(string part)
+	{
+		lock (web.Requests) return web.Requests.Where(r => r.Contains(part)).ToArray();
+	}
+
+	/// <summary>Steps frames at their real pace until done, for at most the given seconds (web requests run on their own).</summary>
+	protected static bool Until(Func<bool> done, double seconds = 10)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		while (!done())
+		{
+			if (clock.Elapsed.TotalSeconds > seconds) return false;
+			Frames(1);
+			Thread.Sleep(2);
+		}
+		return true;
+	}
+
+	/// <summary>The player clicks a button on screen (found by its path), and a frame passes.</summary>
+	protected static void Click(string path) { Click(GameObject.Find(path)); }
+
+	protected static void Click(GameObject button)
+	{
+		Assert.True(button.activeInHierarchy, button.name + " is not on screen");
+		button.SendMessage("OnClick");
+		Frames(1);
+	}
 }

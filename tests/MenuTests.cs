@@ -7,11 +7,10 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>Jobs 5 to 11: options, character, credits, music, HUD, pause and the level's end.</summary>
-public class MenuTests : GameTest
+public class MenuTests : PlayerTest
 {
-	GameObject prefabs;
-	OVRCameraController rift;
-	Behaviour ssao, shafts;
+	GameObject prefabs, archer;
+	GameObject[] heads;
 
 	/// <summary>A prefab: held under an inactive holder kept across loads, so only its copies wake.</summary>
 	GameObject Prefab(string name, Action<GameObject> setup)
@@ -38,68 +37,49 @@ public class MenuTests : GameTest
 
 	static void Press(KeyCode key) { Input.SetKey(key, true); Frames(1); Input.SetKey(key, false); Frames(1); }
 
-	/// <summary>The start scene: GameManager with its Steam object and the managers, and the camera rig; all kept across loads.</summary>
-	void StartScene()
+	static T OnMainCamera<T>() where T : Component { return CameraManager.MainCamera().GetComponent<T>(); }
+
+	/// <summary>Opens the Menu's options panel as the player clicks Options, and waits for its fade.</summary>
+	static Options OpenOptions()
 	{
-		GameObject archer = Prefab("Archer", go =>
-		{
-			Archer a = go.AddComponent<Archer>();
-			a.owned = true;
-			a.headParent = Child(go, "HeadParent").transform;
-			a.maleArmsRenderer = Child(go, "ArmsMale").AddComponent<SkinnedMeshRenderer>();
-			a.femaleArmsRenderer = Child(go, "ArmsFemale").AddComponent<SkinnedMeshRenderer>();
-		});
-		GameObject[] heads = Enumerable.Range(0, 5).Select(i => Prefab("Head" + i, h => h.AddComponent<ArcherHead>())).ToArray();
-		Build("GameManager", go =>
-		{
-			go.AddComponent<DontDestroyObject>();
-			GameManager game = go.AddComponent<GameManager>();
-			game.steamObject = Child(go, "Steam");
-			game.steamObject.AddComponent<Stats>();
-			game.steamObject.SetActive(false);
-			go.AddComponent<ControlManager>();
-			go.AddComponent<HUDManager>();
-			go.AddComponent<MusicManager>().musicSource = go.AddComponent<AudioSource>();
-			ObjectManager objects = go.AddComponent<ObjectManager>();
-			objects.archerNormal = archer;
-			objects.heads = heads;
-		});
-		Build("CameraRig", go =>
-		{
-			CameraManager rig = go.AddComponent<CameraManager>();
-			GameObject eye = Child(go, "Main Camera");
-			rig.mainCamera = eye.AddComponent<Camera>();
-			ssao = eye.AddComponent<SSAOEffect>();
-			shafts = eye.AddComponent<SunShafts>();
-			foreach (Behaviour effect in new[] { ssao, shafts })
-			{
-				SettingDrivenComponent driven = eye.AddComponent<SettingDrivenComponent>();
-				driven.behaviour = effect;
-				driven.isSSAO = effect == ssao;
-				driven.isShafts = effect == shafts;
-				driven.settingString = effect == ssao ? "SSAO" : "LShafts";
-			}
-			rig.riftController = rift = Child(go, "OVRCameraController").AddComponent<OVRCameraController>();
-		});
+		Click("Options");
+		Frames(35);
+		return Seen<Options>("OptionsPanel");
 	}
 
-	/// <summary>Registers a level: what build makes, then its SceneSetup (set up by scene) under a UI camera.</summary>
-	static void Level(string name, Action<SceneSetup> scene = null, Action build = null)
+	/// <summary>Registers a level: what build makes, then its SceneSetup (set up by scene) under a UI camera, with the
+	/// level's HUDManager and the ObjectManager that hands out the archer and its heads.</summary>
+	void Level(string name, Action<SceneSetup> scene = null, Action build = null)
 	{
+		if (!archer)
+		{
+			archer = Prefab("Archer", go =>
+			{
+				Archer a = go.AddComponent<Archer>();
+				a.owned = true;
+				a.headParent = Child(go, "HeadParent").transform;
+				a.maleArmsRenderer = Child(go, "ArmsMale").AddComponent<SkinnedMeshRenderer>();
+				a.femaleArmsRenderer = Child(go, "ArmsFemale").AddComponent<SkinnedMeshRenderer>();
+			});
+			heads = Enumerable.Range(0, 5).Select(i => Prefab("Head" + i, h => h.AddComponent<ArcherHead>())).ToArray();
+		}
 		EngineLoop.RegisterLevel(name, () =>
 		{
 			build?.Invoke();
 			Build("SceneSetup", go =>
 			{
+				go.AddComponent<HUDManager>();
+				ObjectManager objects = go.AddComponent<ObjectManager>();
+				objects.archerNormal = archer;
+				objects.heads = heads;
 				SceneSetup setup = go.AddComponent<SceneSetup>();
 				setup.uiCamera = Child(go, "UICamera").AddComponent<Camera>();
-				setup.inMenu = name == "Menu";
 				scene?.Invoke(setup);
 			});
 		});
 	}
 
-	static SceneSetup Load(string name, Action<SceneSetup> scene = null, Action build = null)
+	SceneSetup Load(string name, Action<SceneSetup> scene = null, Action build = null)
 	{
 		Level(name, scene, build);
 		Application.LoadLevel(name);
@@ -107,30 +87,16 @@ public class MenuTests : GameTest
 		return SceneSetup.CurrentSceneSetup;
 	}
 
-	/// <summary>The options panel as the menu holds it: each widget on its own child, named after its field.</summary>
-	static Options OptionsPanel(Action<Options> setup = null)
-	{
-		Options options = null;
-		Build("Options", go =>
-		{
-			options = go.AddComponent<Options>();
-			foreach (FieldInfo f in typeof(Options).GetFields(BindingFlags.Instance | BindingFlags.Public))
-				if (f.FieldType == typeof(GameObject)) f.SetValue(options, Child(go, f.Name));
-				else if (typeof(Component).IsAssignableFrom(f.FieldType)) f.SetValue(options, Child(go, f.Name).AddComponent(f.FieldType));
-			setup?.Invoke(options);
-		});
-		return options;
-	}
-
 	[Theory]
 	[InlineData(false, 0.2f)]
 	[InlineData(true, 0.8f)]
 	public void OptionsApplyAndSaveEachSettingAndItIsBackAtTheNextStart(bool on, float level)
 	{
-		StartScene();
-		Load("Menu", s => s.useSSAO = false); // the menu allows light shafts but no SSAO
-		Options o = OptionsPanel();
-		Frames(1);
+		StartGame();
+		Options o = OpenOptions();
+		Assert.True(o.panelCharacter.activeSelf && !o.panelDisplay.activeSelf);
+		Click("UI Root/Camera/OptionsPanel/Display");
+		Assert.True(o.panelDisplay.activeSelf && !o.panelCharacter.activeSelf);
 		void Tick(UIToggle box, string handler) { box.value = on; o.SendMessage(handler); }
 		void Slide(UISlider slider, string handler) { slider.value = level; o.SendMessage(handler); }
 		Tick(o.vsyncCheckbox, "OnVSyncChange");
@@ -154,8 +120,8 @@ public class MenuTests : GameTest
 		Frames(1);
 
 		Assert.Equal(on ? 1 : 0, QualitySettings.vSyncCount);
-		Assert.False(ssao.enabled); // the box is ticked, but this scene allows no SSAO
-		Assert.Equal(on, shafts.enabled);
+		Assert.Equal(on, OnMainCamera<SSAOEffect>().enabled);
+		Assert.Equal(on, OnMainCamera<SunShafts>().enabled);
 		Assert.Equal(on, SceneSetup.ShowControls);
 		Assert.Equal(!on, Screen.fullScreen);
 		Assert.Equal(on ? 1060 : 1080, Screen.height); // a window at the full height leaves room for its title bar
@@ -168,22 +134,22 @@ public class MenuTests : GameTest
 		Assert.Equal(on, o.razerHydraAltCheckbox.gameObject.activeSelf);
 		Assert.Equal(on, ControlManager.HardHydraMode);
 		Assert.False(o.superSamplingCheckbox.value); // 1.5x unticks 2x
+		OVRCameraController rift = Seen<CameraManager>("CameraRig").riftController;
 		Assert.Equal(on ? 1.5f : 1f, rift.ScaleRenderTarget);
 		Assert.Equal(on, rift.ChromaticAberration);
 
 		Restart();
-		StartScene();
-		o = OptionsPanel();
-		Frames(1);
+		StartGame();
+		Assert.Equal((level, level), (AudioListener.volume, MusicManager.MusicVolume)); // applied at the start, before the options open
+		o = OpenOptions();
 		Assert.All(new[] { o.vsyncCheckbox, o.ssaoCheckbox, o.lightShaftCheckbox, o.aaCheckbox, o.controlsHelpCheckbox, o.windowCheckbox,
 			o.easyWristsCheckbox, o.superSamplingCheckbox1_5, o.chromaticAberrationCheckbox }, box => Assert.Equal(on, box.value));
 		Assert.All(new[] { o.masterVolumeSlider, o.musicVolumeSlider, o.sensMouseArchery, o.sensMouseZoccer, o.sensControllerArchery,
 			o.sensControllerZoccer }, slider => Assert.Equal(level, slider.value, 3));
 		Assert.Equal(on ? 1 : 0, QualitySettings.vSyncCount);
-		Assert.Equal(level, AudioListener.volume, 3);
 		Assert.Equal(Mathf.Lerp(0.5f, 3f, level), ControlManager.ControllerSensitivityArcher, 3);
-		Assert.Equal(on, shafts.enabled);
-		Assert.Equal(on ? 1.5f : 1f, rift.ScaleRenderTarget);
+		Assert.Equal(on, OnMainCamera<SunShafts>().enabled);
+		Assert.Equal(on ? 1.5f : 1f, Seen<CameraManager>("CameraRig").riftController.ScaleRenderTarget);
 	}
 
 	[Theory]
@@ -192,17 +158,10 @@ public class MenuTests : GameTest
 	[InlineData(1, "", "")]
 	public void CharacterChoicesAreSavedAndReachThePlayerArcher(int nextHeads, string typed, string kept)
 	{
-		StartScene();
+		StartGame();
 		Load("Targets", build: () => Build("ArcherSpawn"));
-		Options o = OptionsPanel(p =>
-		{
-			p.headSprites = Many<UISprite>(p.gameObject, "Head", 5);
-			p.armSprites = Many<UISprite>(p.gameObject, "Arms", 3).Select(s => s.gameObject).ToArray();
-			p.armColours = Many<UIToggle>(p.gameObject, "ArmColour", 5);
-			p.armMaleSprites = Many<UISprite>(p.gameObject, "ArmMale", 5);
-			p.armFemaleSprites = Many<UISprite>(p.gameObject, "ArmFemale", 5);
-			p.trailColours = Many<UIToggle>(p.gameObject, "Trail", 7);
-		});
+		Options o = null;
+		Build("Options", go => o = StartScene.OptionsPanel(go.transform)); // the level's pause menu holds the Menu's options panel
 		Frames(1);
 		Archer archer = GameManager.PlayerArcher;
 		for (int i = 0; i < nextHeads; i++) o.SendMessage("OnNextHead"); // past the last head it stays there
@@ -227,8 +186,7 @@ public class MenuTests : GameTest
 		Assert.Equal(kept, TNManager.playerName);
 
 		Restart();
-		StartScene();
-		Frames(1);
+		StartGame();
 		Assert.Equal(new[] { head, 1, 3, 5 }, new[] { Archer.HeadType, Archer.ArmType, Archer.ArmColour, Archer.ArrowColour });
 		Assert.Equal(kept == "" ? Steam.UserName : kept, GameManager.PlayerName); // an empty name takes the Steam name
 	}
@@ -238,7 +196,6 @@ public class MenuTests : GameTest
 	[InlineData(KeyCode.JoystickButton1, 500f)]
 	public void CreditsRollUpAndTheBackKeyReturnsToTheMenu(KeyCode back, float speed)
 	{
-		StartScene();
 		Credits roll = null;
 		Level("Credits", build: () => Build("Credits", go =>
 		{
@@ -247,12 +204,13 @@ public class MenuTests : GameTest
 			roll.leftAnchor = Child(go, "Anchor-Left").transform;
 			roll.rightAnchor = Child(go, "Anchor-Right").transform;
 		}));
-		Load("Menu");
-		OptionsPanel().SendMessage("OptionButtonCredits");
-		Frames(1);
+		StartGame();
+		Click(OpenOptions().creditsButton);
 		Assert.Equal("Credits", Application.loadedLevelName);
 		Frames(50);
 		Assert.Equal(-1000f + speed, roll.transform.localPosition.y, 2);
+		Frames(60);
+		Assert.Equal(Math.Min(0f, -1000f + 2.2f * speed), roll.transform.localPosition.y, 2); // at 500 the roll has ended
 
 		Input.SetKey(back, true);
 		Frames(2);
@@ -268,10 +226,9 @@ public class MenuTests : GameTest
 	[InlineData(0.5f, 0.25f)]
 	public void MusicFollowsItsVolumeAlternatesItsClipsAndImpactSoundsRefill(float delay, float volume)
 	{
-		StartScene();
 		AudioClip first = new AudioClip("Theme", 0.8f), second = new AudioClip("Theme2", 0.8f);
 		AudioSource source = null;
-		Load("Targets", build: () => Build("Music", go =>
+		Level("Targets", build: () => Build("Music", go =>
 		{
 			source = go.AddComponent<AudioSource>();
 			source.clip = first;
@@ -280,9 +237,13 @@ public class MenuTests : GameTest
 			music.cycleClips = new[] { first, second };
 			music.delayStart = delay;
 		}));
-		Options o = OptionsPanel();
+		StartGame();
+		Options o = OpenOptions();
 		o.musicVolumeSlider.value = volume;
 		o.SendMessage("OnMusicVolumeChange");
+		Click("UI Root/Camera/OptionsPanel/Back");
+		Frames(35);
+		Click("Targets");
 		Frames(19);
 		Assert.Equal(0.8f * volume, source.volume, 3);
 		Assert.Equal(delay == 0f, source.isPlaying); // a delayed start is still silent
@@ -307,7 +268,7 @@ public class MenuTests : GameTest
 	public void HUDPanelsAndWidgetsFollowTheGameState(KeyCode pause, bool multiplayer)
 	{
 		bool pad = pause == KeyCode.JoystickButton7;
-		StartScene();
+		StartGame();
 		GameObject hud = Prefab("HUD", go =>
 		{
 			go.AddComponent<UIPanel>();
@@ -389,11 +350,10 @@ public class MenuTests : GameTest
 	[InlineData(KeyCode.JoystickButton1, KeyCode.JoystickButton7, KeyCode.None, "ButtonRestartLevel", "Berserker")]
 	public void PauseResumeAndLeaveTheLevel(KeyCode skip, KeyCode pause, KeyCode leaveKey, string leaveButton, string expected)
 	{
-		StartScene();
+		StartGame();
 		Transform spot = null;
 		GameObject shown = null;
 		ControlsPanel controls = null;
-		Level("Menu");
 		SceneSetup first = Load("Berserker", s => { s.pausePosition = spot; s.showWhenPaused = new[] { shown }; }, () =>
 		{
 			Build("ArcherSpawn");
@@ -425,7 +385,8 @@ public class MenuTests : GameTest
 		Assert.Equal(expected, Application.loadedLevelName);
 		Assert.NotSame(first, SceneSetup.CurrentSceneSetup);
 		Assert.Equal(1f, Time.timeScale);
-		Assert.False(SceneSetup.Paused || SceneSetup.GameplayStarted);
+		Assert.False(SceneSetup.Paused);
+		Assert.Equal(expected == "Menu", SceneSetup.GameplayStarted); // the Menu starts at once, the level again from its intro
 	}
 
 	[Theory]
@@ -433,10 +394,9 @@ public class MenuTests : GameTest
 	[InlineData("LostLevel", "LevelLost_Berserker")]
 	public void WinningOrLosingMovesTheCameraShowsTheEndAndCountsTheStat(string message, string stat)
 	{
-		StartScene();
+		StartGame();
 		Transform won = null, lost = null;
 		GameObject wonText = null, lostText = null, playing = null;
-		Level("Menu");
 		Load("Berserker", s =>
 		{
 			s.startsImmediately = true;

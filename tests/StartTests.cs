@@ -1,63 +1,27 @@
 using System;
-using Stopwatch = System.Diagnostics.Stopwatch;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
 /// <summary>Jobs 1-4: the start, the command line, the main menu and its gamepad use, through the objects the Player
 /// builds (StartScene), with the web-services stand-in on a free port and http_proxy pointed at it.</summary>
-public class StartTests : GameTest, IDisposable
+public class StartTests : PlayerTest, IDisposable
 {
 	static readonly FieldInfo commandLine = typeof(Environment).GetField("s_commandLineArgs", BindingFlags.NonPublic | BindingFlags.Static);
 	readonly string[] ownArgs = Environment.GetCommandLineArgs();
-	readonly string ownProxy = Environment.GetEnvironmentVariable("http_proxy");
-	readonly WebServer web = WebServer.Start(0);
-
-	public StartTests()
-	{
-		Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + web.Port);
-	}
 
 	public new void Dispose()
 	{
-		web.Stop();
-		Environment.SetEnvironmentVariable("http_proxy", ownProxy);
 		commandLine.SetValue(null, ownArgs);
 		base.Dispose();
 	}
 
-	/// <summary>Starts the game as its executable would be started with these arguments, and runs its first frame.</summary>
+	/// <summary>Starts the game as its executable would be started with these arguments.</summary>
 	static void StartGame(bool steam = true, params string[] args)
 	{
 		commandLine.SetValue(null, new[] { "Player" }.Concat(args).ToArray());
-		StartScene.Build(steam);
-		Frames(1);
-	}
-
-	/// <summary>Steps frames at their real pace until done, for at most the given seconds.</summary>
-	static bool Until(Func<bool> done, double seconds = 5)
-	{
-		Stopwatch clock = Stopwatch.StartNew();
-		while (!done())
-		{
-			if (clock.Elapsed.TotalSeconds > seconds) return false;
-			Frames(1);
-			Thread.Sleep(20);
-		}
-		return true;
-	}
-
-	bool Received(string part)
-	{
-		lock (web.Requests) return web.Requests.Any(r => r.Contains(part));
-	}
-
-	static void Click(GameObject button)
-	{
-		button.SendMessage("OnClick");
-		Frames(1);
+		PlayerTest.StartGame(steam);
 	}
 
 	[Theory]
@@ -76,9 +40,10 @@ public class StartTests : GameTest, IDisposable
 		Assert.Equal(saved, TNManager.playerName);
 		Assert.Equal((1920, 1080, true), (Screen.width, Screen.height, Screen.fullScreen));
 		Assert.Equal(("1920", "1080"), (PlayerPrefs.GetString("ResWidth"), PlayerPrefs.GetString("ResHeight")));
+		Assert.Same(CameraManager.MainCamera(), Camera.main); // the scene's main camera, which levels' HUDs look at
 
-		Assert.True(Until(() => Received("stat=StartPC") && Received("stat=" + firstRun) && Received("ec=Start-Windows&ea=Standard")));
-		Assert.Equal(steam ? "steam=1" : "steam=0", web.Requests.First(r => r.Contains("stat=StartPC")).Split('&').Last());
+		Assert.True(Until(() => Received("stat=StartPC").Any() && Received("stat=" + firstRun).Any() && Received("ec=Start-Windows&ea=Standard").Any()));
+		Assert.Equal(steam ? "steam=1" : "steam=0", Received("stat=StartPC")[0].Split('&').Last());
 		Application.Quit();
 		if (steam) Assert.Equal(1, ((ManagedSteam.SteamStats)Stats.SteamsStats).StoredInts["Start_PC"]);
 		else Assert.Null(Stats.Instance);
@@ -88,7 +53,7 @@ public class StartTests : GameTest, IDisposable
 	public void NextStartLoadsTheSavedSettingsNameAndResolution()
 	{
 		StartGame();
-		Assert.True(Until(() => Received("stat=FirstStartupSteam")));
+		Assert.True(Until(() => Received("stat=FirstStartupSteam").Any()));
 		SettingsManager.SetValue("SenseMA", 2.5f);
 		SettingsManager.SetValue("EasyWrists", false);
 		SettingsManager.SetValue("Head", 3);
@@ -101,8 +66,8 @@ public class StartTests : GameTest, IDisposable
 		Assert.Equal((2.5f, false, 3), (ControlManager.MouseSensitivityArcher, ControlManager.ScreenRelativeWrists, Archer.HeadType));
 		Assert.Equal("Marian", TNManager.playerName);
 		Assert.Equal((1920, 1060, false), (Screen.width, Screen.height, Screen.fullScreen));
-		Assert.True(Until(() => Received("stat=StartPC")));
-		Assert.False(Received("FirstStartup"));
+		Assert.True(Until(() => Received("stat=StartPC").Any()));
+		Assert.False(Received("FirstStartup").Any());
 	}
 
 	[Theory]
@@ -133,23 +98,23 @@ public class StartTests : GameTest, IDisposable
 		StartGame();
 		Menu menu = Menu.MenuInstance;
 		Assert.Equal("Version 1.0.4", menu.versionLabel.text);
-		Assert.True(Until(() => Received("nettext-1.0.4.txt")));
+		Assert.True(Until(() => Received("nettext-1.0.4.txt").Any()));
 		Assert.Equal(shown != "", Until(() => menu.netTextLabel.text != "", 1));
 		Assert.Equal(shown, menu.netTextLabel.text);
 		Click(menu.netTextLabel.gameObject);
 		Assert.Equal(opened != null, Debug.Lines.Contains("Steam overlay: " + opened));
-		Click(GameObject.Find("VideoTutorial"));
+		Click("VideoTutorial");
 		Assert.Contains("Steam overlay: http://tutorial.example/videotutorial", Debug.Lines);
 
-		Click(GameObject.Find("Multiplayer"));
+		Click("Multiplayer");
 		Frames(30);
 		Assert.Equal("Mode Filter: All", menu.serverBrowserFilterLabel.text);
 		Click(menu.serverBrowserFilterLabel.gameObject);
 		Assert.Equal("Mode Filter: Team Deathmatch", menu.serverBrowserFilterLabel.text);
 
-		Click(GameObject.Find("UI Root/Camera/MultiplayerPanel/Back"));
+		Click("UI Root/Camera/MultiplayerPanel/Back");
 		Frames(30);
-		Click(GameObject.Find("Quit"));
+		Click("Quit");
 		Assert.True(EngineLoop.QuitRequested);
 		Assert.Contains("Logging Close", Debug.Lines);
 	}
@@ -166,7 +131,7 @@ public class StartTests : GameTest, IDisposable
 	public void EachModeButtonLoadsItsLevel(string level)
 	{
 		StartGame();
-		Click(GameObject.Find(level));
+		Click(level);
 		Assert.Equal(level, Application.loadedLevelName);
 		Assert.Contains("OnLevelWasLoaded " + level, Debug.Lines);
 	}

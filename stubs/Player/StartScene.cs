@@ -2,6 +2,8 @@
 // hold, with the game's own classes, blank placeholders where a scene holds art, and NGUI buttons wired to their
 // handlers by name (UIButtonMessage), as the scenes wire them. Tests build the very same objects.
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 public static class StartScene
@@ -30,7 +32,17 @@ public static class StartScene
 
 		GameObject rig = Root("CameraRig");
 		CameraManager cameras = rig.AddComponent<CameraManager>();
-		cameras.mainCamera = Child("MainCamera", rig.transform, typeof(Camera), typeof(AudioListener)).GetComponent<Camera>();
+		GameObject eye = Child("MainCamera", rig.transform, typeof(Camera), typeof(AudioListener), typeof(SSAOEffect), typeof(SunShafts));
+		eye.tag = "MainCamera";
+		cameras.mainCamera = eye.GetComponent<Camera>();
+		foreach (Behaviour effect in new Behaviour[] { eye.GetComponent<SSAOEffect>(), eye.GetComponent<SunShafts>() })
+		{
+			SettingDrivenComponent driven = eye.AddComponent<SettingDrivenComponent>();
+			driven.behaviour = effect;
+			driven.isSSAO = effect is SSAOEffect;
+			driven.isShafts = effect is SunShafts;
+			driven.settingString = driven.isSSAO ? "SSAO" : "LShafts";
+		}
 		GameObject rift = Child("OVRCameraController", rig.transform, typeof(OVRCameraController));
 		cameras.riftController = rift.GetComponent<OVRCameraController>();
 		cameras.leftRiftCamera = Child("CameraLeft", rift.transform, typeof(Camera)).GetComponent<Camera>();
@@ -83,7 +95,7 @@ public static class StartScene
 		menu.aButton.SetActive(false);
 
 		Transform multiplayer = Panel("MultiplayerPanel", uiCamera.transform, a => a.multiplayer = true);
-		ServerBrowser browser = multiplayer.gameObject.AddComponent<ServerBrowser>();
+		ServerBrowser browser = Child("ServerBrowser", uiCamera.transform, typeof(ServerBrowser)).GetComponent<ServerBrowser>();
 		menu.serverBrowserFilterLabel = Label("ModeFilter", multiplayer);
 		Wire(menu.serverBrowserFilterLabel.gameObject, ui, "ServerBrowserFilter");
 		Button("Refresh", multiplayer, ui, "RefreshServerList");
@@ -97,39 +109,38 @@ public static class StartScene
 		browser.listParent = browser.uiTable.transform;
 		browser.columnServerName = Label("ColumnName", multiplayer);
 		UIButtonMessageParam join = browser.columnServerName.gameObject.AddComponent<UIButtonMessageParam>();
-		join.target = multiplayer.gameObject;
+		join.target = browser.gameObject;
 		join.functionName = "JoinServerSB";
 		browser.columnServerName.gameObject.AddComponent<TweenColorMultiple>();
 		browser.columnServerMode = Label("ColumnMode", multiplayer);
 		browser.columnServerPlayers = Label("ColumnPlayers", multiplayer);
 		browser.columnServerPing = Label("ColumnPing", multiplayer);
-		browser.columnServerLocked = Child("Locked", multiplayer, typeof(UISprite)).GetComponent<UISprite>();
-		browser.columnServerUnlocked = Child("Unlocked", multiplayer, typeof(UISprite)).GetComponent<UISprite>();
-		browser.columnServerError = Child("VersionError", multiplayer, typeof(UISprite)).GetComponent<UISprite>();
+		browser.columnServerLocked = Sprite("Locked", multiplayer);
+		browser.columnServerUnlocked = Sprite("Unlocked", multiplayer);
+		browser.columnServerError = Sprite("VersionError", multiplayer);
 		foreach (Component template in new Component[] { browser.columnServerName, browser.columnServerMode, browser.columnServerPlayers, browser.columnServerPing, browser.columnServerLocked, browser.columnServerUnlocked, browser.columnServerError })
 			template.gameObject.SetActive(false);
 
-		menu.hostDMPanel = HostPanel("HostDeathmatch", multiplayer, ui, "HostDeathmatch", "CancelDMHost", out menu.deathmatchServerName, out menu.deathmatchPassword, out menu.deathmatchMaxPlayers);
-		menu.hostHordePanel = HostPanel("HostHorde", multiplayer, ui, "HostHorde", "CancelHordeHost", out menu.hordeServerName, out menu.hordePassword, out menu.hordeMaxPlayers);
-		menu.hostZoccerPanel = HostPanel("HostZoccer", multiplayer, ui, "HostZoccer", "CancelZoccerHost", out menu.zoccerServerName, out menu.zoccerPassword, out menu.zoccerMaxPlayers);
-		menu.passwordPanel = Child("PasswordPanel", multiplayer);
+		// The panels Menu shows while it hides the multiplayer panel stand beside it.
+		menu.hostDMPanel = HostPanel("HostDeathmatch", uiCamera.transform, ui, "HostDeathmatch", "CancelDMHost", out menu.deathmatchServerName, out menu.deathmatchPassword, out menu.deathmatchMaxPlayers);
+		menu.hostHordePanel = HostPanel("HostHorde", uiCamera.transform, ui, "HostHorde", "CancelHordeHost", out menu.hordeServerName, out menu.hordePassword, out menu.hordeMaxPlayers);
+		menu.hostZoccerPanel = HostPanel("HostZoccer", uiCamera.transform, ui, "HostZoccer", "CancelZoccerHost", out menu.zoccerServerName, out menu.zoccerPassword, out menu.zoccerMaxPlayers);
+		menu.passwordPanel = Child("PasswordPanel", uiCamera.transform);
 		menu.passwordInput = Child("Password", menu.passwordPanel.transform, typeof(UIInput)).GetComponent<UIInput>();
-		Button("Join", menu.passwordPanel.transform, multiplayer.gameObject, "JoinServerSBPassword");
+		Button("Join", menu.passwordPanel.transform, browser.gameObject, "JoinServerSBPassword");
 		Button("Cancel", menu.passwordPanel.transform, ui, "CancelPasswordInput");
-		menu.findingServerPanel = Child("FindingServerPanel", multiplayer);
+		menu.findingServerPanel = Child("FindingServerPanel", uiCamera.transform);
 		menu.quickJoinLabel = Label("Searching", menu.findingServerPanel.transform).gameObject.AddComponent<DotsOnLabel>();
 		Button("Cancel", menu.findingServerPanel.transform, ui, "CancelQuickLaunch");
-		menu.errorPanel = Child("ErrorPanel", multiplayer);
+		menu.errorPanel = Child("ErrorPanel", uiCamera.transform);
 		menu.errorLabel = Label("Error", menu.errorPanel.transform);
 		Button("Close", menu.errorPanel.transform, ui, "CloseError");
 		foreach (GameObject panel in new[] { menu.passwordPanel, menu.findingServerPanel, menu.errorPanel })
 			panel.SetActive(false);
 
 		Transform options = Panel("OptionsPanel", uiCamera.transform, a => a.options = true);
-		menu.optionsHorizontal = new GameObject[5];
-		string[] rows = { "Display", "Sound", "Controls", "Rift", "Character" };
-		for (int i = 0; i < rows.Length; i++)
-			menu.optionsHorizontal[i] = Child(rows[i], options, typeof(UISprite), typeof(UIButton));
+		OptionsPanel(options);
+		menu.optionsHorizontal = Array.ConvertAll(OptionRows, row => options.Find(row).gameObject);
 		menu.resolutionPopup = Child("Resolution", options, typeof(UIPopupList)).GetComponent<UIPopupList>();
 		menu.optionsBackButton = Button("Back", options, ui, "OptionBackButton");
 
@@ -164,6 +175,45 @@ public static class StartScene
 		return Child(name, parent, typeof(UILabel)).GetComponent<UILabel>();
 	}
 
+	static readonly string[] OptionRows = { "Display", "Sound", "Controls", "Rift", "Character" };
+
+	/// <summary>An options panel, as the Menu and the levels' pause menus hold it: Options with each widget it names on a
+	/// child named after its field, and its rows and credits button wired to its handlers.</summary>
+	public static Options OptionsPanel(Transform panel)
+	{
+		Options options = panel.gameObject.AddComponent<Options>();
+		foreach (FieldInfo field in typeof(Options).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+		{
+			if (!field.FieldType.IsArray) { field.SetValue(options, Widget(field.Name, panel, field.FieldType)); continue; }
+			Array widgets = Array.CreateInstance(field.FieldType.GetElementType(), WidgetCounts[field.Name]);
+			for (int i = 0; i < widgets.Length; i++)
+				widgets.SetValue(Widget(field.Name + i, panel, field.FieldType.GetElementType()), i);
+			field.SetValue(options, widgets);
+		}
+		Wire(options.creditsButton, panel.gameObject, "OptionButtonCredits");
+		foreach (string row in OptionRows)
+			Button(row, panel, panel.gameObject, "OptionButton" + row);
+		return options;
+	}
+
+	/// <summary>How many heads, arms, arm colours and trail colours the character options offer, and the Hydra's widgets.</summary>
+	static readonly Dictionary<string, int> WidgetCounts = new Dictionary<string, int> { { "trailColours", 7 }, { "headSprites", 5 },
+		{ "armSprites", 3 }, { "armColours", 5 }, { "armMaleSprites", 5 }, { "armFemaleSprites", 5 }, { "hydraObjects", 1 } };
+
+	/// <summary>A widget: a child object, or the component of that type on it.</summary>
+	static object Widget(string name, Transform parent, Type type)
+	{
+		if (type == typeof(GameObject)) return Child(name, parent);
+		return Child(name, parent, type).GetComponent(type);
+	}
+
+	static UISprite Sprite(string name, Transform parent)
+	{
+		UISprite sprite = Child(name, parent, typeof(UISprite)).GetComponent<UISprite>();
+		sprite.spriteName = name;
+		return sprite;
+	}
+
 	static void Wire(GameObject button, GameObject target, string handler)
 	{
 		UIButtonMessage message = button.AddComponent<UIButtonMessage>();
@@ -184,7 +234,12 @@ public static class StartScene
 		serverName = Child("ServerName", panel.transform, typeof(UIInput)).GetComponent<UIInput>();
 		password = Child("Password", panel.transform, typeof(UIInput)).GetComponent<UIInput>();
 		maxPlayers = Child("MaxPlayers", panel.transform, typeof(UILabel), typeof(HUDMaxPlayers)).GetComponent<HUDMaxPlayers>();
-		Button("Host", panel.transform, ui, host);
+		Button("More", panel.transform, maxPlayers.gameObject, "Increment");
+		Button("Fewer", panel.transform, maxPlayers.gameObject, "Decrement");
+		UILabelLimit nameLimit = serverName.gameObject.AddComponent<UILabelLimit>();
+		nameLimit.minCharacters = 3;
+		nameLimit.associatedButton = Button("Host", panel.transform, ui, host).GetComponent<UIButton>();
+		password.gameObject.AddComponent<UILabelLimit>().allowSpaces = false;
 		Button("Cancel", panel.transform, ui, cancel);
 		panel.SetActive(false);
 		return panel;
