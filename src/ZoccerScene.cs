@@ -413,9 +413,8 @@ public class ZoccerScene : MonoBehaviour
         if (matchType == 0)
         {
             
-            scoreLimit = 5;
-
-            int.TryParse(scoreLimitInput.value, out scoreLimit);
+            if (!int.TryParse(scoreLimitInput.value, out scoreLimit))
+                scoreLimit = 5;
 
             if (scoreLimit > 30)
                 scoreLimit = 30;
@@ -427,10 +426,10 @@ public class ZoccerScene : MonoBehaviour
         else
         {
 
-            timeLimit = 5 * 60;
-
             if(float.TryParse(timeLimitInput.value, out timeLimit))
                 timeLimit = timeLimit * 60;
+            else
+                timeLimit = 5 * 60;
 
             if (timeLimit > 3600)
                 timeLimit = 3600;

@@ -369,10 +369,14 @@ public class MultiplayerTests : GameTest
 		int loads = 0;
 		Host("Zoccer", 2, () => { loads++; z = ZoccerLevel(); });
 		TNObject tn = z.GetComponent<TNObject>();
-		(scoreLimit ? z.scoreLimitToggle : z.timeLimitToggle).value = true; // the host's match settings
-		if (scoreLimit) z.ToggleChangedPoints(); else z.ToggleChangedTime();
-		(scoreLimit ? z.scoreLimitInput : z.timeLimitInput).value = "1";
-		z.StartMatch();
+		void StartMatch(string limit) // the host's match settings
+		{
+			(scoreLimit ? z.scoreLimitToggle : z.timeLimitToggle).value = true;
+			if (scoreLimit) z.ToggleChangedPoints(); else z.ToggleChangedTime();
+			(scoreLimit ? z.scoreLimitInput : z.timeLimitInput).value = limit;
+			z.StartMatch();
+		}
+		StartMatch("1");
 		Assert.Equal(scoreLimit ? "First to 1 wins" : "", z.scoreLimitLabel.text);
 		z.JoinRed();
 		Player bob = TNManager.AddRemotePlayer("Bob");
@@ -413,6 +417,9 @@ public class MultiplayerTests : GameTest
 		Assert.True(SettingsManager.GetValueBool("Colourblind"));
 		Frames(250);
 		Assert.Equal(2, loads);
+		StartMatch(""); // the next match, its limit left empty: the default
+		Frames(1);
+		Assert.Equal(scoreLimit ? "First to 5 wins" : "05:00", (scoreLimit ? z.scoreLimitLabel : z.timeLimitLabel).text);
 	}
 
 	// ---- 35: siege and the 1v1 battle ----
