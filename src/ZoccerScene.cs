@@ -542,7 +542,7 @@ public class ZoccerScene : MonoBehaviour
 
         int winningSide = 0;
 
-        if (matchType == 0 && side1Score == side2Score)
+        if (side1Score == side2Score)
         {
             drawWins.SetActive(true);
             greenTeamWins.SetActive(false);

@@ -408,12 +408,12 @@ public class MultiplayerTests : GameTest
 		Assert.Contains("SteamPlayer scored a goal!", Chat());
 		Assert.Equal(1, Stat("GP_Zoccer_GoalsScored"));
 		Assert.Equal(scoreLimit ? "" : "00:51", z.timeLimitLabel.text);
-		if (!scoreLimit) Frames(2600);
-		Assert.True(z.redTeamWins.activeSelf);
-		Assert.Equal(1, Stat("MPWon_Zoccer"));
+		if (!scoreLimit) { z.GoalScored(0); Frames(2600); } // green equalises: a draw when the time is up
+		Assert.True((scoreLimit ? z.redTeamWins : z.drawWins).activeSelf);
+		Assert.Equal(scoreLimit ? 1 : 0, Stat("MPWon_Zoccer"));
 		z.toggleColourblind.value = true;
 		z.SetColourblind();
-		Assert.Equal("[FF0000]1[-] - [0066FF]0[-]", z.scoreLabel.text);
+		Assert.Equal("[FF0000]1[-] - [0066FF]" + (scoreLimit ? 0 : 1) + "[-]", z.scoreLabel.text);
 		Assert.True(SettingsManager.GetValueBool("Colourblind"));
 		Frames(250);
 		Assert.Equal(2, loads);
