@@ -119,7 +119,7 @@ public class MultiplayerHordeSetup : MultiplayerSetup
 	void Update()
 	{
 		GameManager.InMenu = Started == false;
-		if (TNManager.isHosting && ServerListManager.LastServerUpdateTime + ServerListManager.TimeBetweenServerUpdates < Time.time)
+		if (TNManager.isHosting && ServerListManager.LastServerUpdateTime + ServerListManager.TimeBetweenServerUpdates < Time.realtimeSinceStartup)
 		{
 			ServerListManager.UpdateServerOnDatabase();
 		}
