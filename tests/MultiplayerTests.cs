@@ -196,6 +196,10 @@ public class MultiplayerTests : GameTest
 		Frames(260);
 		Assert.Equal(2, loads);
 		Assert.False(dm.redWinLabel.activeSelf || dm.greenWinLabel.activeSelf);
+		Assert.Contains("Bob", (hostPicksGreen ? dm.redNameLabels : dm.greenNameLabels)[0].text);
+		TNManager.RemoveRemotePlayer(bob);
+		Assert.DoesNotContain("Bob", (hostPicksGreen ? dm.redNameLabels : dm.greenNameLabels)[0].text);
+		Assert.Contains("Bob left the game", Chat());
 	}
 
 	// ---- 33: co-op horde ----
@@ -518,8 +522,9 @@ public class MultiplayerTests : GameTest
 		Assert.False(enemy.GetComponent<HordeEnemy>().enabled);
 		Assert.Equal(17f, enemy.transform.position.z, 3);
 
-		NetworkManager.Disconnect();
+		TNManager.RemoveRemotePlayer(bob); // his server goes: the host left, so we leave the game
 		Frames(3);
+		Assert.True(!TNManager.isConnected && Application.loadedLevelName == "Menu");
 		ZoccerScene z = null;
 		Host("Zoccer", 2, () => z = ZoccerLevel());
 		bob = TNManager.AddRemotePlayer("Bob");
@@ -538,6 +543,8 @@ public class MultiplayerTests : GameTest
 		Assert.True(z.ballRigidbody.transform.position.z > 3f);
 		Rfc(bob, tn, 15, bob.id);
 		Assert.True(avatar.dead);
+		TNManager.RemoveRemotePlayer(bob);
+		Assert.False(z.zoccerPlayers.ContainsKey(bob));
 	}
 
 	// ---- 37: stats and achievements ----

@@ -1,6 +1,6 @@
 // Stand-in for TNet's TNManager: one process. Connects only to the TNServerInstance in this process; network
-// messages reach the game on a later frame through a hidden driver; the host (a test or the Player) can add remote
-// players and deliver their RFCs, standing in for a second machine.
+// messages reach the game on a later frame through a hidden driver; the host (a test or the Player) can add and
+// remove remote players and deliver their RFCs, standing in for a second machine.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -151,6 +151,17 @@ public class TNManager
 		foreach (GameServer.Channel ch in TNServerInstance.game.channels) if (ch.players.Contains(local)) ch.players.Add(p);
 		Broadcast("OnNetworkPlayerJoin", p);
 		return p;
+	}
+
+	/// <summary>A remote player (or the remote host) leaves the server; sends OnNetworkPlayerLeave at once, then, as
+	/// the server does when the host goes, makes this player the channel's host.</summary>
+	public static void RemoveRemotePlayer(Player p)
+	{
+		others.Remove(p);
+		TNServerInstance.game.players.Remove(p);
+		foreach (GameServer.Channel ch in TNServerInstance.game.channels) ch.players.Remove(p);
+		Broadcast("OnNetworkPlayerLeave", p);
+		if (host == p.id) host = local.id;
 	}
 
 	/// <summary>Makes another player the channel's host, so that this one plays as a client (isHosting false).</summary>
