@@ -196,6 +196,10 @@ public class MultiplayerTests : GameTest
 		Frames(260);
 		Assert.Equal(2, loads);
 		Assert.False(dm.redWinLabel.activeSelf || dm.greenWinLabel.activeSelf);
+		Assert.Contains("Bob", (hostPicksGreen ? dm.redNameLabels : dm.greenNameLabels)[0].text);
+		TNManager.RemoveRemotePlayer(bob);
+		Assert.DoesNotContain("Bob", (hostPicksGreen ? dm.redNameLabels : dm.greenNameLabels)[0].text);
+		Assert.Contains("Bob left the game", Chat());
 	}
 
 	// ---- 33: co-op horde ----
@@ -369,10 +373,14 @@ public class MultiplayerTests : GameTest
 		int loads = 0;
 		Host("Zoccer", 2, () => { loads++; z = ZoccerLevel(); });
 		TNObject tn = z.GetComponent<TNObject>();
-		(scoreLimit ? z.scoreLimitToggle : z.timeLimitToggle).value = true; // the host's match settings
-		if (scoreLimit) z.ToggleChangedPoints(); else z.ToggleChangedTime();
-		(scoreLimit ? z.scoreLimitInput : z.timeLimitInput).value = "1";
-		z.StartMatch();
+		void StartMatch(string limit) // the host's match settings
+		{
+			(scoreLimit ? z.scoreLimitToggle : z.timeLimitToggle).value = true;
+			if (scoreLimit) z.ToggleChangedPoints(); else z.ToggleChangedTime();
+			(scoreLimit ? z.scoreLimitInput : z.timeLimitInput).value = limit;
+			z.StartMatch();
+		}
+		StartMatch("1");
 		Assert.Equal(scoreLimit ? "First to 1 wins" : "", z.scoreLimitLabel.text);
 		z.JoinRed();
 		Player bob = TNManager.AddRemotePlayer("Bob");
@@ -404,15 +412,18 @@ public class MultiplayerTests : GameTest
 		Assert.Contains("SteamPlayer scored a goal!", Chat());
 		Assert.Equal(1, Stat("GP_Zoccer_GoalsScored"));
 		Assert.Equal(scoreLimit ? "" : "00:51", z.timeLimitLabel.text);
-		if (!scoreLimit) Frames(2600);
-		Assert.True(z.redTeamWins.activeSelf);
-		Assert.Equal(1, Stat("MPWon_Zoccer"));
+		if (!scoreLimit) { z.GoalScored(0); Frames(2600); } // green equalises: a draw when the time is up
+		Assert.True((scoreLimit ? z.redTeamWins : z.drawWins).activeSelf);
+		Assert.Equal(scoreLimit ? 1 : 0, Stat("MPWon_Zoccer"));
 		z.toggleColourblind.value = true;
 		z.SetColourblind();
-		Assert.Equal("[FF0000]1[-] - [0066FF]0[-]", z.scoreLabel.text);
+		Assert.Equal("[FF0000]1[-] - [0066FF]" + (scoreLimit ? 0 : 1) + "[-]", z.scoreLabel.text);
 		Assert.True(SettingsManager.GetValueBool("Colourblind"));
 		Frames(250);
 		Assert.Equal(2, loads);
+		StartMatch(""); // the next match, its limit left empty: the default
+		Frames(1);
+		Assert.Equal(scoreLimit ? "First to 5 wins" : "05:00", (scoreLimit ? z.scoreLimitLabel : z.timeLimitLabel).text);
 	}
 
 	// ---- 35: siege and the 1v1 battle ----
@@ -511,8 +522,9 @@ public class MultiplayerTests : GameTest
 		Assert.False(enemy.GetComponent<HordeEnemy>().enabled);
 		Assert.Equal(17f, enemy.transform.position.z, 3);
 
-		NetworkManager.Disconnect();
+		TNManager.RemoveRemotePlayer(bob); // his server goes: the host left, so we leave the game
 		Frames(3);
+		Assert.True(!TNManager.isConnected && Application.loadedLevelName == "Menu");
 		ZoccerScene z = null;
 		Host("Zoccer", 2, () => z = ZoccerLevel());
 		bob = TNManager.AddRemotePlayer("Bob");
@@ -531,6 +543,8 @@ public class MultiplayerTests : GameTest
 		Assert.True(z.ballRigidbody.transform.position.z > 3f);
 		Rfc(bob, tn, 15, bob.id);
 		Assert.True(avatar.dead);
+		TNManager.RemoveRemotePlayer(bob);
+		Assert.False(z.zoccerPlayers.ContainsKey(bob));
 	}
 
 	// ---- 37: stats and achievements ----
