@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using ManagedSteam;
 using UnityEngine;
 using Xunit;
