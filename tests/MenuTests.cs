@@ -38,6 +38,13 @@ public class MenuTests : PlayerTest
 
 	static T OnMainCamera<T>() where T : Component { return CameraManager.MainCamera().GetComponent<T>(); }
 
+	/// <summary>Drags a slider on screen to a value.</summary>
+	static void Drag(UISlider slider, float value)
+	{
+		Assert.True(slider.gameObject.activeInHierarchy, slider.name + " is not on screen");
+		slider.SendMessage("OnDrag", new Vector2(value - slider.value, 0f));
+	}
+
 	/// <summary>Opens the Menu's options panel as the player clicks Options, and waits for its fade.</summary>
 	static Options OpenOptions()
 	{
@@ -91,31 +98,21 @@ public class MenuTests : PlayerTest
 	[InlineData(true, 0.8f)]
 	public void OptionsApplyAndSaveEachSettingAndItIsBackAtTheNextStart(bool on, float level)
 	{
+		OVRDevice.SensorCount = 1;
 		StartGame();
 		Options o = OpenOptions();
 		Assert.True(o.panelCharacter.activeSelf && !o.panelDisplay.activeSelf);
-		Click("UI Root/Camera/OptionsPanel/Display");
+		void Tick(UIToggle box) { Click(box.gameObject); if (box.value != on) Click(box.gameObject); }
+		void Row(string row, params UIToggle[] boxes) { Click("UI Root/Camera/OptionsPanel/" + row); Array.ForEach(boxes, Tick); }
+		Row("Display", o.vsyncCheckbox, o.ssaoCheckbox, o.lightShaftCheckbox, o.aaCheckbox, o.controlsHelpCheckbox, o.windowCheckbox);
 		Assert.True(o.panelDisplay.activeSelf && !o.panelCharacter.activeSelf);
-		void Tick(UIToggle box, string handler) { box.value = on; o.SendMessage(handler); }
-		void Slide(UISlider slider, string handler) { slider.value = level; o.SendMessage(handler); }
-		Tick(o.vsyncCheckbox, "OnVSyncChange");
-		Tick(o.ssaoCheckbox, "OnSSAOChange");
-		Tick(o.lightShaftCheckbox, "OnLightShaftsChange");
-		Tick(o.aaCheckbox, "OnAAChange");
-		Tick(o.controlsHelpCheckbox, "OnControlsHelpChange");
-		Tick(o.windowCheckbox, "OnWindowedChange");
-		Tick(o.easyWristsCheckbox, "OnEasyWristsChange");
-		Tick(o.razerHydraCheckbox, "OnRazerHydraChange");
-		Tick(o.razerHydraAltCheckbox, "OnRazerHydraAltChange");
-		Tick(o.superSamplingCheckbox, "OnSuperSamplingChange");
-		Tick(o.superSamplingCheckbox1_5, "OnSuperSampling1_5Change");
-		Tick(o.chromaticAberrationCheckbox, "OnChromaticAberrationChange");
-		Slide(o.masterVolumeSlider, "OnMasterVolumeChange");
-		Slide(o.musicVolumeSlider, "OnMusicVolumeChange");
-		Slide(o.sensMouseArchery, "OnSensMouseArcheryChanged");
-		Slide(o.sensMouseZoccer, "OnSensMouseZoccerChanged");
-		Slide(o.sensControllerArchery, "OnSensControllerArcheryChanged");
-		Slide(o.sensControllerZoccer, "OnSensControllerZoccerChanged");
+		Row("Rift", o.useRiftCheckbox, o.superSamplingCheckbox, o.superSamplingCheckbox1_5, o.chromaticAberrationCheckbox);
+		Click(o.riftContents.transform.Find("ResetDirection").gameObject);
+		Row("Controls", o.easyWristsCheckbox, o.altInputCheckbox, o.razerHydraAltCheckbox, o.razerHydraCheckbox);
+		Array.ForEach(new[] { o.sensMouseArchery, o.sensMouseZoccer, o.sensControllerArchery, o.sensControllerZoccer }, s => Drag(s, level));
+		Row("Sound");
+		Drag(o.masterVolumeSlider, level);
+		Drag(o.musicVolumeSlider, level);
 		Frames(1);
 
 		Assert.Equal(on ? 1 : 0, QualitySettings.vSyncCount);
@@ -123,11 +120,11 @@ public class MenuTests : PlayerTest
 		Assert.Equal(on, OnMainCamera<SunShafts>().enabled);
 		Assert.Equal(on, SceneSetup.ShowControls);
 		Assert.Equal(!on, Screen.fullScreen);
-		Assert.Equal(on ? 1060 : 1080, Screen.height); // a window at the full height leaves room for its title bar
-		Assert.Equal(level, AudioListener.volume);
-		Assert.Equal(level, MusicManager.MusicVolume);
-		Assert.Equal(Mathf.Lerp(0.25f, 3f, level), ControlManager.MouseSensitivityArcher);
-		Assert.Equal(Mathf.Lerp(0.5f, 3f, level), ControlManager.ControllerSensitivityZoccer);
+		Assert.Equal(1060, Screen.height); // a window at the full height leaves room for its title bar, kept back in full screen
+		Assert.Equal(level, AudioListener.volume, 3);
+		Assert.Equal(level, MusicManager.MusicVolume, 3);
+		Assert.Equal(Mathf.Lerp(0.25f, 3f, level), ControlManager.MouseSensitivityArcher, 3);
+		Assert.Equal(Mathf.Lerp(0.5f, 3f, level), ControlManager.ControllerSensitivityZoccer, 3);
 		Assert.Equal(on, ControlManager.ScreenRelativeWrists);
 		Assert.Equal(on ? ControlManager.ControlMode.Hydra : ControlManager.ControlMode.PC, ControlManager.controlMode);
 		Assert.Equal(on, o.razerHydraAltCheckbox.gameObject.activeSelf);
@@ -136,13 +133,19 @@ public class MenuTests : PlayerTest
 		OVRCameraController rift = Seen<CameraManager>("CameraRig").riftController;
 		Assert.Equal(on ? 1.5f : 1f, rift.ScaleRenderTarget);
 		Assert.Equal(on, rift.ChromaticAberration);
+		Assert.Equal(on ? CameraManager.CameraMode.Oculus : CameraManager.CameraMode.Standard, CameraManager.CurrentCameraMode);
+		Assert.Contains("OVRDevice: orientation of sensor 0 reset", Debug.Lines);
+		Click("UI Root/Camera/OptionsPanel/Back");
+		Frames(35);
+		Click("UI Root/Camera/ScenePanel/Rift");
+		Assert.Equal(CameraManager.CameraMode.Standard, CameraManager.CurrentCameraMode);
 
 		Restart();
 		StartGame();
-		Assert.Equal((level, level), (AudioListener.volume, MusicManager.MusicVolume)); // applied at the start, before the options open
+		Assert.All(new[] { AudioListener.volume, MusicManager.MusicVolume }, v => Assert.Equal(level, v, 3)); // applied at the start, before the options open
 		o = OpenOptions();
 		Assert.All(new[] { o.vsyncCheckbox, o.ssaoCheckbox, o.lightShaftCheckbox, o.aaCheckbox, o.controlsHelpCheckbox, o.windowCheckbox,
-			o.easyWristsCheckbox, o.superSamplingCheckbox1_5, o.chromaticAberrationCheckbox }, box => Assert.Equal(on, box.value));
+			o.easyWristsCheckbox, o.altInputCheckbox, o.superSamplingCheckbox1_5, o.chromaticAberrationCheckbox }, box => Assert.Equal(on, box.value));
 		Assert.All(new[] { o.masterVolumeSlider, o.musicVolumeSlider, o.sensMouseArchery, o.sensMouseZoccer, o.sensControllerArchery,
 			o.sensControllerZoccer }, slider => Assert.Equal(level, slider.value, 3));
 		Assert.Equal(on ? 1 : 0, QualitySettings.vSyncCount);
@@ -163,13 +166,13 @@ public class MenuTests : PlayerTest
 		Build("Options", go => o = StartScene.OptionsPanel(go.transform)); // the level's pause menu holds the Menu's options panel
 		Frames(1);
 		Archer archer = GameManager.PlayerArcher;
-		for (int i = 0; i < nextHeads; i++) o.SendMessage("OnNextHead"); // past the last head it stays there
-		o.SendMessage("OnPreviousArm"); // already the first arms: nothing to do
-		o.SendMessage("OnNextArm");
-		for (int i = 0; i < 5; i++) o.armColours[i].value = i == 3; // the toggle group moves the tick
-		o.SendMessage("OnArmColourChange");
-		for (int i = 0; i < 7; i++) o.trailColours[i].value = i == 5;
-		o.SendMessage("OnTrailColourChange");
+		void Pick(string button) { Click(o.panelCharacter.transform.Find(button).gameObject); }
+		for (int i = 0; i < nextHeads; i++) Pick("NextHead"); // past the last head it stays there
+		Pick("PreviousArm"); // already the first arms: nothing to do
+		Pick("NextArm");
+		Click(o.armColours[3].gameObject);
+		Click(o.armColours[3].gameObject); // the box stays ticked
+		Click(o.trailColours[5].gameObject);
 		o.playerNameInput.value = typed;
 		Frames(2);
 
@@ -238,8 +241,8 @@ public class MenuTests : PlayerTest
 		}));
 		StartGame();
 		Options o = OpenOptions();
-		o.musicVolumeSlider.value = volume;
-		o.SendMessage("OnMusicVolumeChange");
+		Click("UI Root/Camera/OptionsPanel/Sound");
+		Drag(o.musicVolumeSlider, volume);
 		Click("UI Root/Camera/OptionsPanel/Back");
 		Frames(35);
 		Click("Targets");

@@ -3,6 +3,7 @@
 // handlers by name (UIButtonMessage), as the scenes wire them. Tests build the very same objects.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -84,6 +85,7 @@ public static class StartScene
 		menu.hangmanButton = Button("Hangman", scene, ui, "Hangman");
 		menu.spaceButton = Button("Space", scene, ui, "Space");
 		menu.optionsButton = Button("Options", scene, ui, "OptionButton");
+		menu.riftButton = Button("Rift", scene, ui, "DisableRift");
 		menu.quitButton = Button("Quit", scene, ui, "Exit");
 		Button("Multiplayer", scene, ui, "Multiplayer");
 		Button("VideoTutorial", scene, ui, "VideoTutorial");
@@ -178,33 +180,87 @@ public static class StartScene
 	static readonly string[] OptionRows = { "Display", "Sound", "Controls", "Rift", "Character" };
 
 	/// <summary>An options panel, as the Menu and the levels' pause menus hold it: Options with each widget it names on a
-	/// child named after its field, and its rows and credits button wired to its handlers.</summary>
+	/// child named after its field, in the tab its row shows, and its rows, buttons, checkboxes, sliders and colour boxes
+	/// wired to its handlers.</summary>
 	public static Options OptionsPanel(Transform panel)
 	{
 		Options options = panel.gameObject.AddComponent<Options>();
-		foreach (FieldInfo field in typeof(Options).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+		int groups = 0;
+		// The tabs come first, so that their widgets can sit in them.
+		foreach (FieldInfo field in typeof(Options).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly).OrderBy(f => !OptionTabs.Contains(f.Name)))
 		{
-			if (!field.FieldType.IsArray) { field.SetValue(options, Widget(field.Name, panel, field.FieldType)); continue; }
+			string[] place;
+			Transform parent = OptionWidgets.TryGetValue(field.Name, out place) ? ((GameObject)typeof(Options).GetField(place[0]).GetValue(options)).transform : panel;
+			if (!field.FieldType.IsArray) { field.SetValue(options, Widget(field.Name, parent, field.FieldType, panel.gameObject, place, 0)); continue; }
 			Array widgets = Array.CreateInstance(field.FieldType.GetElementType(), WidgetCounts[field.Name]);
+			if (field.FieldType == typeof(UIToggle[])) groups++;
 			for (int i = 0; i < widgets.Length; i++)
-				widgets.SetValue(Widget(field.Name + i, panel, field.FieldType.GetElementType()), i);
+				widgets.SetValue(Widget(field.Name + i, parent, field.FieldType.GetElementType(), panel.gameObject, place, groups), i);
 			field.SetValue(options, widgets);
 		}
 		Wire(options.creditsButton, panel.gameObject, "OptionButtonCredits");
 		foreach (string row in OptionRows)
 			Button(row, panel, panel.gameObject, "OptionButton" + row);
+		foreach (string handler in new[] { "OnNextHead", "OnPreviousHead", "OnNextArm", "OnPreviousArm" })
+			Button(handler.Substring(2), options.panelCharacter.transform, panel.gameObject, handler);
+		Button("ResetDirection", options.riftContents.transform, panel.gameObject, "ResetRiftDirection");
 		return options;
 	}
+
+	static readonly string[] OptionTabs = { "panelDisplay", "panelSound", "panelControls", "panelRift", "panelCharacter", "riftContents" };
+
+	/// <summary>The tab each widget sits in, and the Options handler that a player's change of a checkbox, slider or
+	/// colour box sends.</summary>
+	static readonly Dictionary<string, string[]> OptionWidgets = new Dictionary<string, string[]>
+	{
+		{ "windowCheckbox", new[] { "panelDisplay", "OnWindowedChange" } },
+		{ "vsyncCheckbox", new[] { "panelDisplay", "OnVSyncChange" } },
+		{ "ssaoCheckbox", new[] { "panelDisplay", "OnSSAOChange" } },
+		{ "lightShaftCheckbox", new[] { "panelDisplay", "OnLightShaftsChange" } },
+		{ "aaCheckbox", new[] { "panelDisplay", "OnAAChange" } },
+		{ "controlsHelpCheckbox", new[] { "panelDisplay", "OnControlsHelpChange" } },
+		{ "masterVolumeSlider", new[] { "panelSound", "OnMasterVolumeChange" } },
+		{ "musicVolumeSlider", new[] { "panelSound", "OnMusicVolumeChange" } },
+		{ "sensMouseArchery", new[] { "panelControls", "OnSensMouseArcheryChanged" } },
+		{ "sensMouseZoccer", new[] { "panelControls", "OnSensMouseZoccerChanged" } },
+		{ "sensControllerArchery", new[] { "panelControls", "OnSensControllerArcheryChanged" } },
+		{ "sensControllerZoccer", new[] { "panelControls", "OnSensControllerZoccerChanged" } },
+		{ "easyWristsCheckbox", new[] { "panelControls", "OnEasyWristsChange" } },
+		{ "altInputCheckbox", new[] { "panelControls", "OnAltInputChange" } },
+		{ "razerHydraCheckbox", new[] { "panelControls", "OnRazerHydraChange" } },
+		{ "razerHydraAltCheckbox", new[] { "panelControls", "OnRazerHydraAltChange" } },
+		{ "hydraObjects", new[] { "panelControls" } },
+		{ "riftContents", new[] { "panelRift" } },
+		{ "noRiftLabel", new[] { "panelRift" } },
+		{ "useRiftCheckbox", new[] { "riftContents", "OnUseRiftChange" } },
+		{ "superSamplingCheckbox", new[] { "riftContents", "OnSuperSamplingChange" } },
+		{ "superSamplingCheckbox1_5", new[] { "riftContents", "OnSuperSampling1_5Change" } },
+		{ "chromaticAberrationCheckbox", new[] { "riftContents", "OnChromaticAberrationChange" } },
+		{ "playerNameInput", new[] { "panelCharacter" } },
+		{ "trailColours", new[] { "panelCharacter", "OnTrailColourChange" } },
+		{ "headSprites", new[] { "panelCharacter" } },
+		{ "armSprites", new[] { "panelCharacter" } },
+		{ "armColours", new[] { "panelCharacter", "OnArmColourChange" } },
+		{ "armMaleSprites", new[] { "panelCharacter" } },
+		{ "armFemaleSprites", new[] { "panelCharacter" } },
+	};
 
 	/// <summary>How many heads, arms, arm colours and trail colours the character options offer, and the Hydra's widgets.</summary>
 	static readonly Dictionary<string, int> WidgetCounts = new Dictionary<string, int> { { "trailColours", 7 }, { "headSprites", 5 },
 		{ "armSprites", 3 }, { "armColours", 5 }, { "armMaleSprites", 5 }, { "armFemaleSprites", 5 }, { "hydraObjects", 1 } };
 
-	/// <summary>A widget: a child object, or the component of that type on it.</summary>
-	static object Widget(string name, Transform parent, Type type)
+	/// <summary>A widget: a child object, or the component of that type on it; a checkbox or slider sends its handler
+	/// (place[1]) to the target, and a toggle of a group (above 0) is one of a set of colour boxes.</summary>
+	static object Widget(string name, Transform parent, Type type, GameObject target, string[] place, int group)
 	{
 		if (type == typeof(GameObject)) return Child(name, parent);
-		return Child(name, parent, type).GetComponent(type);
+		Component widget = Child(name, parent, type).GetComponent(type);
+		string handler = place != null && place.Length > 1 ? place[1] : null;
+		UIToggle toggle = widget as UIToggle;
+		if (toggle != null) { toggle.target = target; toggle.functionName = handler; toggle.group = group; }
+		UISlider slider = widget as UISlider;
+		if (slider != null) { slider.target = target; slider.functionName = handler; }
+		return widget;
 	}
 
 	static UISprite Sprite(string name, Transform parent)
