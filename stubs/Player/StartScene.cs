@@ -187,7 +187,7 @@ public static class StartScene
 		Options options = panel.gameObject.AddComponent<Options>();
 		int groups = 0;
 		// The tabs come first, so that their widgets can sit in them.
-		foreach (FieldInfo field in typeof(Options).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly).OrderBy(f => !OptionTabs.Contains(f.Name)))
+		foreach (FieldInfo field in typeof(Options).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly).OrderBy(f => !OptionWidgets.Values.Any(place => place[0] == f.Name)))
 		{
 			string[] place;
 			Transform parent = OptionWidgets.TryGetValue(field.Name, out place) ? ((GameObject)typeof(Options).GetField(place[0]).GetValue(options)).transform : panel;
@@ -206,8 +206,6 @@ public static class StartScene
 		Button("ResetDirection", options.riftContents.transform, panel.gameObject, "ResetRiftDirection");
 		return options;
 	}
-
-	static readonly string[] OptionTabs = { "panelDisplay", "panelSound", "panelControls", "panelRift", "panelCharacter", "riftContents" };
 
 	/// <summary>The tab each widget sits in, and the Options handler that a player's change of a checkbox, slider or
 	/// colour box sends.</summary>
