@@ -128,7 +128,7 @@ public class ControlManager : MonoBehaviour
 	
 	void Update()
 	{
-		if(UseAlternateInput)
+		if(UseAlternateInput && !ProcessedAlternate)
 		{
 			ProcessAlternate();
 		}
@@ -177,8 +177,6 @@ public class ControlManager : MonoBehaviour
 				HasUsedGamepad = true;
 			}
 			
-			// Stored only in PC or Hydra mode, so after gamepad mode the first comparison uses the
-			// value from before that switch.
 			PreviousStickMove = stickMove;
 		}
 
@@ -192,6 +190,9 @@ public class ControlManager : MonoBehaviour
 			   || Input.GetKeyDown(KeyCode.Escape) || Input.GetKeyDown(KeyCode.Space)
 			   || Input.GetMouseButtonDown(0) || Input.GetMouseButtonDown(1))
 			{
+				// The stick is not measured in gamepad mode, so the stored value is from before it.
+				if(controlMode == ControlMode.GamePad)
+					PreviousStickMove = 0;
 				controlMode = ControlMode.PC;
 				UseHydra = false;
                 UICamera.useFakeMouse = false;

@@ -179,6 +179,8 @@ public class ControlsPanel : MonoBehaviour
             GameManager.PlayerArcher.leftHandController.IsEnabled)
         {
             hydraCalibration.SetActive(false);
+            hydraCalibrationLeft.SetActive(false);
+            hydraCalibrationRight.SetActive(false);
             ConfiguringHydra = false;
         }
     }

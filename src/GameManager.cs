@@ -54,8 +54,8 @@ public class GameManager : MonoBehaviour {
 		ControlManager.ControllerSensitivityZoccer = SettingsManager.GetValueFloat("SenseCZ");
 		ControlManager.ScreenRelativeWrists = SettingsManager.GetValueBool("EasyWrists");
 		
-		// Default to off because flipping the calculations in ControlManager to use these results is a pain
-		ControlManager.UseAlternateInput = false;
+		// The setting defaults to off because flipping the calculations in ControlManager to use these results is a pain
+		ControlManager.UseAlternateInput = SettingsManager.GetValueBool("AltInput");
 		
 		Archer.InitPlayerArcherSettings();
 		

@@ -66,9 +66,9 @@ public class Music : MonoBehaviour
 			{
 				if (audioSource.clip == cycleClips[0])
 				{
-					audioSource.clip = cycleClips[1];
+					audioSource.clip = cycleClips[1 % cycleClips.Length];
 				}
-				else if (audioSource.clip == cycleClips[1])
+				else if (audioSource.clip == cycleClips[1 % cycleClips.Length])
 				{
 					audioSource.clip = cycleClips[0];
 				}

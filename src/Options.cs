@@ -427,7 +427,7 @@ public class Options : MonoBehaviour
 		public void OnAltInputChange()
 		{
 				SettingsManager.SetValue("AltInput", altInputCheckbox.value);
-				ControlManager.UseAlternateInput = false;
+				ControlManager.UseAlternateInput = altInputCheckbox.value;
 				SettingsManager.SettingChanged();
 		}
 

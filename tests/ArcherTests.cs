@@ -312,17 +312,17 @@ public class ArcherTests : GameTest
 		SixenseInput.State = SixenseInput.ControllerManagerState.BIND_CONTROLLER_TWO;
 		Frames(1);
 		Assert.True(right.activeSelf && !left.activeSelf);
-		SixenseInput.State = SixenseInput.ControllerManagerState.NONE;
 		SixenseInput.Left.Buttons = SixenseButtons.START; // one hand switched on: calibration goes on
 		Frames(1);
 		SixenseInput.Left.Buttons = 0;
 		Frames(1);
-		Assert.True(prompt.activeSelf && ControlsPanel.ConfiguringHydra);
-		SixenseInput.Right.Buttons = SixenseButtons.START;
+		Assert.True(prompt.activeSelf && right.activeSelf && ControlsPanel.ConfiguringHydra);
+		SixenseInput.Right.Buttons = SixenseButtons.START; // both on, while the right-hand prompt shows
 		Frames(1);
 		SixenseInput.Right.Buttons = 0;
+		SixenseInput.State = SixenseInput.ControllerManagerState.NONE;
 		Frames(1);
-		Assert.False(prompt.activeSelf || ControlsPanel.ConfiguringHydra);
+		Assert.False(prompt.activeSelf || right.activeSelf || left.activeSelf || ControlsPanel.ConfiguringHydra);
 
 		SixenseInput.Left.Position = new Vector3(0, 100, 0);
 		Frames(1);

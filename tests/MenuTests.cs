@@ -126,6 +126,7 @@ public class MenuTests : PlayerTest
 		Assert.Equal(Mathf.Lerp(0.25f, 3f, level), ControlManager.MouseSensitivityArcher, 3);
 		Assert.Equal(Mathf.Lerp(0.5f, 3f, level), ControlManager.ControllerSensitivityZoccer, 3);
 		Assert.Equal(on, ControlManager.ScreenRelativeWrists);
+		Assert.Equal(on, ControlManager.UseAlternateInput);
 		Assert.Equal(on ? ControlManager.ControlMode.Hydra : ControlManager.ControlMode.PC, ControlManager.controlMode);
 		Assert.Equal(on, o.razerHydraAltCheckbox.gameObject.activeSelf);
 		Assert.Equal(on, ControlManager.HardHydraMode);
@@ -150,6 +151,7 @@ public class MenuTests : PlayerTest
 			o.sensControllerZoccer }, slider => Assert.Equal(level, slider.value, 3));
 		Assert.Equal(on ? 1 : 0, QualitySettings.vSyncCount);
 		Assert.Equal(Mathf.Lerp(0.5f, 3f, level), ControlManager.ControllerSensitivityArcher, 3);
+		Assert.Equal(on, ControlManager.UseAlternateInput);
 		Assert.Equal(on, OnMainCamera<SunShafts>().enabled);
 		Assert.Equal(on ? 1.5f : 1f, Seen<CameraManager>("CameraRig").riftController.ScaleRenderTarget);
 	}
@@ -226,7 +228,8 @@ public class MenuTests : PlayerTest
 	[Theory]
 	[InlineData(0f, 0.5f)]
 	[InlineData(0.5f, 0.25f)]
-	public void MusicFollowsItsVolumeAlternatesItsClipsAndImpactSoundsRefill(float delay, float volume)
+	[InlineData(0f, 0.5f, 1)]
+	public void MusicFollowsItsVolumeAlternatesItsClipsAndImpactSoundsRefill(float delay, float volume, int clips = 2)
 	{
 		AudioClip first = new AudioClip("Theme", 0.8f), second = new AudioClip("Theme2", 0.8f);
 		AudioSource source = null;
@@ -236,7 +239,7 @@ public class MenuTests : PlayerTest
 			source.clip = first;
 			source.volume = 0.8f;
 			Music music = go.AddComponent<Music>();
-			music.cycleClips = new[] { first, second };
+			music.cycleClips = new[] { first, second }.Take(clips).ToArray(); // one clip plays again
 			music.delayStart = delay;
 		}));
 		StartGame();
@@ -254,7 +257,7 @@ public class MenuTests : PlayerTest
 		Assert.True(source.isPlaying);
 		Frames(50);
 		Assert.True(source.isPlaying);
-		Assert.Equal(playing == first ? second : first, source.clip);
+		Assert.Equal(playing == first && clips == 2 ? second : first, source.clip);
 
 		ImpactEffects.NumAllowedSounds = 2; // eight impact sounds have just played
 		int Until(int value) { int n = 0; while (ImpactEffects.NumAllowedSounds == value && n < 100) { Frames(1); n++; } return n; }
