@@ -9,6 +9,7 @@ public class FloatingPlatform : MonoBehaviour {
 	public Vector2 moveDistanceRange = new Vector2(1f, 3f);
 	private float moveSpeed;
 	private float moveDistance;
+	private float startHeight;
 	private Vector3 moveDirection = Vector3.up;
 
 	public float updateFrequency = 0.1f;
@@ -28,6 +29,7 @@ public class FloatingPlatform : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
+		startHeight = thisTransform.position.y;
 		NewMoveTarget();
 	}
 	
@@ -38,13 +40,13 @@ public class FloatingPlatform : MonoBehaviour {
 		if(TNManager.isHosting){
 			if(moveDirection.y < 0f){
 				// Moving down
-				if(thisTransform.position.y < moveDistance){
+				if(thisTransform.position.y - startHeight < moveDistance){
 					moveDirection = -moveDirection;
 					NewMoveTarget();
 				}
 			}else{
 				// Moving up
-				if(thisTransform.position.y > moveDistance){
+				if(thisTransform.position.y - startHeight > moveDistance){
 					moveDirection = -moveDirection;
 					NewMoveTarget();
 				}
@@ -69,7 +71,8 @@ public class FloatingPlatform : MonoBehaviour {
     {
         moveSpeed = Random.Range(moveSpeedRange.x, moveSpeedRange.y);
         moveDistance = Random.Range(moveDistanceRange.x, moveDistanceRange.y);
-        tnObject.Send(TNetRFC_SyncMovement, Target.OthersSaved, moveDirection.y, moveDistance, thisTransform.position.y);
+        if(TNManager.isHosting)
+            tnObject.Send(TNetRFC_SyncMovement, Target.OthersSaved, moveDirection.y, moveDistance, thisTransform.position.y);
     }
 
 	[TNet.RFC(TNetRFC_SyncMovement)]

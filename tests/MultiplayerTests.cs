@@ -547,6 +547,21 @@ public class MultiplayerTests : GameTest
 		Assert.False(z.zoccerPlayers.ContainsKey(bob));
 	}
 
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void Job36_FloatingPlatformBobsAboveWhereItIsPlacedAndOnlyTheHostSendsIt(bool hosting)
+	{
+		StartScene();
+		Host("Platforms", 0, LevelBasics);
+		Player bob = TNManager.AddRemotePlayer("Bob");
+		if (!hosting) TNManager.SetHost(bob);
+		FloatingPlatform platform = Build("Platform", g => { g.transform.position = new Vector3(0, 10, 0); Add<TNObject>(g); Add<FloatingPlatform>(g); }).GetComponent<FloatingPlatform>();
+		Frames(250);
+		Assert.InRange(platform.transform.position.y, 10.5f, 11f);
+		Assert.Equal(hosting, TNManager.SentToRemote.Any(r => r.rfcID == 21));
+	}
+
 	// ---- 37: stats and achievements ----
 	[Theory]
 	[InlineData(true, true)]
