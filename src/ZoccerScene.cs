@@ -293,10 +293,10 @@ public class ZoccerScene : MonoBehaviour
             {
                 ServerListManager.UpdateServerOnDatabase();
             }
-
-            if(Started)
-                matchTimeRemaining -= Time.deltaTime;
         }
+
+        if(Started)
+            matchTimeRemaining -= Time.deltaTime;
 
         if(matchType == 1)
         {
@@ -835,7 +835,8 @@ public class ZoccerScene : MonoBehaviour
 				}
 
 				// Also send ourselves (the host)
-				tnObject.Send(TNet_PlayerCreate, p, TNManager.playerID, PlayerTeam);
+				if(PlayerTeam < (byte)2)
+					tnObject.Send(TNet_PlayerCreate, p, TNManager.playerID, PlayerTeam);
 
 				if(Started)
 				{

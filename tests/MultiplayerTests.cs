@@ -424,6 +424,12 @@ public class MultiplayerTests : GameTest
 		StartMatch(""); // the next match, its limit left empty: the default
 		Frames(1);
 		Assert.Equal(scoreLimit ? "First to 5 wins" : "05:00", (scoreLimit ? z.scoreLimitLabel : z.timeLimitLabel).text);
+		TNManager.SetHost(bob); // Bob's server runs a timed match: our clock counts down too
+		TNManager.LoadLevel("Zoccer");
+		Frames(2);
+		Rfc(bob, z.GetComponent<TNObject>(), 19, 1, 120f);
+		Frames(50);
+		Assert.Equal("01:59", z.timeLimitLabel.text);
 	}
 
 	// ---- 35: siege and the 1v1 battle ----
@@ -528,6 +534,7 @@ public class MultiplayerTests : GameTest
 		ZoccerScene z = null;
 		Host("Zoccer", 2, () => z = ZoccerLevel());
 		bob = TNManager.AddRemotePlayer("Bob");
+		Assert.DoesNotContain(TNManager.SentToRemote, r => r.to == bob && r.rfcID == 20); // we have no team yet: no avatar of ours
 		TNObject tn = z.GetComponent<TNObject>();
 		Rfc(bob, tn, 17, (byte)1, bob.id);
 		ZoccerPlayer avatar = z.zoccerPlayers[bob];
