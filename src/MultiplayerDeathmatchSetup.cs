@@ -421,9 +421,12 @@ public class MultiplayerDeathmatchSetup : MultiplayerSetup
 		{
 			spawnedArchersSide2.Add(archer);
 		}
-		Debug.Log("AddArcher called before player assigned team");
-		
-		tempArchers.Add(archer);
+		else
+		{
+			Debug.Log("AddArcher called before player assigned team");
+			
+			tempArchers.Add(archer);
+		}
 	}
 
 	System.Collections.Generic.List<Archer> tempArchers = new System.Collections.Generic.List<Archer>(MaxPlayersPerTeam);
@@ -448,23 +451,6 @@ public class MultiplayerDeathmatchSetup : MultiplayerSetup
 		{
 			if( TNManager.isHosting )
 			{
-				for( int i = 0; i < spawnPointsUsedSide1.Length; ++i )
-				{
-					if( spawnPointsUsedSide1[i] == false )
-					{
-						spawnPointsUsedSide1[i] = true;
-						spawnPointIndex = i;
-						break;
-					}
-				}
-			}
-			spawnPoint = side1SpawnPoints[spawnPointIndex];
-			spawnedArchersSide1.Add(archer);
-		}
-		else
-		{
-			if( TNManager.isHosting )
-			{
 				for( int i = 0; i < spawnPointsUsedSide2.Length; ++i )
 				{
 					if( spawnPointsUsedSide2[i] == false )
@@ -475,8 +461,25 @@ public class MultiplayerDeathmatchSetup : MultiplayerSetup
 					}
 				}
 			}
-			spawnPoint = side2SpawnPoints[spawnPointIndex];
+			spawnPoint = side1SpawnPoints[spawnPointIndex];
 			spawnedArchersSide2.Add(archer);
+		}
+		else
+		{
+			if( TNManager.isHosting )
+			{
+				for( int i = 0; i < spawnPointsUsedSide1.Length; ++i )
+				{
+					if( spawnPointsUsedSide1[i] == false )
+					{
+						spawnPointsUsedSide1[i] = true;
+						spawnPointIndex = i;
+						break;
+					}
+				}
+			}
+			spawnPoint = side2SpawnPoints[spawnPointIndex];
+			spawnedArchersSide1.Add(archer);
 		}
 
 		archer.thisTransform.parent = spawnPoint;
@@ -612,8 +615,8 @@ public class MultiplayerDeathmatchSetup : MultiplayerSetup
 				{
 					if( tempArchers[i].owningPlayer == p)
 					{
-						if(!spawnedArchersSide1.Contains(tempArchers[i]))
-							spawnedArchersSide1.Add(tempArchers[i]);
+						if(!spawnedArchersSide2.Contains(tempArchers[i]))
+							spawnedArchersSide2.Add(tempArchers[i]);
 						tempArchers.RemoveAt(i);
 						i--;
 					}
@@ -632,8 +635,8 @@ public class MultiplayerDeathmatchSetup : MultiplayerSetup
 				{
 					if( tempArchers[i].owningPlayer == p)
 					{
-						if(!spawnedArchersSide2.Contains(tempArchers[i]))
-							spawnedArchersSide2.Add(tempArchers[i]);
+						if(!spawnedArchersSide1.Contains(tempArchers[i]))
+							spawnedArchersSide1.Add(tempArchers[i]);
 						tempArchers.RemoveAt(i);
 						i--;
 					}
@@ -739,7 +742,7 @@ public class MultiplayerDeathmatchSetup : MultiplayerSetup
 		}
 		SetNameLabels();
 		if( TNManager.isHosting )
-		if( GreenPlayers.Count + RedPlayers.Count == 1 )
+		if( GreenPlayers.Count + RedPlayers.Count == 1 && !MatchComplete )
 		{
 			tnObject.Send(TNet_MatchEnded,Target.All,PlayerTeam);
 		}
@@ -814,11 +817,11 @@ public class MultiplayerDeathmatchSetup : MultiplayerSetup
 			}
 		}
 
-		if( TNManager.isHosting && Started )
+		if( TNManager.isHosting && Started && !MatchComplete )
 		{
 			if( RedPlayers.Count == 0 || GreenPlayers.Count == 0 )
 			{
-				EndMatch(PlayerTeam);
+				tnObject.Send(TNet_MatchEnded,Target.All,PlayerTeam);
 			}
 		}
 	}

@@ -186,6 +186,7 @@ public class MultiplayerTests : GameTest
 		Assert.Equal(hostPicksGreen ? red[0] : green[0], his.transform.parent);
 		Assert.True(Vector3.Dot(mine.transform.forward, his.transform.position - mine.transform.position) > 10f);
 		Assert.True(Vector3.Dot(his.transform.forward, mine.transform.position - his.transform.position) > 10f);
+		Assert.Equal(hostPicksGreen ? new[] { his, mine } : new[] { mine, his }, new[] { dm.GetRandomArcherSide1(), dm.GetRandomArcherSide2() }); // red's archers, then green's
 		Assert.Equal(1, Stat("MPMatch_Deathmatch"));
 
 		Rfc(bob, his.tnObject, 8); // Bob's archer falls: his team is wiped out
@@ -197,9 +198,30 @@ public class MultiplayerTests : GameTest
 		Assert.Equal(2, loads);
 		Assert.False(dm.redWinLabel.activeSelf || dm.greenWinLabel.activeSelf);
 		Assert.Contains("Bob", (hostPicksGreen ? dm.redNameLabels : dm.greenNameLabels)[0].text);
+		Frames(260); // the next round starts
 		TNManager.RemoveRemotePlayer(bob);
 		Assert.DoesNotContain("Bob", (hostPicksGreen ? dm.redNameLabels : dm.greenNameLabels)[0].text);
 		Assert.Contains("Bob left the game", Chat());
+		Assert.Equal(2, Stat("MPWon_Deathmatch")); // his team is left empty: the round ends, once
+	}
+
+	[Fact]
+	public void Job32_DeathmatchClientListsArchersByTheTeamsItsHostSends()
+	{
+		StartScene();
+		ArcherPrefab();
+		MultiplayerDeathmatchSetup dm = null;
+		Host("MPDeathmatch", 0, () => { LevelBasics(); Build("Deathmatch", g => { Add<TNObject>(g); dm = Add<MultiplayerDeathmatchSetup>(g, Fill); }); });
+		Player bob = TNManager.AddRemotePlayer("Bob"), carl = TNManager.AddRemotePlayer("Carl");
+		TNManager.SetHost(bob); // Bob's server runs the next match
+		TNManager.LoadLevel("MPDeathmatch");
+		Frames(2);
+		Archer carls = HisArcher(carl); // before his team is known
+		Rfc(bob, dm.tnObject, 12, carl.id, 1);
+		Rfc(bob, dm.tnObject, 12, bob.id, 0);
+		Archer bobs = HisArcher(bob); // after
+		Assert.Equal(new[] { bobs, carls }, new[] { dm.GetRandomArcherSide1(), dm.GetRandomArcherSide2() }); // red's archers, then green's
+		Assert.Single(Debug.Lines, l => l.Contains("AddArcher called before player assigned team"));
 	}
 
 	// ---- 33: co-op horde ----
