@@ -78,12 +78,15 @@ public class Zombie : MonoBehaviour {
 		
 		if (dead)
 		{
+			if (navAgent.enabled)
+				dead = false;	// Set dead before the match, not by a death call: let Die run
 			currentHealth = 0.0f;
 			tnObject.Send(TNet_Die, TNet.Target.AllSaved, -1);
 		}
 		else
 		{
-			StartCoroutine(RandomlyPlaySounds());
+			if (TNManager.isHosting)
+				StartCoroutine(RandomlyPlaySounds());
 			
 			if (TNManager.isHosting)
 			{
@@ -402,7 +405,7 @@ public class Zombie : MonoBehaviour {
 			Stats.IncrementStat("GP_Zoccer_ZombiesKilled", 1 );
 		}
 		
-		tnObject.Send(TNet_PlaySound, TNet.Target.All);
+		PlayRandomSound();
 		
 		MessageManager.SendMessage("ZombieDied");
 		StartCoroutine(DestroyBody());

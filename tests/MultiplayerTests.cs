@@ -402,6 +402,8 @@ public class MultiplayerTests : GameTest
 			(scoreLimit ? z.scoreLimitInput : z.timeLimitInput).value = limit;
 			z.StartMatch();
 		}
+		Zombie corpse = ((GameObject)UnityEngine.Object.Instantiate(UnityEngine.Object.FindObjectOfType<SoccerSpawn>().spawnObjects[0])).GetComponent<Zombie>();
+		corpse.dead = true; // one lies dead from the start
 		StartMatch("1");
 		Assert.Equal(scoreLimit ? "First to 1 wins" : "", z.scoreLimitLabel.text);
 		z.JoinRed();
@@ -412,6 +414,7 @@ public class MultiplayerTests : GameTest
 		Assert.Equal(new[] { "SteamPlayer joined Red Team", "Match Started", "Bob joined Green Team" }, Chat());
 		Assert.Equal("Can't change teams for 29 seconds", z.cantChangeTeamsLabel.text);
 		Assert.Equal(new[] { "SteamPlayer", "Bob" }, new[] { z.redNameLabels[0].text, z.greenNameLabels[0].text });
+		Assert.False(corpse.GetComponent<Animator>().enabled || corpse.GetComponent<NavMeshAgent>().enabled);
 		ZoccerPlayer his = z.zoccerPlayers[bob];
 		Assert.Equal(1, his.team);
 
