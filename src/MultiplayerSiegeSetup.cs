@@ -129,7 +129,7 @@ public class MultiplayerSiegeSetup : MultiplayerSetup
 
 	public override void SetPlayer()
 	{
-		int spawn = Random.Range(0, side1SpawnPoints.Length);
+		int spawn = Random.Range(0, (PlayerSide == 1 ? side1SpawnPoints : side2SpawnPoints).Length);
 		Transform side;
 		if (PlayerSide == 1)
 		{

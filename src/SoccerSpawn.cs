@@ -24,6 +24,12 @@ public class SoccerSpawn : MonoBehaviour {
 	}
 	
 
+	void OnDisable()
+	{
+		MessageManager.UnregisterReceiver("ZombieDied", ZombieDied);
+	}
+	
+
 	void Start()
 	{
 		if (TNet.TNManager.isHosting)

@@ -217,7 +217,7 @@ public class ZoccerPlayer : MonoBehaviour {
 	{
 		animationComponent[Anim_Kick].weight = 0f;
 		StopCoroutine("AnimateKick");
-		StartCoroutine(AnimateKick());
+		StartCoroutine("AnimateKick");
 	}
 	
 

@@ -7,6 +7,7 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		public Coroutine StartCoroutine(IEnumerator routine) { return EngineLoop.StartCoroutine(this, routine, null); }
+		public Coroutine StartCoroutine(string methodName) { return EngineLoop.StartCoroutine(this, (IEnumerator)EngineLoop.Invoke(this, methodName, null, false), methodName); }
 		public void StopCoroutine(string methodName) { EngineLoop.StopCoroutine(this, methodName); }
 
 		public void Invoke(string methodName, float time) { EngineLoop.AddInvoke(this, methodName, time, -1f); }
