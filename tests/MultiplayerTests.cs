@@ -186,6 +186,7 @@ public class MultiplayerTests : GameTest
 		Assert.Equal(hostPicksGreen ? red[0] : green[0], his.transform.parent);
 		Assert.True(Vector3.Dot(mine.transform.forward, his.transform.position - mine.transform.position) > 10f);
 		Assert.True(Vector3.Dot(his.transform.forward, mine.transform.position - his.transform.position) > 10f);
+		Assert.Equal(hostPicksGreen ? new[] { his, mine } : new[] { mine, his }, new[] { dm.GetRandomArcherSide1(), dm.GetRandomArcherSide2() }); // red's archers, then green's
 		Assert.Equal(1, Stat("MPMatch_Deathmatch"));
 
 		Rfc(bob, his.tnObject, 8); // Bob's archer falls: his team is wiped out
@@ -197,9 +198,30 @@ public class MultiplayerTests : GameTest
 		Assert.Equal(2, loads);
 		Assert.False(dm.redWinLabel.activeSelf || dm.greenWinLabel.activeSelf);
 		Assert.Contains("Bob", (hostPicksGreen ? dm.redNameLabels : dm.greenNameLabels)[0].text);
+		Frames(260); // the next round starts
 		TNManager.RemoveRemotePlayer(bob);
 		Assert.DoesNotContain("Bob", (hostPicksGreen ? dm.redNameLabels : dm.greenNameLabels)[0].text);
 		Assert.Contains("Bob left the game", Chat());
+		Assert.Equal(2, Stat("MPWon_Deathmatch")); // his team is left empty: the round ends, once
+	}
+
+	[Fact]
+	public void Job32_DeathmatchClientListsArchersByTheTeamsItsHostSends()
+	{
+		StartScene();
+		ArcherPrefab();
+		MultiplayerDeathmatchSetup dm = null;
+		Host("MPDeathmatch", 0, () => { LevelBasics(); Build("Deathmatch", g => { Add<TNObject>(g); dm = Add<MultiplayerDeathmatchSetup>(g, Fill); }); });
+		Player bob = TNManager.AddRemotePlayer("Bob"), carl = TNManager.AddRemotePlayer("Carl");
+		TNManager.SetHost(bob); // Bob's server runs the next match
+		TNManager.LoadLevel("MPDeathmatch");
+		Frames(2);
+		Archer carls = HisArcher(carl); // before his team is known
+		Rfc(bob, dm.tnObject, 12, carl.id, 1);
+		Rfc(bob, dm.tnObject, 12, bob.id, 0);
+		Archer bobs = HisArcher(bob); // after
+		Assert.Equal(new[] { bobs, carls }, new[] { dm.GetRandomArcherSide1(), dm.GetRandomArcherSide2() }); // red's archers, then green's
+		Assert.Single(Debug.Lines, l => l.Contains("AddArcher called before player assigned team"));
 	}
 
 	// ---- 33: co-op horde ----
@@ -380,6 +402,8 @@ public class MultiplayerTests : GameTest
 			(scoreLimit ? z.scoreLimitInput : z.timeLimitInput).value = limit;
 			z.StartMatch();
 		}
+		Zombie corpse = ((GameObject)UnityEngine.Object.Instantiate(UnityEngine.Object.FindObjectOfType<SoccerSpawn>().spawnObjects[0])).GetComponent<Zombie>();
+		corpse.dead = true; // one lies dead from the start
 		StartMatch("1");
 		Assert.Equal(scoreLimit ? "First to 1 wins" : "", z.scoreLimitLabel.text);
 		z.JoinRed();
@@ -390,6 +414,7 @@ public class MultiplayerTests : GameTest
 		Assert.Equal(new[] { "SteamPlayer joined Red Team", "Match Started", "Bob joined Green Team" }, Chat());
 		Assert.Equal("Can't change teams for 29 seconds", z.cantChangeTeamsLabel.text);
 		Assert.Equal(new[] { "SteamPlayer", "Bob" }, new[] { z.redNameLabels[0].text, z.greenNameLabels[0].text });
+		Assert.False(corpse.GetComponent<Animator>().enabled || corpse.GetComponent<NavMeshAgent>().enabled);
 		ZoccerPlayer his = z.zoccerPlayers[bob];
 		Assert.Equal(1, his.team);
 
@@ -424,6 +449,12 @@ public class MultiplayerTests : GameTest
 		StartMatch(""); // the next match, its limit left empty: the default
 		Frames(1);
 		Assert.Equal(scoreLimit ? "First to 5 wins" : "05:00", (scoreLimit ? z.scoreLimitLabel : z.timeLimitLabel).text);
+		TNManager.SetHost(bob); // Bob's server runs a timed match: our clock counts down too
+		TNManager.LoadLevel("Zoccer");
+		Frames(2);
+		Rfc(bob, z.GetComponent<TNObject>(), 19, 1, 120f);
+		Frames(50);
+		Assert.Equal("01:59", z.timeLimitLabel.text);
 	}
 
 	// ---- 35: siege and the 1v1 battle ----
@@ -528,6 +559,7 @@ public class MultiplayerTests : GameTest
 		ZoccerScene z = null;
 		Host("Zoccer", 2, () => z = ZoccerLevel());
 		bob = TNManager.AddRemotePlayer("Bob");
+		Assert.DoesNotContain(TNManager.SentToRemote, r => r.to == bob && r.rfcID == 20); // we have no team yet: no avatar of ours
 		TNObject tn = z.GetComponent<TNObject>();
 		Rfc(bob, tn, 17, (byte)1, bob.id);
 		ZoccerPlayer avatar = z.zoccerPlayers[bob];
@@ -545,6 +577,21 @@ public class MultiplayerTests : GameTest
 		Assert.True(avatar.dead);
 		TNManager.RemoveRemotePlayer(bob);
 		Assert.False(z.zoccerPlayers.ContainsKey(bob));
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void Job36_FloatingPlatformBobsAboveWhereItIsPlacedAndOnlyTheHostSendsIt(bool hosting)
+	{
+		StartScene();
+		Host("Platforms", 0, LevelBasics);
+		Player bob = TNManager.AddRemotePlayer("Bob");
+		if (!hosting) TNManager.SetHost(bob);
+		FloatingPlatform platform = Build("Platform", g => { g.transform.position = new Vector3(0, 10, 0); Add<TNObject>(g); Add<FloatingPlatform>(g); }).GetComponent<FloatingPlatform>();
+		Frames(250);
+		Assert.InRange(platform.transform.position.y, 10.5f, 11f);
+		Assert.Equal(hosting, TNManager.SentToRemote.Any(r => r.rfcID == 21));
 	}
 
 	// ---- 37: stats and achievements ----
