@@ -102,8 +102,8 @@ public class PathFollower : MonoBehaviour
         }
         set
         {
-            if (travellingByDistance) currentPathDistance = value;
-            else currentPathTime = value;
+            if (travellingByDistance) currentPathDistance = value * path.Length;
+            else currentPathTime = value * path.PathTime;
         }
     }
     public float PathDistance

@@ -32,7 +32,12 @@ public class PathTests : GameTest
 		}).GetComponent<PathFollower>();
 
 		List<Vector3> track = new List<Vector3>();
-		for (int i = 0; i < 700; i++) { Frames(1); track.Add(follower.transform.position); }
+		for (int i = 0; i < 700; i++)
+		{
+			if (i == 100) follower.PathPercent = 0.5f; // on to half way along the path, by distance or by time
+			Frames(1);
+			track.Add(follower.transform.position);
+		}
 
 		if (loops > 0 && !loop)
 		{
@@ -42,6 +47,7 @@ public class PathTests : GameTest
 		}
 		Assert.InRange(track[49].x, 3.5f, 5f); // about 5 units along the first leg after a second
 		Assert.Equal(0f, track[49].z);
+		Assert.True(Vector3.Distance(path.GetPositionAtPoint(0.5f), track[100]) < 0.2f);
 		Assert.True(Vector3.Distance(c.position, follower.transform.position) < 0.001f);
 		Assert.False(follower.onPath);
 		Assert.Equal(PathFollower.FollowerState.Idle, follower.followerState);
