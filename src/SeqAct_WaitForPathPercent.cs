@@ -94,5 +94,6 @@ public class SeqAct_WaitForPathPercent : SequenceAction
 				actionComplete = true;
 			}
 		}
+		previousT = pathPercent;
 	}
 }

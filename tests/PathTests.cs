@@ -55,4 +55,44 @@ public class PathTests : GameTest
 		bool backAtA = track.FindIndex(firstAtC, p => Vector3.Distance(p, a.position) < 0.3f) > 0;
 		Assert.Equal(loop, backAtA);
 	}
+
+	[Fact]
+	public void WaitForPathPercentEndsWhenTheFollowerPassesThePercentOnItsNextLap()
+	{
+		WaypointPath path = Build("Path", g =>
+		{
+			WaypointPath p = g.AddComponent<WaypointPath>();
+			p.loop = true;
+			foreach (Vector3 at in new[] { Vector3.zero, new Vector3(10, 0, 0), new Vector3(10, 0, 10) })
+			{
+				Transform w = new GameObject("Waypoint").transform;
+				w.position = at;
+				p.waypoints.Add(w);
+			}
+		}).GetComponent<WaypointPath>();
+		GameObject egg = Build("Egg", g =>
+		{
+			PathFollower f = g.AddComponent<PathFollower>();
+			f.path = path; f.startWP = path.waypoints[1]; f.numberOfLoops = 1; // starts past a tenth of the way round
+			f.maxSpeed = 5; f.accelerationRate = 20; f.decelerationRate = 20;
+		});
+		Frames(1);
+		Sequence sequence = null;
+		Build("Sequence", g =>
+		{
+			sequence = g.AddComponent<Sequence>();
+			sequence.SetupStartAction();
+			sequence.AddAction("SeqAct_WaitForPathPercent");
+			SequenceAction wait = sequence.sequenceActions[1];
+			wait.actionArgs[0].value = egg; wait.actionArgs[1].value = 0.1f;
+			foreach (SequenceAttribute arg in wait.actionArgs) arg.SetSavedValue();
+			sequence.AddLink(sequence.sequenceActions[0], wait, 0, 0);
+		});
+
+		Frames(200); // round to the first waypoint, not yet a tenth of the way on
+		Assert.False(sequence.sequenceComplete);
+		Frames(200);
+		Assert.True(sequence.sequenceComplete);
+		Assert.True(egg.GetComponent<PathFollower>().onPath);
+	}
 }
