@@ -89,8 +89,8 @@ public class SeqAct_Rotate : SequenceAction
 				desiredRotation	= Quaternion.Euler(actionArgs[3].ValueAsVector3());
 			}
 			
-			//for when the duration is zero
-			if(actionArgs[4].ValueAsFloat() == 0.0f)
+			//for when the duration is zero or there is no transform to rotate
+			if(actionArgs[4].ValueAsFloat() == 0.0f || tToMove == null)
 			{
 				if(tToMove != null)
 				{	
@@ -105,6 +105,7 @@ public class SeqAct_Rotate : SequenceAction
 				}
 				
 				actionComplete = true;
+				return;
 			}
 			
 			//store the start rotation

@@ -53,6 +53,12 @@ public class SeqAct_RotateAdd : SequenceAction
 		{
 			Transform tToMove	= actionArgs[0].ValueAsTransform();
 			
+			if(tToMove == null)
+			{
+				actionComplete	= true;
+				return;
+			}
+			
 			startRotation		= tToMove.localRotation;
 			desiredRotation		= Quaternion.Euler(startRotation.eulerAngles + actionArgs[1].ValueAsVector3());
 			

@@ -83,8 +83,8 @@ public class SeqAct_SetPosition : SequenceAction
 				desiredPosition	= actionArgs[3].ValueAsVector3();
 			}
 			
-			//for when the duration is zero
-			if(actionArgs[4].ValueAsFloat() == 0.0f)
+			//for when the duration is zero or there is no transform to move
+			if(actionArgs[4].ValueAsFloat() == 0.0f || tToMove == null)
 			{
 				if(tToMove != null)
 				{	
@@ -99,6 +99,7 @@ public class SeqAct_SetPosition : SequenceAction
 				}
 				
 				actionComplete = true;
+				return;
 			}
 			
 			//store the start position

@@ -97,8 +97,8 @@ public class SeqAct_SetRotation : SequenceAction
 				desiredRotation	= Quaternion.Euler(actionArgs[4].ValueAsVector3());
 			}
 			
-			//for when the duration is zero
-			if(actionArgs[5].ValueAsFloat() == 0.0f)
+			//for when the duration is zero or there is no transform to rotate
+			if(actionArgs[5].ValueAsFloat() == 0.0f || tToMove == null)
 			{
 				if(tToMove != null)
 				{	
@@ -113,6 +113,7 @@ public class SeqAct_SetRotation : SequenceAction
 				}
 				
 				actionComplete = true;
+				return;
 			}
 			
 			//store the start rotation

@@ -75,8 +75,8 @@ public class SeqAct_SetScale : SequenceAction
 				desiredScale		= actionArgs[2].ValueAsVector3();
 			}
 
-			//for when the duration is zero
-			if(actionArgs[3].ValueAsFloat() == 0.0f)
+			//for when the duration is zero or there is no transform to scale
+			if(actionArgs[3].ValueAsFloat() == 0.0f || tToMove == null)
 			{
 				if(tToMove != null)
 				{	
@@ -84,6 +84,7 @@ public class SeqAct_SetScale : SequenceAction
 				}
 				
 				actionComplete = true;
+				return;
 			}
 			
 			//store the start scale

@@ -53,6 +53,12 @@ public class SeqAct_Translate : SequenceAction
 		{
 			Transform tToMove	= actionArgs[0].ValueAsTransform();
 			
+			if(tToMove == null)
+			{
+				actionComplete	= true;
+				return;
+			}
+			
 			startPosition		= tToMove.position;
 			desiredPosition		= startPosition + actionArgs[1].ValueAsVector3();
 			

@@ -90,4 +90,35 @@ public class FoundationTests : GameTest
 		Assert.Single(Debug.Lines, "Sub-graph ran");
 		Assert.True(sequence.sequenceComplete);
 	}
+
+	[Theory]
+	[InlineData(0f)]
+	[InlineData(1f)]
+	public void SequenceGoesOnPastNodesWithNoTransformAndAnObjectAlreadyShown(float secs)
+	{
+		GameObject shown = new GameObject("Shown");
+		Sequence sequence = null;
+		Build("Sequence", go =>
+		{
+			sequence = go.AddComponent<Sequence>();
+			sequence.SetupStartAction();
+			SequenceAction last = sequence.sequenceActions[0];
+			foreach (SequenceAction node in new[] {
+				Node(sequence, "SeqAct_Rotate", null, null, null, null, secs),
+				Node(sequence, "SeqAct_SetPosition", null, null, null, null, secs),
+				Node(sequence, "SeqAct_SetRotation", null, null, null, null, null, secs),
+				Node(sequence, "SeqAct_SetScale", null, null, null, secs),
+				Node(sequence, "SeqAct_RotateAdd", null, null, secs),
+				Node(sequence, "SeqAct_WaitForEnable", shown),
+				Node(sequence, "SeqAct_Log", "Sequence went on") })
+			{
+				sequence.AddLink(last, node, 0, 0);
+				last = node;
+			}
+		});
+
+		Frames(30);
+		Assert.Contains("Sequence went on", Debug.Lines);
+		Assert.True(sequence.sequenceComplete);
+	}
 }
