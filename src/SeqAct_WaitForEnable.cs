@@ -46,6 +46,12 @@ public class SeqAct_WaitForEnable : SequenceAction
     {	
         base.StartAction();
 
-        actionArgs[0].ValueAsGameObject().AddComponent<WaitForEnable>().SequenceAction = this;
+        GameObject go = actionArgs[0].ValueAsGameObject();
+        if(go.activeInHierarchy)
+        {
+            actionComplete = true;
+            return;
+        }
+        go.AddComponent<WaitForEnable>().SequenceAction = this;
     }
 }
