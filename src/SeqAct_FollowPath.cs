@@ -66,7 +66,8 @@ public class SeqAct_FollowPath : SequenceAction
 		base.StartAction();
 			
 		//get the components on the passed game objects
-		pFollower 		= actionArgs[0].ValueAsGameObject().GetComponent<PathFollower>();
+		pFollower 		= actionArgs[0].ValueAsGameObject() != null ? 
+		actionArgs[0].ValueAsGameObject().GetComponent<PathFollower>() : null;
 		
 		waypointPath 	= actionArgs[1] != null && actionArgs[1].ValueAsGameObject() != null ? 
 		actionArgs[1].ValueAsGameObject().GetComponent<WaypointPath>() : null;
@@ -79,6 +80,7 @@ public class SeqAct_FollowPath : SequenceAction
 		if(pFollower == null)
 		{
 			Debug.LogError("Path Follower not set");
+			actionComplete = true;
 			return;
 		}
 		if(waypointPath == null)

@@ -47,7 +47,7 @@ public class SeqAct_WaitForPassedWaypoint : SequenceAction
 	{	
 		base.StartAction();
 
-		pFollower = actionArgs[0].ValueAsGameObject().GetComponent<PathFollower>();
+		pFollower = actionArgs[0].ValueAsGameObject() != null ? actionArgs[0].ValueAsGameObject().GetComponent<PathFollower>() : null;
 		waypoint = actionArgs[1].ValueAsTransform();
 
 		if(pFollower == null)

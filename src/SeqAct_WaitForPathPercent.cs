@@ -43,7 +43,7 @@ public class SeqAct_WaitForPathPercent : SequenceAction
 	{	
 		base.StartAction();
 
-		pFollower = actionArgs[0].ValueAsGameObject().GetComponent<PathFollower>();
+		pFollower = actionArgs[0].ValueAsGameObject() != null ? actionArgs[0].ValueAsGameObject().GetComponent<PathFollower>() : null;
 		waypointT = actionArgs[1].ValueAsFloat();
 
 		if(pFollower == null)
