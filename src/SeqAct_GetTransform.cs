@@ -37,7 +37,7 @@ public class SeqAct_GetTransform : SequenceAction
         if(outputArgs[0].value == null)
         {
             GetInputValues();
-            outputArgs[0].value = actionArgs[0].ValueAsGameObject().transform;
+            outputArgs[0].value = actionArgs[0].ValueAsGameObject() != null ? actionArgs[0].ValueAsGameObject().transform : null;
         }
 
         return base.GetOutputValue(index);

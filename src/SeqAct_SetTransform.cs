@@ -50,6 +50,12 @@ public class SeqAct_SetTransform : SequenceAction
 		startTransform	= actionArgs[0].ValueAsTransform();	
 		desiredTransform= actionArgs[2].ValueAsTransform();
 		
+		if(startTransform == null || desiredTransform == null)
+		{
+			actionComplete						= true;
+			return;
+		}
+		
 		if(actionArgs.Length > 2)
 		{
 			if(!actionArgs[1].ValueAsBool())
