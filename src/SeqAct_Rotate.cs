@@ -90,7 +90,7 @@ public class SeqAct_Rotate : SequenceAction
 			}
 			
 			//for when the duration is zero or there is no transform to rotate
-			if(actionArgs[4].ValueAsFloat() == 0.0f || tToMove == null)
+			if(actionArgs[4].ValueAsFloat() <= 0.0f || tToMove == null)
 			{
 				if(tToMove != null)
 				{	

@@ -84,7 +84,7 @@ public class SeqAct_SetPosition : SequenceAction
 			}
 			
 			//for when the duration is zero or there is no transform to move
-			if(actionArgs[4].ValueAsFloat() == 0.0f || tToMove == null)
+			if(actionArgs[4].ValueAsFloat() <= 0.0f || tToMove == null)
 			{
 				if(tToMove != null)
 				{	

@@ -98,7 +98,7 @@ public class SeqAct_SetRotation : SequenceAction
 			}
 			
 			//for when the duration is zero or there is no transform to rotate
-			if(actionArgs[5].ValueAsFloat() == 0.0f || tToMove == null)
+			if(actionArgs[5].ValueAsFloat() <= 0.0f || tToMove == null)
 			{
 				if(tToMove != null)
 				{	

@@ -76,7 +76,7 @@ public class SeqAct_SetScale : SequenceAction
 			}
 
 			//for when the duration is zero or there is no transform to scale
-			if(actionArgs[3].ValueAsFloat() == 0.0f || tToMove == null)
+			if(actionArgs[3].ValueAsFloat() <= 0.0f || tToMove == null)
 			{
 				if(tToMove != null)
 				{	

@@ -63,7 +63,7 @@ public class SeqAct_Translate : SequenceAction
 			desiredPosition		= startPosition + actionArgs[1].ValueAsVector3();
 			
 			//for when the duration is zero
-			if(actionArgs[2].ValueAsFloat() == 0.0f)
+			if(actionArgs[2].ValueAsFloat() <= 0.0f)
 			{
 				if(tToMove != null)
 				{
