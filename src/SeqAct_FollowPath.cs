@@ -96,6 +96,8 @@ public class SeqAct_FollowPath : SequenceAction
 		
 		//start following the specified path
 		pFollower.FollowPath(waypointPath, startWaypoint, endWaypoint);
+		if(startWaypoint == null) startWaypoint = pFollower.startWP;
+		if(endWaypoint == null) endWaypoint = pFollower.endWP;
 	}
 	
 	public override void UpdateAction()

@@ -34,7 +34,7 @@ public class FoundationTests : GameTest
 		Assert.Equal(1, heard);
 	}
 
-	static SequenceAction Node(Sequence sequence, string type, params object[] values)
+	internal static SequenceAction Node(Sequence sequence, string type, params object[] values)
 	{
 		sequence.AddAction(type);
 		SequenceAction node = sequence.sequenceActions.Last();

@@ -57,7 +57,7 @@ public class PathTests : GameTest
 	}
 
 	[Fact]
-	public void WaitForPathPercentEndsWhenTheFollowerPassesThePercentOnItsNextLap()
+	public void FollowPathAndWaitForPathPercentEndWhenTheFollowerGetsThere()
 	{
 		WaypointPath path = Build("Path", g =>
 		{
@@ -73,26 +73,27 @@ public class PathTests : GameTest
 		GameObject egg = Build("Egg", g =>
 		{
 			PathFollower f = g.AddComponent<PathFollower>();
-			f.path = path; f.startWP = path.waypoints[1]; f.numberOfLoops = 1; // starts past a tenth of the way round
 			f.maxSpeed = 5; f.accelerationRate = 20; f.decelerationRate = 20;
 		});
-		Frames(1);
 		Sequence sequence = null;
 		Build("Sequence", g =>
 		{
 			sequence = g.AddComponent<Sequence>();
 			sequence.SetupStartAction();
-			sequence.AddAction("SeqAct_WaitForPathPercent");
-			SequenceAction wait = sequence.sequenceActions[1];
-			wait.actionArgs[0].value = egg; wait.actionArgs[1].value = 0.1f;
-			foreach (SequenceAttribute arg in wait.actionArgs) arg.SetSavedValue();
-			sequence.AddLink(sequence.sequenceActions[0], wait, 0, 0);
+			SequenceAction start = sequence.sequenceActions[0];
+			// from the second waypoint, past a tenth of the way round, once round and on to the last (no end waypoint given)
+			sequence.AddLink(start, FoundationTests.Node(sequence, "SeqAct_FollowPath", egg, path.gameObject, path.waypoints[1], null, 1), 0, 0);
+			sequence.AddLink(sequence.sequenceActions[1], FoundationTests.Node(sequence, "SeqAct_Log", "Follower got there"), 0, 0);
+			sequence.AddLink(start, FoundationTests.Node(sequence, "SeqAct_WaitForPathPercent", egg, 0.1f), 0, 0);
+			sequence.AddLink(sequence.sequenceActions[3], FoundationTests.Node(sequence, "SeqAct_Log", "Follower passed a tenth"), 0, 0);
 		});
 
 		Frames(200); // round to the first waypoint, not yet a tenth of the way on
-		Assert.False(sequence.sequenceComplete);
+		Assert.Empty(Debug.Lines);
 		Frames(200);
+		Assert.Equal(new[] { "Follower passed a tenth" }, Debug.Lines);
+		Frames(200);
+		Assert.Equal(new[] { "Follower passed a tenth", "Follower got there" }, Debug.Lines);
 		Assert.True(sequence.sequenceComplete);
-		Assert.True(egg.GetComponent<PathFollower>().onPath);
 	}
 }
