@@ -76,6 +76,12 @@ public class SeqAct_SetPosition : SequenceAction
 			//the type of object to move to
 			if(actionArgs[2].ValueAsInt() == 0)
 			{
+				if(actionArgs[3].ValueAsTransform() == null)
+				{
+					actionComplete	= true;
+					return;
+				}
+				
 				desiredPosition	= actionArgs[3].ValueAsTransform().position;
 			}
 			else

@@ -68,6 +68,12 @@ public class SeqAct_SetScale : SequenceAction
 			//the type of object to take the scale from
 			if(actionArgs[1].ValueAsInt() == 0)
 			{
+				if(actionArgs[2].ValueAsTransform() == null)
+				{
+					actionComplete	= true;
+					return;
+				}
+				
 				desiredScale		= actionArgs[2].ValueAsTransform().localScale;
 			}
 			else

@@ -106,8 +106,10 @@ public class FoundationTests : GameTest
 			foreach (SequenceAction node in new[] {
 				Node(sequence, "SeqAct_Rotate", null, null, null, null, secs),
 				Node(sequence, "SeqAct_SetPosition", null, null, null, null, secs),
+				Node(sequence, "SeqAct_SetPosition", shown.transform, null, 0, null, secs), // to a transform not given
 				Node(sequence, "SeqAct_SetRotation", null, null, null, null, null, secs),
 				Node(sequence, "SeqAct_SetScale", null, null, null, secs),
+				Node(sequence, "SeqAct_SetScale", shown.transform, 0, null, secs),
 				Node(sequence, "SeqAct_RotateAdd", null, null, secs),
 				Node(sequence, "SeqAct_WaitForEnable", shown),
 				Node(sequence, "SeqAct_Log", "Sequence went on") })
