@@ -76,6 +76,12 @@ public class SeqAct_SetPosition : SequenceAction
 			//the type of object to move to
 			if(actionArgs[2].ValueAsInt() == 0)
 			{
+				if(actionArgs[3].ValueAsTransform() == null)
+				{
+					actionComplete	= true;
+					return;
+				}
+				
 				desiredPosition	= actionArgs[3].ValueAsTransform().position;
 			}
 			else
@@ -83,8 +89,8 @@ public class SeqAct_SetPosition : SequenceAction
 				desiredPosition	= actionArgs[3].ValueAsVector3();
 			}
 			
-			//for when the duration is zero
-			if(actionArgs[4].ValueAsFloat() == 0.0f)
+			//for when the duration is zero or there is no transform to move
+			if(actionArgs[4].ValueAsFloat() <= 0.0f || tToMove == null)
 			{
 				if(tToMove != null)
 				{	
@@ -99,6 +105,7 @@ public class SeqAct_SetPosition : SequenceAction
 				}
 				
 				actionComplete = true;
+				return;
 			}
 			
 			//store the start position

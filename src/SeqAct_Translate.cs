@@ -53,11 +53,17 @@ public class SeqAct_Translate : SequenceAction
 		{
 			Transform tToMove	= actionArgs[0].ValueAsTransform();
 			
+			if(tToMove == null)
+			{
+				actionComplete	= true;
+				return;
+			}
+			
 			startPosition		= tToMove.position;
 			desiredPosition		= startPosition + actionArgs[1].ValueAsVector3();
 			
 			//for when the duration is zero
-			if(actionArgs[2].ValueAsFloat() == 0.0f)
+			if(actionArgs[2].ValueAsFloat() <= 0.0f)
 			{
 				if(tToMove != null)
 				{

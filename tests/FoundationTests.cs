@@ -34,7 +34,7 @@ public class FoundationTests : GameTest
 		Assert.Equal(1, heard);
 	}
 
-	static SequenceAction Node(Sequence sequence, string type, params object[] values)
+	internal static SequenceAction Node(Sequence sequence, string type, params object[] values)
 	{
 		sequence.AddAction(type);
 		SequenceAction node = sequence.sequenceActions.Last();
@@ -88,6 +88,39 @@ public class FoundationTests : GameTest
 		Assert.Contains(logged, Debug.Lines);
 		Assert.DoesNotContain(notLogged, Debug.Lines);
 		Assert.Single(Debug.Lines, "Sub-graph ran");
+		Assert.True(sequence.sequenceComplete);
+	}
+
+	[Theory]
+	[InlineData(0f)]
+	[InlineData(1f)]
+	public void SequenceGoesOnPastNodesWithNoTransformAndAnObjectAlreadyShown(float secs)
+	{
+		GameObject shown = new GameObject("Shown");
+		Sequence sequence = null;
+		Build("Sequence", go =>
+		{
+			sequence = go.AddComponent<Sequence>();
+			sequence.SetupStartAction();
+			SequenceAction last = sequence.sequenceActions[0];
+			foreach (SequenceAction node in new[] {
+				Node(sequence, "SeqAct_Rotate", null, null, null, null, secs),
+				Node(sequence, "SeqAct_SetPosition", null, null, null, null, secs),
+				Node(sequence, "SeqAct_SetPosition", shown.transform, null, 0, null, secs), // to a transform not given
+				Node(sequence, "SeqAct_SetRotation", null, null, null, null, null, secs),
+				Node(sequence, "SeqAct_SetScale", null, null, null, secs),
+				Node(sequence, "SeqAct_SetScale", shown.transform, 0, null, secs),
+				Node(sequence, "SeqAct_RotateAdd", null, null, secs),
+				Node(sequence, "SeqAct_WaitForEnable", shown),
+				Node(sequence, "SeqAct_Log", "Sequence went on") })
+			{
+				sequence.AddLink(last, node, 0, 0);
+				last = node;
+			}
+		});
+
+		Frames(30);
+		Assert.Contains("Sequence went on", Debug.Lines);
 		Assert.True(sequence.sequenceComplete);
 	}
 }
