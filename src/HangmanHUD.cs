@@ -70,6 +70,7 @@ public class HangmanHUD : MonoBehaviour
 		{
             previousCameraWidth = currentCamera.pixelWidth;
             CalculateConstants();
+            SetupQuadTransform();
         }
 	}
 	
@@ -84,7 +85,7 @@ public class HangmanHUD : MonoBehaviour
 		scaleX = bottomRight.x - topLeft.x;
 		scaleY = topLeft.y - bottomRight.y;
 		centerX = topLeft.x + (bottomRight.x - topLeft.x) * .5f;
-		localPosition.y = topLeft.y + (topLeft.y - bottomRight.y) * .5f;
+		localPosition.y = topLeft.y + (bottomRight.y - topLeft.y) * .5f;
         localPosition.z = topLeft.z;
 		
 		// rotation is just the camera rotation

@@ -315,6 +315,7 @@ public class LevelTests : GameTest
 			for (int i = 0; i < 2; i++) guys[i] = Charger(new Vector3(i * 6 - 3, 0, 10), null, 0);
 		});
 		float fullBar = quad.localScale.x;
+		Assert.Equal(0.9f, Camera.main.WorldToViewportPoint(quad.position).y, 3); // centred in its screen area, 0.075 to 0.125 from the top
 		Frames(30);
 		Assert.True(SceneSetup.GameplayStarted);
 		for (int i = 0; i < (inTime ? 2 : 1); i++) Shoot(guys[i].transform.position + Vector3.up);
