@@ -54,7 +54,7 @@ public class HealthHUD : MonoBehaviour {
 		scaleX = (bottomRight.x - topLeft.x);
 		scaleY = (topLeft.y - bottomRight.y);
 		centerX = topLeft.x + (bottomRight.x - topLeft.x) * 0.5f;
-		localPosition.y = topLeft.y + (topLeft.y - bottomRight.y) * 0.5f;
+		localPosition.y = topLeft.y + (bottomRight.y - topLeft.y) * 0.5f;
 		localPosition.z = topLeft.z;
 		quad.rotation = Quaternion.LookRotation( Camera.main.transform.forward, Camera.main.transform.up );
 	}

@@ -466,6 +466,7 @@ public class MultiplayerTests : GameTest
 		Assert.Single(UnityEngine.Object.FindObjectsOfType<Archer>());
 
 		float width = bars[0].quad.localScale.x;
+		foreach (HealthHUD bar in bars) Assert.Equal(0.9f, Camera.main.WorldToViewportPoint(bar.quad.position).y, 3); // centred in its screen area
 		Frames(200); // a warrior for each side sets off along a path
 		ChargingGuy[] warriors = UnityEngine.Object.FindObjectsOfType<ChargingGuy>();
 		Assert.Equal(new[] { -4f, 6f }, warriors.Select(w => w.transform.position.x).OrderBy(x => x));
