@@ -38,10 +38,11 @@ public class PickupMove : MonoBehaviour {
 	
 	IEnumerator Move() {
 		Vector3 moveVec = new Vector3(thisTransform.position.x < 0.0f ? moveSpeed : -moveSpeed, 0.0f, 0.0f);
-		while (thisTransform.position.x < Mathf.Abs(destroyAtX)) {
+		while (Mathf.Abs(thisTransform.position.x) < Mathf.Abs(destroyAtX)) {
 			thisTransform.position += moveVec * Time.deltaTime;
 			yield return null;
 		}
+		Destroy(gameObject);
 	}
 	
 	IEnumerator Bounce() {

@@ -470,7 +470,7 @@ public class LevelTests : GameTest
 	[Fact]
 	public void EffectsAndSpawnersActOnTheirOwn()
 	{
-		GameObject crate = null, balloon = null, wall = null;
+		GameObject crate = null, balloon = null, wall = null, crossing = null;
 		Level("Effects", s => s.startsImmediately = true, () =>
 		{
 			Build("Floor", g => { g.transform.position = new Vector3(0, -0.5f, 0); g.AddComponent<BoxCollider>().size = new Vector3(100, 1, 100); });
@@ -502,12 +502,14 @@ public class LevelTests : GameTest
 				spawn.spawnObjects = new[] { Prefab("Pickup", p => { PickupMove move = p.AddComponent<PickupMove>(); move.bounceCurve = AnimationCurve.Linear(0, 1, 1, 1); move.dropDistance = 2; move.dropSpeed = 2; }) };
 				spawn.spawnFrequency = 1;
 			});
+			crossing = Build("CrossingPickup", g => { g.transform.position = new Vector3(0.2f, 1, 0); PickupMove move = g.AddComponent<PickupMove>(); move.bounceCurve = AnimationCurve.Linear(0, 1, 1, 1); move.dropDistance = 0; move.moveSpeed = 2; move.destroyAtX = 0.5f; });
 		});
 		foreach (float speed in new[] { 5f, 15f }) // a soft bump, then a hard hit
 			Build("Soccer Ball", g => { g.transform.position = new Vector3(speed / 5 - 2, 1, 0); g.AddComponent<SphereCollider>().radius = 0.2f; g.AddComponent<Rigidbody>().velocity = Vector3.forward * speed; });
 		Arrow arrow = Shoot(wall.transform.position + Vector3.up * 0.5f);
 		arrow.explode = true; // as the exploding arrow's prefab has it
 		Frames(70);
+		Assert.False(crossing); // moved left past -0.5 and destroyed
 		Transform pickup = Object.FindObjectOfType<PickupMove>().transform;
 		float spawnedAt = pickup.position.x;
 
