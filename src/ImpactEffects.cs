@@ -24,6 +24,7 @@ public class ImpactEffects : MonoBehaviour {
 		if(NumAllowedSounds < 0)
 			NumAllowedSounds = 0;
 		AudioSource.PlayClipAtPoint( impactSounds[Random.Range( 0, impactSounds.Length )], collisionInfo.contacts[0].point, Mathf.Sqrt( sqrMag ) );
+		StartCoroutine( PostImpactIgnore() );
 	}
 
 	private IEnumerator PostImpactIgnore()

@@ -518,7 +518,7 @@ public class LevelTests : GameTest
 		Assert.True(Vector3.Distance(hit, explosion.transform.position) < 0.5f);
 		Assert.False(explosion.thisParticleSystem.enableEmission);
 		Assert.Equal(new[] { 1f }, Object.FindObjectsOfType<Transform>().Where(t => t.name == "BloodEffect(Clone)").Select(t => t.position.x));
-		Assert.Equal(10, Object.FindObjectsOfType<AudioSource>().Count(a => a.clip != null && a.clip.name == "Thud")); // the impact sound budget
+		Assert.Equal(7, Object.FindObjectsOfType<AudioSource>().Count(a => a.clip != null && a.clip.name == "Thud")); // one each 0.2 s of sliding, within the budget of 10
 		Assert.True(crate.transform.position.x > -2f);
 		Frames(110);
 
