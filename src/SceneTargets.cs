@@ -38,8 +38,8 @@ public class SceneTargets : MonoBehaviour
 		{
 				targetsHit++;
 				// The equality test fires the win only once, on the hit that reaches the count; a
-				// numTargets of zero or less is never reached.
-				if(targetsHit == numTargets){
+				// numTargets of zero or less is never reached, and a lost level is not won after.
+				if(targetsHit == numTargets && !lostLevel){
 						LevelWon();
 				}
 		}

@@ -188,6 +188,26 @@ public class LevelTests : GameTest
 		Assert.Equal(1, Stat("LevelWon_" + key));
 	}
 
+	[Fact]
+	public void TargetsHitAfterAChargerExplodedDoNotWinTheLostLevel()
+	{
+		SceneTargets rules = null;
+		Level("Targets", s => s.startsImmediately = true, () =>
+		{
+			rules = Build("Rules", g => g.AddComponent<SceneTargets>().numTargets = 1).GetComponent<SceneTargets>();
+			rules.wonGameSequence = Seq("Won", false);
+			Build("Target", g => { g.transform.position = new Vector3(0, 1.5f, 8); g.AddComponent<BoxCollider>().size = new Vector3(1, 1, 0.1f); g.AddComponent<Rigidbody>().useGravity = false; g.AddComponent<RoundTarget>().radii = new[] { 0.5f }; });
+			Charger(new Vector3(3, 0, 1.5f)); // runs past z 1 and explodes
+		});
+		Frames(30);
+		Shoot(new Vector3(0, 1.5f, 8));
+		Frames(15);
+
+		Assert.Equal(new[] { "BULLSEYE!" }, Texts());
+		Assert.True(lost.activeSelf);
+		Assert.False(won.activeSelf || rules.wonGameSequence.enabled);
+	}
+
 	[Theory, InlineData(true), InlineData(false)]
 	public void BerserkerWavesChargeUntilAllAreKilledOrOneReachesThePlayer(bool defend)
 	{
