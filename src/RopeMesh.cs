@@ -136,7 +136,14 @@ public class RopeMesh : MonoBehaviour
 		ropePoints = firstRopePoints.ToArray ();
 		ropeMesh.ropePoints = secondRopePoints.ToArray ();
 		ropeMesh.Setup ();
-		Resetup();
+		if (ropePoints.Length > 0)
+		{
+			Resetup();
+		}
+		else
+		{
+			renderer.enabled = false;
+		}
 	}
 
 	void LateUpdate()

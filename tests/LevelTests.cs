@@ -326,7 +326,7 @@ public class LevelTests : GameTest
 			{
 				RopeMesh mesh = g.AddComponent<RopeMesh>();
 				mesh.ropePoints = Enumerable.Range(0, 4).Select(i => Child(g, "Point" + i, 0, 4.5f - i * 0.5f, 10).transform).ToArray();
-				rope = mesh.ropePoints[2];
+				rope = mesh.ropePoints[inTime ? 2 : 0]; // shot too late, the rope is split at its first point
 				rope.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.1f, 0.5f, 0.1f);
 				RopeSplitPiece piece = rope.gameObject.AddComponent<RopeSplitPiece>();
 				piece.ropeMesh = mesh;
@@ -347,6 +347,7 @@ public class LevelTests : GameTest
 		Frames(15);
 
 		Assert.Equal(2, Object.FindObjectsOfType<RopeMesh>().Length);
+		Assert.Equal(inTime, Object.FindObjectsOfType<RopeMesh>().All(r => r.renderer.enabled)); // a rope left with no points draws nothing
 		Assert.Equal(inTime, won.activeSelf);
 		Assert.Equal(!inTime, lost.activeSelf);
 		Assert.Equal(inTime, steam.Achievements.Contains("ACH_Hangman2Guys"));
