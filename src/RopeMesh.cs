@@ -215,7 +215,7 @@ public class RopeMesh : MonoBehaviour
 				uv.y = segment * uvYMul;
 				
 				verts[(segment * vertsPerSide) + side] = v;
-				normals[(segment * vertsPerSide) + side] = transform.TransformDirection((v - center) * oneOverRadius);
+				normals[(segment * vertsPerSide) + side] = (v - center) * oneOverRadius;
 
 				v.x = next.x + pointXOffsets[beforeSideIndex];
 				v.z = next.z + pointZOffsets[beforeSideIndex];
