@@ -4,6 +4,7 @@ public class MaterialColourGradient : MonoBehaviour {
 	public Renderer thisRenderer;
 	public Gradient gradient;
 	private Material material;
+	private Material originalMaterial;
 	
 	void OnEnable()
 	{
@@ -12,7 +13,8 @@ public class MaterialColourGradient : MonoBehaviour {
 			thisRenderer = renderer;
 		}
 		
-		material = new Material( thisRenderer.sharedMaterial );
+		originalMaterial = thisRenderer.sharedMaterial;
+		material = new Material( originalMaterial );
 		float lerp = Random.value;
 		material.color = gradient.Evaluate( lerp*lerp );
 		thisRenderer.sharedMaterial = material;
@@ -20,6 +22,7 @@ public class MaterialColourGradient : MonoBehaviour {
 	
 	void OnDisable()
 	{
+		thisRenderer.sharedMaterial = originalMaterial;
 		Destroy( material );
 	}
 }

@@ -491,7 +491,7 @@ public class LevelTests : GameTest
 	[Fact]
 	public void EffectsAndSpawnersActOnTheirOwn()
 	{
-		GameObject crate = null, balloon = null, wall = null, crossing = null;
+		GameObject crate = null, balloon = null, wall = null, crossing = null, tinted = null;
 		Level("Effects", s => s.startsImmediately = true, () =>
 		{
 			Build("Floor", g => { g.transform.position = new Vector3(0, -0.5f, 0); g.AddComponent<BoxCollider>().size = new Vector3(100, 1, 100); });
@@ -523,6 +523,7 @@ public class LevelTests : GameTest
 				spawn.spawnObjects = new[] { Prefab("Pickup", p => { PickupMove move = p.AddComponent<PickupMove>(); move.bounceCurve = AnimationCurve.Linear(0, 1, 1, 1); move.dropDistance = 2; move.dropSpeed = 2; }) };
 				spawn.spawnFrequency = 1;
 			});
+			tinted = Build("Tinted", g => { g.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse")); g.AddComponent<MaterialColourGradient>().gradient = new Gradient(); });
 			crossing = Build("CrossingPickup", g => { g.transform.position = new Vector3(0.2f, 1, 0); PickupMove move = g.AddComponent<PickupMove>(); move.bounceCurve = AnimationCurve.Linear(0, 1, 1, 1); move.dropDistance = 0; move.moveSpeed = 2; move.destroyAtX = 0.5f; });
 		});
 		foreach (float speed in new[] { 5f, 15f }) // a soft bump, then a hard hit
@@ -531,6 +532,10 @@ public class LevelTests : GameTest
 		arrow.explode = true; // as the exploding arrow's prefab has it
 		Frames(70);
 		Assert.False(crossing); // moved left past -0.5 and destroyed
+		tinted.SetActive(false); // back in its pool, then out again
+		Frames(1);
+		tinted.SetActive(true);
+		Assert.Same(Shader.Find("Diffuse"), tinted.renderer.sharedMaterial.shader);
 		Transform pickup = Object.FindObjectOfType<PickupMove>().transform;
 		float spawnedAt = pickup.position.x;
 
