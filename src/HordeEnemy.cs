@@ -185,8 +185,8 @@ public class HordeEnemy : MonoBehaviour {
 					else {
 						MessageManager.SendMessage( "HordeEnemyExplode" );
 					}
-					Die( Vector3.zero, Vector3.zero );
 				}
+				Die( Vector3.zero, Vector3.zero );
 				if( customExplosion ) {
 					GameObject.Instantiate( customExplosion, thisTransform.position, Quaternion.identity );
 				}

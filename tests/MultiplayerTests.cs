@@ -522,6 +522,12 @@ public class MultiplayerTests : GameTest
 		Frames(2);
 		Assert.False(enemy.GetComponent<HordeEnemy>().enabled);
 		Assert.Equal(17f, enemy.transform.position.z, 3);
+		HordeEnemy near = TNManager.CreateFromRemote(bob, horde.enemyPrefabs[1], new Vector3(-2, 0, 1), Quaternion.identity).GetComponent<HordeEnemy>();
+		near.customExplosion = Prefab("Splat", g => { });
+		Rfc(bob, near.GetComponent<TNObject>(), 1, new Vector3(-2, 0, 1), 3f, new Vector3(-2, 0, 0));
+		Frames(20); // it reaches its archer, with no word from the host: one blast, and it dies here too
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name == "Splat(Clone)");
+		Assert.False(near.enabled);
 
 		TNManager.RemoveRemotePlayer(bob); // his server goes: the host left, so we leave the game
 		Frames(3);
