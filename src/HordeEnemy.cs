@@ -285,7 +285,7 @@ public class HordeEnemy : MonoBehaviour {
 			Collision( collisionInfo );
 		}
 		else {
-			for( int i = 0; i < aliveSounds.Length; i++ ) {
+			if( aliveSounds.Length > 0 ) {
 				GameObject.Instantiate( aliveSounds[Random.Range( 0, aliveSounds.Length )], thisTransform.position, Quaternion.identity );
 			}
 		}
@@ -371,10 +371,10 @@ public class HordeEnemy : MonoBehaviour {
 								Stats.IncrementStat( "GP_SP_Kills_P", 1 );
 							}
 							else if( enemyType == Type.BerserkerAppleHead ) {
-								Stats.IncrementStat( "GP_MP_Kills_BAH", 1 );
+								Stats.IncrementStat( "GP_SP_Kills_BAH", 1 );
 							}
 							else if( enemyType == Type.BerserkerAppleHeadShield ) {
-								Stats.IncrementStat( "GP_MP_Kills_BAHS", 1 );
+								Stats.IncrementStat( "GP_SP_Kills_BAHS", 1 );
 							}
 
 						}
@@ -480,7 +480,7 @@ public class HordeEnemy : MonoBehaviour {
 
 	IEnumerator DropAfterTime() {
 		yield return new WaitForSeconds( dropAfterTime );
-		while( enabled ) {
+		while( dead ) {
 			thisTransform.position -= Vector3.up * Time.deltaTime;
 			yield return null;
 		}
