@@ -26,10 +26,12 @@ public class SegmentIntersection
 			
 			// compute the line parameters of the two closest points
 			float EPSILON = float.Epsilon;
-			// float.Epsilon is the smallest positive float, so this branch runs only when a*c-b*b
-			// is zero or below. Example: (0,0,0)-(1,0,0) against (0,1,0)-(1,1,0) gives a=b=c=1,
-			// d=e=0, sc=tc=0, and dP=w=(0,-1,0), so the distance is 1.
-			if (sD < EPSILON) { // the lines are almost parallel
+			// a*c-b*b is a*c times the squared sine of the angle between the segments, so it is
+			// measured against a*c: within a millionth of it (under about 0.06 degrees, or the
+			// rounding of exactly parallel segments) the lines count as parallel. Example:
+			// (0,0,0)-(1,0,0) against (0,1,0)-(1,1,0) gives a=b=c=1, d=e=0, sc=tc=0, and
+			// dP=w=(0,-1,0), so the distance is 1.
+			if (sD <= a*c*0.000001f) { // the lines are almost parallel
 				sN = 0.0f;         // force using point P0 on segment S1
 				sD = 1.0f;         // to prevent possible division by 0.0 later
 				tN = e;
