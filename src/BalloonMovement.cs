@@ -16,10 +16,11 @@ public class BalloonMovement : MonoBehaviour
 	private float rotationY;				// Current Y rotation
 	private float yOffset;					// Current Y movement
 
-	// Cache initial rotation
+	// Cache initial position and rotation
 	private void OnEnable()
 	{
-		// Cache rotation
+		// Cache position and rotation
+		startPos = base.transform.localPosition;
 		startRot = base.transform.localRotation;
 	}
 
