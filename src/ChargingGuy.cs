@@ -260,7 +260,7 @@ public class ChargingGuy : MonoBehaviour {
 
 		// Snap to ground
 		RaycastHit hitInfo;
-		if(Physics.Raycast(thisTransform.position + Vector3.up * 10f, -Vector3.up, out hitInfo, 20f, groundLayerMask)){
+		if(snapToGround && Physics.Raycast(thisTransform.position + Vector3.up * 10f, -Vector3.up, out hitInfo, 20f, groundLayerMask)){
 			thisTransform.position = hitInfo.point;
 		}
 
