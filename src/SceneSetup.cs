@@ -613,6 +613,10 @@ public class SceneSetup : MonoBehaviour {
 			
 			showWhenPaused[i].SetActive(true);
 		}
+		for (int i = 0; i < hideWhenPaused.Length; i++){
+			if (hideWhenPaused[i] != null)
+				hideWhenPaused[i].SetActive(false);
+		}
 		
 		// Multiplayer keeps time running, so only single-player games freeze on pause.
 		if (!MultiplayerSetup.InMultiplayer)
@@ -651,6 +655,10 @@ public class SceneSetup : MonoBehaviour {
 				continue;
 			
 			showWhenPaused[i].SetActive(false);
+		}
+		for (int i = 0; i < hideWhenPaused.Length; i++){
+			if (hideWhenPaused[i] != null)
+				hideWhenPaused[i].SetActive(true);
 		}
 	}
 	
