@@ -200,9 +200,9 @@ public class Arrow : MonoBehaviour
 			}
 		}
 		else 
-		{
-			closestPointOnArrow = collisionInfo.contacts[ 0 ].point;
-			stickGameObject = collisionInfo.contacts[ 0 ].otherCollider.gameObject;
+		{	// No contact reported: stick at the arrow's tip into the object hit
+			closestPointOnArrow = thisTransform.position + thisTransform.forward * arrowLength;
+			stickGameObject = collisionInfo.gameObject;
 		}
 
 		DontStickArrow notStickObject = stickGameObject.GetComponent<DontStickArrow>();
