@@ -526,8 +526,10 @@ public class LevelTests : GameTest
 			tinted = Build("Tinted", g => { g.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse")); g.AddComponent<MaterialColourGradient>().gradient = new Gradient(); });
 			crossing = Build("CrossingPickup", g => { g.transform.position = new Vector3(0.2f, 1, 0); PickupMove move = g.AddComponent<PickupMove>(); move.bounceCurve = AnimationCurve.Linear(0, 1, 1, 1); move.dropDistance = 0; move.moveSpeed = 2; move.destroyAtX = 0.5f; });
 		});
+		Collider ball = null;
 		foreach (float speed in new[] { 5f, 15f }) // a soft bump, then a hard hit
-			Build("Soccer Ball", g => { g.transform.position = new Vector3(speed / 5 - 2, 1, 0); g.AddComponent<SphereCollider>().radius = 0.2f; g.AddComponent<Rigidbody>().velocity = Vector3.forward * speed; });
+			ball = Build("Soccer Ball", g => { g.transform.position = new Vector3(speed / 5 - 2, 1, 0); g.AddComponent<SphereCollider>().radius = 0.2f; g.AddComponent<Rigidbody>().velocity = Vector3.forward * speed; }).collider;
+		Build("Net", g => { g.transform.position = new Vector3(1, 1, 3); g.AddComponent<BoxCollider>().size = new Vector3(1, 1, 0.1f); g.AddComponent<IgnoreCollision>().ignoreColliders = new[] { ball }; }); // the hard hit goes through it
 		Arrow arrow = Shoot(wall.transform.position + Vector3.up * 0.5f);
 		arrow.explode = true; // as the exploding arrow's prefab has it
 		Frames(70);
