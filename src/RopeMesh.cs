@@ -136,7 +136,14 @@ public class RopeMesh : MonoBehaviour
 		ropePoints = firstRopePoints.ToArray ();
 		ropeMesh.ropePoints = secondRopePoints.ToArray ();
 		ropeMesh.Setup ();
-		Resetup();
+		if (ropePoints.Length > 0)
+		{
+			Resetup();
+		}
+		else
+		{
+			renderer.enabled = false;
+		}
 	}
 
 	void LateUpdate()
@@ -208,7 +215,7 @@ public class RopeMesh : MonoBehaviour
 				uv.y = segment * uvYMul;
 				
 				verts[(segment * vertsPerSide) + side] = v;
-				normals[(segment * vertsPerSide) + side] = transform.TransformDirection((v - center) * oneOverRadius);
+				normals[(segment * vertsPerSide) + side] = (v - center) * oneOverRadius;
 
 				v.x = next.x + pointXOffsets[beforeSideIndex];
 				v.z = next.z + pointZOffsets[beforeSideIndex];

@@ -188,6 +188,26 @@ public class LevelTests : GameTest
 		Assert.Equal(1, Stat("LevelWon_" + key));
 	}
 
+	[Fact]
+	public void TargetsHitAfterAChargerExplodedDoNotWinTheLostLevel()
+	{
+		SceneTargets rules = null;
+		Level("Targets", s => s.startsImmediately = true, () =>
+		{
+			rules = Build("Rules", g => g.AddComponent<SceneTargets>().numTargets = 1).GetComponent<SceneTargets>();
+			rules.wonGameSequence = Seq("Won", false);
+			Build("Target", g => { g.transform.position = new Vector3(0, 1.5f, 8); g.AddComponent<BoxCollider>().size = new Vector3(1, 1, 0.1f); g.AddComponent<Rigidbody>().useGravity = false; g.AddComponent<RoundTarget>().radii = new[] { 0.5f }; });
+			Charger(new Vector3(3, 0, 1.5f)); // runs past z 1 and explodes
+		});
+		Frames(30);
+		Shoot(new Vector3(0, 1.5f, 8));
+		Frames(15);
+
+		Assert.Equal(new[] { "BULLSEYE!" }, Texts());
+		Assert.True(lost.activeSelf);
+		Assert.False(won.activeSelf || rules.wonGameSequence.enabled);
+	}
+
 	[Theory, InlineData(true), InlineData(false)]
 	public void BerserkerWavesChargeUntilAllAreKilledOrOneReachesThePlayer(bool defend)
 	{
@@ -306,7 +326,7 @@ public class LevelTests : GameTest
 			{
 				RopeMesh mesh = g.AddComponent<RopeMesh>();
 				mesh.ropePoints = Enumerable.Range(0, 4).Select(i => Child(g, "Point" + i, 0, 4.5f - i * 0.5f, 10).transform).ToArray();
-				rope = mesh.ropePoints[2];
+				rope = mesh.ropePoints[inTime ? 2 : 0]; // shot too late, the rope is split at its first point
 				rope.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.1f, 0.5f, 0.1f);
 				RopeSplitPiece piece = rope.gameObject.AddComponent<RopeSplitPiece>();
 				piece.ropeMesh = mesh;
@@ -315,6 +335,7 @@ public class LevelTests : GameTest
 			for (int i = 0; i < 2; i++) guys[i] = Charger(new Vector3(i * 6 - 3, 0, 10), null, 0);
 		});
 		float fullBar = quad.localScale.x;
+		Assert.Equal(0.9f, Camera.main.WorldToViewportPoint(quad.position).y, 3); // centred in its screen area, 0.075 to 0.125 from the top
 		Frames(30);
 		Assert.True(SceneSetup.GameplayStarted);
 		for (int i = 0; i < (inTime ? 2 : 1); i++) Shoot(guys[i].transform.position + Vector3.up);
@@ -326,6 +347,7 @@ public class LevelTests : GameTest
 		Frames(15);
 
 		Assert.Equal(2, Object.FindObjectsOfType<RopeMesh>().Length);
+		Assert.Equal(inTime, Object.FindObjectsOfType<RopeMesh>().All(r => r.renderer.enabled)); // a rope left with no points draws nothing
 		Assert.Equal(inTime, won.activeSelf);
 		Assert.Equal(!inTime, lost.activeSelf);
 		Assert.Equal(inTime, steam.Achievements.Contains("ACH_Hangman2Guys"));
@@ -469,7 +491,7 @@ public class LevelTests : GameTest
 	[Fact]
 	public void EffectsAndSpawnersActOnTheirOwn()
 	{
-		GameObject crate = null, balloon = null, wall = null;
+		GameObject crate = null, balloon = null, wall = null, crossing = null, tinted = null;
 		Level("Effects", s => s.startsImmediately = true, () =>
 		{
 			Build("Floor", g => { g.transform.position = new Vector3(0, -0.5f, 0); g.AddComponent<BoxCollider>().size = new Vector3(100, 1, 100); });
@@ -501,12 +523,21 @@ public class LevelTests : GameTest
 				spawn.spawnObjects = new[] { Prefab("Pickup", p => { PickupMove move = p.AddComponent<PickupMove>(); move.bounceCurve = AnimationCurve.Linear(0, 1, 1, 1); move.dropDistance = 2; move.dropSpeed = 2; }) };
 				spawn.spawnFrequency = 1;
 			});
+			tinted = Build("Tinted", g => { g.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse")); g.AddComponent<MaterialColourGradient>().gradient = new Gradient(); });
+			crossing = Build("CrossingPickup", g => { g.transform.position = new Vector3(0.2f, 1, 0); PickupMove move = g.AddComponent<PickupMove>(); move.bounceCurve = AnimationCurve.Linear(0, 1, 1, 1); move.dropDistance = 0; move.moveSpeed = 2; move.destroyAtX = 0.5f; });
 		});
+		Collider ball = null;
 		foreach (float speed in new[] { 5f, 15f }) // a soft bump, then a hard hit
-			Build("Soccer Ball", g => { g.transform.position = new Vector3(speed / 5 - 2, 1, 0); g.AddComponent<SphereCollider>().radius = 0.2f; g.AddComponent<Rigidbody>().velocity = Vector3.forward * speed; });
+			ball = Build("Soccer Ball", g => { g.transform.position = new Vector3(speed / 5 - 2, 1, 0); g.AddComponent<SphereCollider>().radius = 0.2f; g.AddComponent<Rigidbody>().velocity = Vector3.forward * speed; }).collider;
+		Build("Net", g => { g.transform.position = new Vector3(1, 1, 3); g.AddComponent<BoxCollider>().size = new Vector3(1, 1, 0.1f); g.AddComponent<IgnoreCollision>().ignoreColliders = new[] { ball }; }); // the hard hit goes through it
 		Arrow arrow = Shoot(wall.transform.position + Vector3.up * 0.5f);
 		arrow.explode = true; // as the exploding arrow's prefab has it
 		Frames(70);
+		Assert.False(crossing); // moved left past -0.5 and destroyed
+		tinted.SetActive(false); // back in its pool, then out again
+		Frames(1);
+		tinted.SetActive(true);
+		Assert.Same(Shader.Find("Diffuse"), tinted.renderer.sharedMaterial.shader);
 		Transform pickup = Object.FindObjectOfType<PickupMove>().transform;
 		float spawnedAt = pickup.position.x;
 
@@ -515,7 +546,7 @@ public class LevelTests : GameTest
 		Assert.True(Vector3.Distance(hit, explosion.transform.position) < 0.5f);
 		Assert.False(explosion.thisParticleSystem.enableEmission);
 		Assert.Equal(new[] { 1f }, Object.FindObjectsOfType<Transform>().Where(t => t.name == "BloodEffect(Clone)").Select(t => t.position.x));
-		Assert.Equal(10, Object.FindObjectsOfType<AudioSource>().Count(a => a.clip != null && a.clip.name == "Thud")); // the impact sound budget
+		Assert.Equal(7, Object.FindObjectsOfType<AudioSource>().Count(a => a.clip != null && a.clip.name == "Thud")); // one each 0.2 s of sliding, within the budget of 10
 		Assert.True(crate.transform.position.x > -2f);
 		Frames(110);
 
