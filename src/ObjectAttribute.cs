@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 // ATTRIBUTE CLASSES
 // These are classes to handle saving and restoring the three different types of Attributes (for Actions,
@@ -100,7 +101,7 @@ public class ObjectAttribute
 	
 	public Transform ValueAsTransform()
 	{
-		if (value != null && value.GetType() == typeof(Transform))
+		if (value is Transform)
 			return (Transform)value;
 		else if (value != null && value.GetType() == typeof(GameObject))
 			return ((GameObject)value).transform;
@@ -123,7 +124,7 @@ public class ObjectAttribute
 	
 	public Component ValueAsComponent()
 	{
-		if (value != null && value.GetType() == typeof(Component))
+		if (value is Component)
 			return (Component)value;
 		return null;
 	}
@@ -161,17 +162,17 @@ public class ObjectAttribute
 			valueString = ValueAsInt().ToString();
 			break;
 		case Type.FLOAT:
-			valueString = ValueAsFloat().ToString();
+			valueString = ValueAsFloat().ToString(CultureInfo.InvariantCulture);
 			break;
 		case Type.STRING:
 			valueString = ValueAsString();
 			break;
 		case Type.VECTOR2:
-			this.valueString = ValueAsVector2().x.ToString() + "," + ValueAsVector2().y.ToString();
+			this.valueString = ValueAsVector2().x.ToString(CultureInfo.InvariantCulture) + "," + ValueAsVector2().y.ToString(CultureInfo.InvariantCulture);
 			break;
 			
 		case Type.VECTOR3:
-			this.valueString = ValueAsVector3().x.ToString() + "," + ValueAsVector3().y.ToString() + "," + ValueAsVector3().z.ToString();
+			this.valueString = ValueAsVector3().x.ToString(CultureInfo.InvariantCulture) + "," + ValueAsVector3().y.ToString(CultureInfo.InvariantCulture) + "," + ValueAsVector3().z.ToString(CultureInfo.InvariantCulture);
 			break;
 			
 		case Type.GAMEOBJECT:
@@ -184,7 +185,7 @@ public class ObjectAttribute
 			this.valueUnity = ValueAsMaterial();
 			break;
 		case Type.TEXTURE:
-			this.valueUnity = ValueAsTexture2D();
+			this.valueUnity = value as Texture;
 			break;
 		case Type.COMPONENT:
 			this.valueUnity = ValueAsComponent();
@@ -193,7 +194,7 @@ public class ObjectAttribute
 			this.valueUnity = ValueAsSequence();
 			break;
 		case Type.QUATERNION:
-			this.valueString = ValueAsQuaternion().x.ToString() + "," + ValueAsQuaternion().y.ToString() + "," + ValueAsQuaternion().z.ToString() + "," + ValueAsQuaternion().w.ToString();
+			this.valueString = ValueAsQuaternion().x.ToString(CultureInfo.InvariantCulture) + "," + ValueAsQuaternion().y.ToString(CultureInfo.InvariantCulture) + "," + ValueAsQuaternion().z.ToString(CultureInfo.InvariantCulture) + "," + ValueAsQuaternion().w.ToString(CultureInfo.InvariantCulture);
 			break;
 		default:
 			valueString = string.Empty;
@@ -224,7 +225,7 @@ public class ObjectAttribute
 			
 		case Type.FLOAT:
 			float f_value = 0.0f;
-			if ( float.TryParse(valueString, out f_value) )
+			if ( float.TryParse(valueString, NumberStyles.Float, CultureInfo.InvariantCulture, out f_value) )
 				this.value = f_value;
 			break;
 			
@@ -238,10 +239,10 @@ public class ObjectAttribute
 			{
 				Vector2 vec2 = Vector2.zero;
 				float vtmp2 = 0.0f;
-				if (float.TryParse(vec2_strarr[0].Trim(), out vtmp2) )
+				if (float.TryParse(vec2_strarr[0].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out vtmp2) )
 					vec2.x = vtmp2;
 				vtmp2 = 0.0f;
-				if (float.TryParse(vec2_strarr[1].Trim(), out vtmp2) )
+				if (float.TryParse(vec2_strarr[1].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out vtmp2) )
 					vec2.y = vtmp2;
 				this.value = vec2;
 			}
@@ -255,13 +256,13 @@ public class ObjectAttribute
 			{
 				Vector3 vec3 = Vector3.zero;
 				float vtmp = 0.0f;
-				if (float.TryParse(vec3_strarr[0].Trim(), out vtmp) )
+				if (float.TryParse(vec3_strarr[0].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out vtmp) )
 					vec3.x = vtmp;
 				vtmp = 0.0f;
-				if (float.TryParse(vec3_strarr[1].Trim(), out vtmp) )
+				if (float.TryParse(vec3_strarr[1].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out vtmp) )
 					vec3.y = vtmp;
 				vtmp = 0.0f;
-				if (float.TryParse(vec3_strarr[2].Trim(), out vtmp) )
+				if (float.TryParse(vec3_strarr[2].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out vtmp) )
 					vec3.z = vtmp;
 				this.value = vec3;
 			}
@@ -282,7 +283,7 @@ public class ObjectAttribute
 			break;
 		
 		case Type.TEXTURE:
-			value = valueUnity as Texture2D;
+			value = valueUnity as Texture;
 			break;
 		
 		case Type.COMPONENT:
@@ -299,16 +300,16 @@ public class ObjectAttribute
 			{
 				Quaternion quat = Quaternion.identity;
 				float qtmp = 0.0f;
-				if (float.TryParse(quat_strarr[0].Trim(), out qtmp) )
+				if (float.TryParse(quat_strarr[0].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out qtmp) )
 					quat.x = qtmp;
 				qtmp = 0.0f;
-				if (float.TryParse(quat_strarr[1].Trim(), out qtmp) )
+				if (float.TryParse(quat_strarr[1].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out qtmp) )
 					quat.y = qtmp;
 				qtmp = 0.0f;
-				if (float.TryParse(quat_strarr[2].Trim(), out qtmp) )
+				if (float.TryParse(quat_strarr[2].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out qtmp) )
 					quat.z = qtmp;
 				qtmp = 0.0f;
-				if (float.TryParse(quat_strarr[3].Trim(), out qtmp) )
+				if (float.TryParse(quat_strarr[3].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out qtmp) )
 					quat.w = qtmp;
 				
 				this.value = quat;

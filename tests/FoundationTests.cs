@@ -90,4 +90,38 @@ public class FoundationTests : GameTest
 		Assert.Single(Debug.Lines, "Sub-graph ran");
 		Assert.True(sequence.sequenceComplete);
 	}
+
+	[Fact]
+	public void SequenceValuesAreSavedAndReadBackInACommaDecimalLocale()
+	{
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try
+		{
+			GameObject target = new GameObject("Target");
+			Build("Sequence", go =>
+			{
+				Sequence sequence = go.AddComponent<Sequence>();
+				sequence.SetupStartAction();
+				sequence.AddLink(sequence.sequenceActions[0], Node(sequence, "SeqAct_SetPosition", target.transform, false, 1, new Vector3(1.5f, -2.25f, 3f), 0f), 0, 0);
+			});
+			Frames(3);
+			Assert.Equal(new Vector3(1.5f, -2.25f, 3f), target.transform.position);
+
+			RenderTexture texture = new RenderTexture();
+			BoxCollider collider = target.AddComponent<BoxCollider>();
+			foreach (object value in new object[] { new Vector2(0.5f, 1.25f), new Quaternion(0.5f, 0.5f, -0.5f, 0.5f), texture, collider })
+			{
+				SequenceAttribute attribute = new SequenceAttribute();
+				attribute.SetValueAppropriate("value", value);
+				attribute.value = null;
+				attribute.GetSavedValue();
+				Assert.Equal(value, attribute.value);
+			}
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
+	}
 }
