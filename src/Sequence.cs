@@ -78,6 +78,8 @@ public class Sequence : MonoBehaviour
 
     public void UpdateSequence(bool isLateUpdate)
     {
+        if (!started)
+            return;
         for (int i = 0; i < currentActions.Count; i++)
         {
             SequenceAction act = currentActions[i];
@@ -190,7 +192,7 @@ public class Sequence : MonoBehaviour
 
     public bool IsActionCurrent(SequenceAction act)
     {
-        return currentActionIndices.Contains(sequenceActions.IndexOf(act));
+        return currentActions.Contains(act);
     }
 
     public void AddAction(string type)

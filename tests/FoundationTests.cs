@@ -92,6 +92,25 @@ public class FoundationTests : GameTest
 	}
 
 	[Fact]
+	public void StoppedSequenceRunsNoFurtherNodes()
+	{
+		Sequence sequence = null;
+		Build("Sequence", go =>
+		{
+			sequence = go.AddComponent<Sequence>();
+			sequence.SetupStartAction();
+			SequenceAction wait = Node(sequence, "SeqAct_Wait", 0.5f);
+			sequence.AddLink(sequence.sequenceActions[0], wait, 0, 0);
+			sequence.AddLink(wait, Node(sequence, "SeqAct_Log", "Waited"), 0, 0);
+		});
+		Frames(5);
+		sequence.StopSequence();
+		Frames(40);
+		Assert.DoesNotContain("Waited", Debug.Lines);
+		Assert.False(sequence.IsStarted);
+	}
+
+	[Fact]
 	public void SequenceValuesAreSavedAndReadBackInACommaDecimalLocale()
 	{
 		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
