@@ -106,7 +106,7 @@ public class SeqAct_Graph : SequenceAction
 
             }
 
-            for(int i = 1; i < actionArgs.Length; i++)
+            for(int i = 1; i < actionArgs.Length && i < instantiatedSequence.sequenceActions[0].actionArgs.Length; i++)
             {
                 SequenceAttribute newActionArg = instantiatedSequence.sequenceActions[0].actionArgs[i];
                 if(newActionArg != null)

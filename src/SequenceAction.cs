@@ -12,7 +12,7 @@ public class SequenceAction {
    public int numOutputs = 1; //number of output ports
 
    public Sequence parentSequence;
-   public SequenceAttribute[] actionArgs;
+   public SequenceAttribute[] actionArgs = new SequenceAttribute[0];
 
    public int numArgOutputs = 0;
    public SequenceAttribute[] outputArgs;
@@ -483,7 +483,7 @@ public class SequenceAction {
       SequenceAttribute[] newArray = new SequenceAttribute[array.Length + 1];
       System.Array.Copy(array, 0, newArray, 0, array.Length);
       newArray[newArray.Length - 1] = new SequenceAttribute();
-      newArray[newArray.Length - 1].name = "Arg " + (newArray.Length - 1).ToString();
+      newArray[newArray.Length - 1].name = "Arg " + newArray.Length.ToString();
       array = newArray;
    }
    protected void PopArgs(ref SequenceAttribute[] array) {

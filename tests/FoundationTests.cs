@@ -48,7 +48,8 @@ public class FoundationTests : GameTest
 	[Theory]
 	[InlineData(1f, "Branch taken", "Branch not taken")]
 	[InlineData(-1f, "Branch not taken", "Branch taken")]
-	public void SequenceRunsItsNodesOverFramesFollowsTheBranchAndCallsItsSubGraph(float value, string logged, string notLogged)
+	[InlineData(1f, "Branch taken", "Branch not taken", 1)]
+	public void SequenceRunsItsNodesOverFramesFollowsTheBranchAndCallsItsSubGraph(float value, string logged, string notLogged, int extraGraphArgs = 0)
 	{
 		GameObject target = new GameObject("Target");
 		Sequence subGraph = null;
@@ -70,7 +71,9 @@ public class FoundationTests : GameTest
 			SequenceAction yes = Node(sequence, "SeqAct_Log", "Branch taken");
 			SequenceAction no = Node(sequence, "SeqAct_Log", "Branch not taken");
 			SequenceAction graph = Node(sequence, "SeqAct_Graph", subGraph);
-			SequenceAction complete = Node(sequence, "SeqAct_Complete");
+			graph.actionArgs = graph.actionArgs.Concat(Enumerable.Range(0, extraGraphArgs).Select(i => new SequenceAttribute())).ToArray(); // params the sub-graph no longer takes
+			sequence.AddAction("SeqAct_Complete"); // as the editor adds a node without arguments
+			SequenceAction complete = sequence.sequenceActions.Last();
 			sequence.AddLink(start, wait, 0, 0);
 			sequence.AddLink(wait, move, 0, 0);
 			sequence.AddLink(move, compare, 0, 0);
