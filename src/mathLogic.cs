@@ -323,13 +323,15 @@ public class SeqAct_Divide:SequenceAction
 			outputArgs[0].value = null;
 			switch (actionArgs[0].ValueAsString()) {
 				case "INT" :
-					outputArgs[0].value = actionArgs[1].ValueAsInt() / actionArgs[2].ValueAsInt();
+					if (actionArgs[2].ValueAsInt() != 0)
+						outputArgs[0].value = actionArgs[1].ValueAsInt() / actionArgs[2].ValueAsInt();
 					break;
 				case "FLOAT" :
 					outputArgs[0].value = actionArgs[1].ValueAsFloat() / actionArgs[2].ValueAsFloat();
 					break;
 				default:
-					outputArgs[0].value = actionArgs[1].ValueAsInt() / actionArgs[2].ValueAsInt();
+					if (actionArgs[2].ValueAsInt() != 0)
+						outputArgs[0].value = actionArgs[1].ValueAsInt() / actionArgs[2].ValueAsInt();
 					break;
 			}
 		} else {
