@@ -48,7 +48,8 @@ public class FoundationTests : GameTest
 	[Theory]
 	[InlineData(1f, "Branch taken", "Branch not taken")]
 	[InlineData(-1f, "Branch not taken", "Branch taken")]
-	public void SequenceRunsItsNodesOverFramesFollowsTheBranchAndCallsItsSubGraph(float value, string logged, string notLogged)
+	[InlineData(1f, "Branch taken", "Branch not taken", 1)]
+	public void SequenceRunsItsNodesOverFramesFollowsTheBranchAndCallsItsSubGraph(float value, string logged, string notLogged, int extraGraphArgs = 0)
 	{
 		GameObject target = new GameObject("Target");
 		Sequence subGraph = null;
@@ -70,7 +71,9 @@ public class FoundationTests : GameTest
 			SequenceAction yes = Node(sequence, "SeqAct_Log", "Branch taken");
 			SequenceAction no = Node(sequence, "SeqAct_Log", "Branch not taken");
 			SequenceAction graph = Node(sequence, "SeqAct_Graph", subGraph);
-			SequenceAction complete = Node(sequence, "SeqAct_Complete");
+			graph.actionArgs = graph.actionArgs.Concat(Enumerable.Range(0, extraGraphArgs).Select(i => new SequenceAttribute())).ToArray(); // params the sub-graph no longer takes
+			sequence.AddAction("SeqAct_Complete"); // as the editor adds a node without arguments
+			SequenceAction complete = sequence.sequenceActions.Last();
 			sequence.AddLink(start, wait, 0, 0);
 			sequence.AddLink(wait, move, 0, 0);
 			sequence.AddLink(move, compare, 0, 0);
@@ -122,5 +125,58 @@ public class FoundationTests : GameTest
 		Frames(30);
 		Assert.Contains("Sequence went on", Debug.Lines);
 		Assert.True(sequence.sequenceComplete);
+	}
+
+	[Fact]
+	public void StoppedSequenceRunsNoFurtherNodes()
+	{
+		Sequence sequence = null;
+		Build("Sequence", go =>
+		{
+			sequence = go.AddComponent<Sequence>();
+			sequence.SetupStartAction();
+			SequenceAction wait = Node(sequence, "SeqAct_Wait", 0.5f);
+			sequence.AddLink(sequence.sequenceActions[0], wait, 0, 0);
+			sequence.AddLink(wait, Node(sequence, "SeqAct_Log", "Waited"), 0, 0);
+		});
+		Frames(5);
+		sequence.StopSequence();
+		Frames(40);
+		Assert.DoesNotContain("Waited", Debug.Lines);
+		Assert.False(sequence.IsStarted);
+	}
+
+	[Fact]
+	public void SequenceValuesAreSavedAndReadBackInACommaDecimalLocale()
+	{
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try
+		{
+			GameObject target = new GameObject("Target");
+			Build("Sequence", go =>
+			{
+				Sequence sequence = go.AddComponent<Sequence>();
+				sequence.SetupStartAction();
+				sequence.AddLink(sequence.sequenceActions[0], Node(sequence, "SeqAct_SetPosition", target.transform, false, 1, new Vector3(1.5f, -2.25f, 3f), 0f), 0, 0);
+			});
+			Frames(3);
+			Assert.Equal(new Vector3(1.5f, -2.25f, 3f), target.transform.position);
+
+			RenderTexture texture = new RenderTexture();
+			BoxCollider collider = target.AddComponent<BoxCollider>();
+			foreach (object value in new object[] { new Vector2(0.5f, 1.25f), new Quaternion(0.5f, 0.5f, -0.5f, 0.5f), texture, collider })
+			{
+				SequenceAttribute attribute = new SequenceAttribute();
+				attribute.SetValueAppropriate("value", value);
+				attribute.value = null;
+				attribute.GetSavedValue();
+				Assert.Equal(value, attribute.value);
+			}
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
 	}
 }
