@@ -223,8 +223,9 @@ public class ServerListManager : MonoBehaviour
 		WWW listDownload = new WWW(BaseURL + GetServerListPage);
 		yield return listDownload;
 
-		if (!enabled)
-			yield break;
+		// A download that ends while the component is disabled is handed over once it is enabled again.
+		while (!enabled)
+			yield return null;
 
 		string[] lines = Regex.Split(listDownload.text, "<br>");
 		bool failedRead = false;

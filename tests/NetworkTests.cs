@@ -161,7 +161,14 @@ public class NetworkTests : PlayerTest
 		Assert.Empty(Rows());
 		Environment.SetEnvironmentVariable("http_proxy", proxy);
 		Listed("Delta", 0, 0, 6);
+		int asked = Received("getserverlist.php").Length;
 		Click("Refresh");
+		ServerListManager lists = UnityEngine.Object.FindObjectOfType<ServerListManager>();
+		lists.enabled = false; // switched off while the list downloads: the list still arrives once it is back on
+		Assert.True(Until(() => Received("getserverlist.php").Length == asked + 1));
+		Thread.Sleep(300);
+		Frames(2);
+		lists.enabled = true;
 		Assert.True(Until(() => Rows().Length == 2));
 		Assert.Equal("Delta|Team Deathmatch| 0/6|-|Unlocked", Rows()[1]);
 		for (int i = 0; i < 3; i++) Click(menu.serverBrowserFilterLabel.gameObject);
