@@ -131,9 +131,10 @@ public class ServerListManager : MonoBehaviour
 			}
 		}
 
-		// Pings are processed only while fewer than ServerOutOfDateSeconds (10) are outstanding,
-		// so that constant also serves as the in-flight limit here.
-		if (DoPING && PingingServers && CurrentPings.Count < ServerOutOfDateSeconds)
+		// Replies are processed on every frame of a sweep, and more pings are sent only while fewer
+		// than ServerOutOfDateSeconds (10) are outstanding, so that constant also serves as the
+		// in-flight limit here.
+		if (DoPING && PingingServers)
 		{
 			lock (UnprocessedPings)
 			{
@@ -174,16 +175,16 @@ public class ServerListManager : MonoBehaviour
 	/// <summary>
 	/// Walks ServerBrowser.serverList from the PingingServerID cursor, sending a TNet RequestPing
 	/// over UDP to each server's UDP port and recording a PingAction keyed by the resolved
-	/// endpoint.
+	/// endpoint; of two servers at one endpoint, the later one takes its ping.
 	/// </summary>
 	private void PingNextBatch(int numBatch)
 	{
-		for (int i = PingingServerID; i < PingingServerID + numBatch; i++)
+		for (int i = PingingServerID, end = PingingServerID + numBatch; i < end; i++)
 		{
 			if (ServerBrowser.serverList == null || ServerBrowser.serverList.Count <= i)
 				break;
 
-			if (TNManager.isConnected && TNManager.canUseUDP)
+			if (!TNManager.isConnected && TNManager.canUseUDP)
 			{				
 				var pingAction = new PingAction();
 				pingAction.serverId = i;
@@ -191,7 +192,7 @@ public class ServerListManager : MonoBehaviour
 
 				IPEndPoint ip = Tools.ResolveEndPoint(ServerBrowser.serverList[i].serverIP, NetworkManager.udpPort);
 				pingAction.ip = ip;
-				CurrentPings.Add(ip, pingAction);
+				CurrentPings[ip] = pingAction;
 
 				TNManager.client.BeginSend(Packet.RequestPing);
 				TNManager.client.EndSend(ip);
@@ -293,6 +294,9 @@ public class ServerListManager : MonoBehaviour
 				yield break;
 			}
 			PingingServers = true;
+			// Each sweep starts from the top of the new list, with no pings of an earlier sweep outstanding.
+			PingingServerID = 0;
+			CurrentPings.Clear();
 
 			TNManager.StartUDP(NetworkManager.udpPort);
 			// Waits up to 10 seconds of game time for UDP to come up. If it does not, UDP is

@@ -17,10 +17,17 @@ public class NetworkTests : PlayerTest
 {
 	static readonly HttpClient direct = new HttpClient(new HttpClientHandler { UseProxy = false });
 
-	/// <summary>Another machine lists its server on the web list.</summary>
-	void Listed(string name, int mode, int players, int max, int password = 0, string version = "1.0.4")
+	/// <summary>Another machine lists its server on the web list, from its own address when one is given (else 127.0.0.1).</summary>
+	void Listed(string name, int mode, int players, int max, int password = 0, string version = "1.0.4", string from = null)
 	{
-		direct.GetStringAsync("http://127.0.0.1:" + web.Port + "/addserver.php?servername=" + name + "&haspassword=" + password
+		HttpClient machine = from == null ? direct : new HttpClient(new SocketsHttpHandler { UseProxy = false, ConnectCallback = async (context, token) =>
+		{
+			Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+			socket.Bind(new IPEndPoint(IPAddress.Parse(from), 0));
+			await socket.ConnectAsync(context.DnsEndPoint, token);
+			return new NetworkStream(socket, true);
+		} });
+		machine.GetStringAsync("http://127.0.0.1:" + web.Port + "/addserver.php?servername=" + name + "&haspassword=" + password
 			+ "&gamemode=" + mode + "&maxplayers=" + max + "&numplayers=" + players + "&version=" + version).Wait();
 	}
 
@@ -190,6 +197,35 @@ public class NetworkTests : PlayerTest
 		Assert.True(Until(() => TNManager.isInChannel || menu && menu.errorPanel.activeInHierarchy));
 		Assert.Equal(level, Application.loadedLevelName);
 		if (level == "Menu") Assert.Equal("Wrong password", menu.errorLabel.text);
+	}
+
+	[Fact]
+	public void ServerBrowserPingsTheListedServersTenAtATime()
+	{
+		ServerListManager.DoPING = true;
+		for (int i = 2; i <= 12; i++) Listed("Server" + i, 0, 1, 8, from: "127.0.0." + i);
+		Listed("Twin", 1, 1, 8, from: "127.0.0.12"); // a second server on the last machine
+		OpenMultiplayer(() => Rows().Length == 12);
+
+		// Each machine answers the pings outstanding after 20 ms plus the last number of its address (plus extra).
+		void Answer(int extra, int outstanding)
+		{
+			Assert.True(Until(() => ServerListManager.CurrentPings.Count > 0));
+			Assert.Equal(outstanding, ServerListManager.CurrentPings.Count);
+			foreach (ServerListManager.PingAction ping in ServerListManager.CurrentPings.Values.ToList())
+				ServerListManager.PingReceived(ping.ip, ping.pingStart + 20 + extra + ping.ip.Address.GetAddressBytes()[3]);
+			Frames(1);
+		}
+		for (int extra = 0; extra <= 30; extra += 30)
+		{
+			if (extra > 0) Click("Refresh");
+			Answer(extra, 10);
+			Answer(extra, 1); // the two servers of one machine share its one ping, which the later one takes
+			Assert.True(Until(() => !ServerListManager.IsPingingServers));
+			string[] pinged = Enumerable.Range(2, 10).Select(i => "Server" + i + "|Team Deathmatch| 1/8|" + (20 + extra + i) + "ms|Unlocked")
+				.Concat(new[] { "Server12|Team Deathmatch| 1/8|-|Unlocked", "Twin|Co-op Horde| 1/8|" + (32 + extra) + "ms|Unlocked" }).OrderBy(r => r).ToArray();
+			Assert.True(Until(() => Rows().OrderBy(r => r).SequenceEqual(pinged)), string.Join("\n", Rows()));
+		}
 	}
 
 	[Fact]
