@@ -47,7 +47,7 @@ public class ServerBrowser : MonoBehaviour {
 	{
 		ServerBrowser.Instance = this;
 		
-		StartCoroutine(UpdateList());
+		StartCoroutine("UpdateList");
 	}
 	
 	void OnDisable()
@@ -435,7 +435,7 @@ public class ServerBrowser : MonoBehaviour {
 		if (ServerBrowser.Instance)
 			ServerBrowser.Instance.StopCoroutine("SearchQuickJoin");
 		if (ServerBrowser.Instance)
-			ServerBrowser.Instance.StartCoroutine(ServerBrowser.Instance.SearchQuickJoin());
+			ServerBrowser.Instance.StartCoroutine("SearchQuickJoin");
 		
 		//send off a server refresh call
 		if (ServerBrowser.LastServerRetrieveTime < Time.time - QuickLaunchServerRefreshMinSecs && ServerBrowser.Instance)
@@ -451,7 +451,7 @@ public class ServerBrowser : MonoBehaviour {
 		if (ServerBrowser.Instance)
 			ServerBrowser.Instance.StopCoroutine("SearchQuickJoin");
 		if (ServerBrowser.Instance)
-			ServerBrowser.Instance.StartCoroutine(ServerBrowser.Instance.SearchQuickJoin());
+			ServerBrowser.Instance.StartCoroutine("SearchQuickJoin");
 		
 		//send off a server refresh call
 		if (ServerBrowser.LastServerRetrieveTime < Time.time - QuickLaunchServerRefreshMinSecs && ServerBrowser.Instance)
@@ -467,7 +467,7 @@ public class ServerBrowser : MonoBehaviour {
 		if (ServerBrowser.Instance)
 			ServerBrowser.Instance.StopCoroutine("SearchQuickJoin");
 		if (ServerBrowser.Instance)
-			ServerBrowser.Instance.StartCoroutine(ServerBrowser.Instance.SearchQuickJoin());
+			ServerBrowser.Instance.StartCoroutine("SearchQuickJoin");
 		
 		//send off a server refresh call
 		if (ServerBrowser.LastServerRetrieveTime < Time.time - QuickLaunchServerRefreshMinSecs && ServerBrowser.Instance)
