@@ -4,14 +4,10 @@ using Xunit;
 
 public class PathTests : GameTest
 {
-	[Theory]
-	[InlineData(false, false, 0)] // by time along an open path: speeds up, slows down, stops at its end
-	[InlineData(true, true, 1)]   // by distance round a looped path, once round and on to its end again
-	[InlineData(true, false, 1)]  // a loop count on a path that does not loop: refused, it stays put
-	public void PathFollowerMovesAlongItsPathAndStops(bool byDistance, bool loop, int loops)
+	/// <summary>A path of three waypoints, two legs of 10 units at a right angle, as a level's scene holds it.</summary>
+	static WaypointPath Path(bool loop)
 	{
-		Transform a = null, c = null;
-		WaypointPath path = Build("Path", g =>
+		return Build("Path", g =>
 		{
 			WaypointPath p = g.AddComponent<WaypointPath>();
 			p.loop = loop;
@@ -21,8 +17,17 @@ public class PathTests : GameTest
 				w.position = at;
 				p.waypoints.Add(w);
 			}
-			a = p.FirstWaypoint; c = p.LastWaypoint;
 		}).GetComponent<WaypointPath>();
+	}
+
+	[Theory]
+	[InlineData(false, false, 0)] // by time along an open path: speeds up, slows down, stops at its end
+	[InlineData(true, true, 1)]   // by distance round a looped path, once round and on to its end again
+	[InlineData(true, false, 1)]  // a loop count on a path that does not loop: refused, it stays put
+	public void PathFollowerMovesAlongItsPathAndStops(bool byDistance, bool loop, int loops)
+	{
+		WaypointPath path = Path(loop);
+		Transform a = path.FirstWaypoint, c = path.LastWaypoint;
 		PathFollower follower = Build("Egg", g =>
 		{
 			g.transform.position = new Vector3(0, 5, 0);
@@ -59,17 +64,7 @@ public class PathTests : GameTest
 	[Fact]
 	public void FollowPathAndWaitForPathPercentEndWhenTheFollowerGetsThere()
 	{
-		WaypointPath path = Build("Path", g =>
-		{
-			WaypointPath p = g.AddComponent<WaypointPath>();
-			p.loop = true;
-			foreach (Vector3 at in new[] { Vector3.zero, new Vector3(10, 0, 0), new Vector3(10, 0, 10) })
-			{
-				Transform w = new GameObject("Waypoint").transform;
-				w.position = at;
-				p.waypoints.Add(w);
-			}
-		}).GetComponent<WaypointPath>();
+		WaypointPath path = Path(true);
 		GameObject egg = Build("Egg", g =>
 		{
 			PathFollower f = g.AddComponent<PathFollower>();
