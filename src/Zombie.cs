@@ -86,10 +86,8 @@ public class Zombie : MonoBehaviour {
 		else
 		{
 			if (TNManager.isHosting)
-				StartCoroutine(RandomlyPlaySounds());
-			
-			if (TNManager.isHosting)
 			{
+				StartCoroutine(RandomlyPlaySounds());
 				if (!SoccerSpawn.InitialZombieSpawn)
 					tnObject.Send(TNet_SetDesination, TNet.Target.AllSaved, thisTransform.position, SoccerSpawn.GetRandomDestination());
 				StartCoroutine(UpdatePath());
