@@ -38,7 +38,6 @@ public class FoundationTests : GameTest
 	{
 		sequence.AddAction(type);
 		SequenceAction node = sequence.sequenceActions.Last();
-		node.actionArgs = node.actionArgs ?? new SequenceAttribute[0]; // as the scene's serializer leaves it
 		for (int i = 0; i < values.Length; i++)
 			if (values[i] != null) node.actionArgs[i].value = values[i];
 		foreach (SequenceAttribute arg in node.actionArgs) arg.SetSavedValue();
