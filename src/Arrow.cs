@@ -48,7 +48,7 @@ public class Arrow : MonoBehaviour
 	// Get trail renderer, copy its material, disable it; Get rigidbody and collider, activate trigger mode
 	private void OnEnable()
 	{
-		thisTransform = base.transform;
+		thisTransform = transform;
 		thisRigidbody = rigidbody;
 
 		trailRenderer = GetComponentInChildren<TrailRenderer>();
@@ -300,9 +300,9 @@ public class Arrow : MonoBehaviour
 	{
 		// Center of mass
 		Gizmos.color = Color.red;
-		Gizmos.DrawCube( base.transform.InverseTransformPoint( centerOfMass ), new Vector3( 0.05f, 0.05f, 0.05f ) );
+		Gizmos.DrawCube( transform.InverseTransformPoint( centerOfMass ), new Vector3( 0.05f, 0.05f, 0.05f ) );
 		// Arrow length
 		Gizmos.color = Color.blue;
-		Gizmos.DrawCube( base.transform.InverseTransformPoint( Vector3.forward * arrowLength ), new Vector3( 0.05f, 0.05f, 0.05f ) );
+		Gizmos.DrawCube( transform.InverseTransformPoint( Vector3.forward * arrowLength ), new Vector3( 0.05f, 0.05f, 0.05f ) );
 	}
 }

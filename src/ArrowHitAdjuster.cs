@@ -9,7 +9,7 @@ public class ArrowHitAdjuster : MonoBehaviour
 	// Get transform
 	private void OnEnable()
 	{
-		thisTransform = base.transform;
+		thisTransform = transform;
 	}
 
 	// When object is animating we cache the previous transform matrix into a holder which we can use in Arrow.OnCollisionEnter

@@ -40,7 +40,7 @@ public class BodyJoint : MonoBehaviour
 	// Cache stuff
 	private void OnEnable()
 	{
-		thisTransform = base.transform;
+		thisTransform = transform;
 		originalLocalRotation = thisTransform.localRotation;
 	}
 
@@ -210,12 +210,12 @@ public class BodyJoint : MonoBehaviour
 	// Set local rotation by reseting it to initial rotation and apply current rotations
 	public void SetRotations()
 	{
-		base.transform.localRotation = originalLocalRotation;
+		transform.localRotation = originalLocalRotation;
 
 		if( currentRotationX != 0 )
-			base.transform.Rotate( rotationAxisX, currentRotationX, Space.Self );
+			transform.Rotate( rotationAxisX, currentRotationX, Space.Self );
 		if( currentRotationY != 0 )
-			base.transform.Rotate( rotationAxisY, currentRotationY, Space.Self );
+			transform.Rotate( rotationAxisY, currentRotationY, Space.Self );
 	}
 
 	// Do not apply rotations in Hydra control mode

@@ -5,7 +5,7 @@ public class HydraArms : MonoBehaviour
 	private void OnEnable()
 	{
 		// Cached here so the animator is set before Start runs and before any IK pass uses it.
-		this.animator = base.GetComponent<Animator>();
+		this.animator = GetComponent<Animator>();
 	}
 
 	protected virtual void Start()
