@@ -221,21 +221,21 @@ public class Arrow : MonoBehaviour
 		// Cache velocity for further use; This is used to get general direction of hit
 		Vector3 velocity = previousVelocity.normalized;
 		// Find the contact point in local space of the hit object
-		Vector3 temp;
+		Vector3 localHitPoint;
 		ArrowHitAdjuster arrowHitAdjuster = stickGameObject.GetComponent<ArrowHitAdjuster>();
 		RoundTarget roundTarget = stickGameObject.GetComponent<RoundTarget>();
 		AppleChildCollider appleChildCollider = stickGameObject.GetComponent<AppleChildCollider>();
 		if( arrowHitAdjuster != null )
 		{	// ArrowHitAdjuster is placed on objects that were animating when hit; Here we push the contact point back to where the object was when it was hit
-			temp = arrowHitAdjuster.previousMatrix.MultiplyPoint3x4( closestPointOnArrow );
+			localHitPoint = arrowHitAdjuster.previousMatrix.MultiplyPoint3x4( closestPointOnArrow );
 		}
 		else
 		{
-			temp = stickGameObject.transform.InverseTransformPoint( closestPointOnArrow );
+			localHitPoint = stickGameObject.transform.InverseTransformPoint( closestPointOnArrow );
 		}
 		// RoundTarget needs to know the point of hit
 		if( roundTarget )
-			roundTarget.ArrowHit( parentArcher, temp );
+			roundTarget.ArrowHit( parentArcher, localHitPoint );
 		// If we hit the apple get rid of its joint
 		if( stickGameObject.layer == LayerMask.NameToLayer( "AppleChunks" ) )
 		{
@@ -250,7 +250,7 @@ public class Arrow : MonoBehaviour
 				Destroy( arrowJoint );
 		}
 		// Position in world; We use this to stick the arrow in world space rather than local space
-		Vector3 worldPosition = stickGameObject.transform.TransformPoint( temp );
+		Vector3 worldPosition = stickGameObject.transform.TransformPoint( localHitPoint );
 		// Stats
 		// We just want to measure player arrow distance here
 		if( parentArcher == GameManager.PlayerArcher && GameManager.loadedLevelName != "Space" )
@@ -266,8 +266,8 @@ public class Arrow : MonoBehaviour
 			if( velocity != Vector3.zero )
 				thisTransform.rotation = Quaternion.LookRotation( velocity );
 			// Attach to dynamic object only
-			Rigidbody attachedTogglerRigidbody = stickGameObject.collider.attachedRigidbody;
-			if( attachedTogglerRigidbody )
+			Rigidbody attachedRigidbody = stickGameObject.collider.attachedRigidbody;
+			if( attachedRigidbody )
 				thisTransform.parent = stickGameObject.transform;
 		}
 		// Explode if set
