@@ -14,9 +14,9 @@ public class HydraArms : MonoBehaviour
 		{
 			// A copy archer needs a HydraArms somewhere under the player archer; without one, the
 			// next line throws.
-			HydraArms componentInChildren = GameManager.PlayerArcher.GetComponentInChildren<HydraArms>();
-			this.copyLeftHands = componentInChildren.leftCopy;
-			this.copyRightHands = componentInChildren.rightCopy;
+			HydraArms playerHydraArms = GameManager.PlayerArcher.GetComponentInChildren<HydraArms>();
+			this.copyLeftHands = playerHydraArms.leftCopy;
+			this.copyRightHands = playerHydraArms.rightCopy;
 		}
 		this.leftInitialRotation = this.leftHand.localRotation;
 		this.rightInitialRotation = this.rightHand.localRotation;
