@@ -40,7 +40,7 @@ public class ForceScale : MonoBehaviour {
 		if(destroySelf){
 
 			// Scale back the apple
-			AppleChildCollider appleChildCollider = (AppleChildCollider)GetComponentInChildren<AppleChildCollider>();
+			AppleChildCollider appleChildCollider = GetComponentInChildren<AppleChildCollider>();
 			if(appleChildCollider && appleChildCollider.renderer.enabled){
 				appleChildCollider.transform.localScale = new Vector3(1f / localScale.x, 1f / localScale.y, 1f / localScale.z);
 			}
