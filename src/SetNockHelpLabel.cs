@@ -4,8 +4,8 @@ public class SetNockHelpLabel : MonoBehaviour
 {
 	void OnEnable()
 	{
-		UILabel temp = GetComponent<UILabel>();
-		temp.enabled = false;
-		HUDManager.NockHelpLabel = temp;
+		UILabel nockHelpLabel = GetComponent<UILabel>();
+		nockHelpLabel.enabled = false;
+		HUDManager.NockHelpLabel = nockHelpLabel;
 	}
 }
