@@ -31,7 +31,6 @@ public class DrawRT : MonoBehaviour
 	
 	void OnPreRender() 
 	{
-		RenderTexture prT = rtFromCamera.targetTexture;
-		Graphics.DrawTexture(screenRect, prT);
+		Graphics.DrawTexture(screenRect, rtFromCamera.targetTexture);
     }
 }
