@@ -53,7 +53,7 @@ public class SeqAct_BlendAnimation : SequenceAction {
 		base.StartAction();
 		// A missing object or Animation component ends the node immediately, so the sequence
 		// carries on without blending.
-		if(!(bool)actionArgs[0].ValueAsGameObject())
+		if(!actionArgs[0].ValueAsGameObject())
 		{
 		if(DEBUG)
 			Debug.LogError("No GO set");
@@ -62,7 +62,7 @@ public class SeqAct_BlendAnimation : SequenceAction {
 		}
 
 		animationComponent = actionArgs[0].ValueAsGameObject().GetComponentInChildren<Animation>();
-		if(!(bool)animationComponent)
+		if(!animationComponent)
 		{
 			if(DEBUG)
 				Debug.LogError("No Animation component on GO");

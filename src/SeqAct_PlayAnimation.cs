@@ -56,7 +56,7 @@ public class SeqAct_PlayAnimation : SequenceAction {
 	{
 		base.StartAction();
 		GameObject go =  actionArgs[0].ValueAsGameObject();
-		if(!(bool)go)
+		if(!go)
 		{//fail
 			if(DEBUG)
 				Debug.LogError("No GO set");
@@ -66,7 +66,7 @@ public class SeqAct_PlayAnimation : SequenceAction {
 		
 		// Unlike the blend and info nodes, this looks only on the object itself, not its children.
 		animationComponent = go.GetComponent<Animation>();
-		if(!(bool)animationComponent)
+		if(!animationComponent)
 		{//fail
 			if(DEBUG)
 				Debug.LogError("No Animation component on GO "+go.transform.name);
