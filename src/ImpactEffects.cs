@@ -3,7 +3,7 @@ using System.Collections;
 
 public class ImpactEffects : MonoBehaviour {
 	private const float minImpact = 0.1f;
-	private const float minImpactSqr = 0.010000001f;
+	private const float minImpactSqr = minImpact * minImpact;
 	private const float timeBetweenSounds = 0.2f;
 	public static int NumAllowedSounds = 10;
 	public AudioClip[] impactSounds;
@@ -15,9 +15,7 @@ public class ImpactEffects : MonoBehaviour {
 			return;
 
 		float sqrMag = collisionInfo.relativeVelocity.sqrMagnitude;
-		float x = sqrMag - minImpactSqr;
-
-		if( x <= 0 )
+		if( sqrMag - minImpactSqr <= 0 )
 			return;
 
 		NumAllowedSounds--;
