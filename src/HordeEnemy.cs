@@ -115,7 +115,6 @@ public class HordeEnemy : MonoBehaviour {
 		}
 	}
 
-	const float SecondsPerTick = 1.0e-7f;
 	const float SecondsPerMillisecond = 0.001f;
 	const byte TNetRFC_Sync = 1;
 	const byte TNetRFC_Die = 2;
