@@ -2,13 +2,13 @@ using UnityEngine;
 
 public class PumpkinFootstep : MonoBehaviour {
 	
-	HordeEnemy he;
+	HordeEnemy hordeEnemy;
 	
 	void OnEnable() {
-		he = transform.parent.GetComponent<HordeEnemy>();
+		hordeEnemy = transform.parent.GetComponent<HordeEnemy>();
 	}
 
 	void PlayFootstep(float val) {
-		he.PlayFootstep(val);
+		hordeEnemy.PlayFootstep(val);
 	}
 }
