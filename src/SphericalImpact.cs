@@ -38,10 +38,10 @@ public class SphericalImpact : MonoBehaviour {
 	void Update()
 	{
 		age += Time.deltaTime;
-		float num = 1f - Mathf.Clamp01(age * invLifetime);
-		transform.localScale = Vector3.one * Mathf.Lerp(Mathf.Lerp(startScaleSmall, startScaleLarge, scaleMod), Mathf.Lerp(endScaleSmall, endScaleLarge, scaleMod), curve.Evaluate(num));
-		thisMaterial.SetFloat(shaderPropertyOpacity, Mathf.Lerp(startOpacity, endOpacity, curve.Evaluate(1f - num)));
-		if (num <= 0f)
+		float lifeLeft = 1f - Mathf.Clamp01(age * invLifetime);
+		transform.localScale = Vector3.one * Mathf.Lerp(Mathf.Lerp(startScaleSmall, startScaleLarge, scaleMod), Mathf.Lerp(endScaleSmall, endScaleLarge, scaleMod), curve.Evaluate(lifeLeft));
+		thisMaterial.SetFloat(shaderPropertyOpacity, Mathf.Lerp(startOpacity, endOpacity, curve.Evaluate(1f - lifeLeft)));
+		if (lifeLeft <= 0f)
 		{
 			Destroy(gameObject);
 		}
