@@ -123,24 +123,24 @@ public class Zombie : MonoBehaviour {
 			}
 		}
 
-		float weight = animator.GetLayerWeight(1);
-		if (inAttackRange && weight < 1.0f)
+		float attackWeight = animator.GetLayerWeight(1);
+		if (inAttackRange && attackWeight < 1.0f)
 		{
-			animator.SetLayerWeight(1, Mathf.Clamp01(weight + Time.deltaTime * 3.33f));
+			animator.SetLayerWeight(1, Mathf.Clamp01(attackWeight + Time.deltaTime * 3.33f));
 		}
-		else if (!inAttackRange && weight > 0.0f)
+		else if (!inAttackRange && attackWeight > 0.0f)
 		{
-			animator.SetLayerWeight(1, Mathf.Clamp01(weight - Time.deltaTime * 3.33f));
+			animator.SetLayerWeight(1, Mathf.Clamp01(attackWeight - Time.deltaTime * 3.33f));
 		}
 
-		float weightChange = animator.GetLayerWeight(2);
-		if (cheering && weightChange < 1.0f)
+		float cheerWeight = animator.GetLayerWeight(2);
+		if (cheering && cheerWeight < 1.0f)
 		{
-			animator.SetLayerWeight(2, Mathf.Clamp01(weightChange + Time.deltaTime * 4.33f));
+			animator.SetLayerWeight(2, Mathf.Clamp01(cheerWeight + Time.deltaTime * 4.33f));
 		}
-		else if (!cheering && weightChange > 0.0f)
+		else if (!cheering && cheerWeight > 0.0f)
 		{
-			animator.SetLayerWeight(2, Mathf.Clamp01(weightChange - Time.deltaTime * 3.33f));
+			animator.SetLayerWeight(2, Mathf.Clamp01(cheerWeight - Time.deltaTime * 3.33f));
 		}
 	}
 
