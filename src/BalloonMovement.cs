@@ -20,8 +20,8 @@ public class BalloonMovement : MonoBehaviour
 	private void OnEnable()
 	{
 		// Cache position and rotation
-		startPos = base.transform.localPosition;
-		startRot = base.transform.localRotation;
+		startPos = transform.localPosition;
+		startRot = transform.localRotation;
 	}
 
 	// Start move coroutines
@@ -41,8 +41,8 @@ public class BalloonMovement : MonoBehaviour
 		rotationX = Mathf.Clamp( rotationX, -maxRotation, maxRotation );
 		rotationY += Time.deltaTime * yRotMove;
 		rotationY = Mathf.Clamp( rotationY, -maxRotation, maxRotation );
-		base.transform.localPosition = startPos + Vector3.up * yOffset;
-		base.transform.localRotation = startRot * Quaternion.Euler( rotationX, rotationY, 0 );
+		transform.localPosition = startPos + Vector3.up * yOffset;
+		transform.localRotation = startRot * Quaternion.Euler( rotationX, rotationY, 0 );
 	}
 
 	// The following functions change direction of motion
