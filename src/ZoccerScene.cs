@@ -368,13 +368,13 @@ public class ZoccerScene : MonoBehaviour
 
     void OnUnPause()
     {
-        if(PlayerTeam < (byte)2 && Started)
+        if(PlayerTeam < 2 && Started)
             panelMatchSettings.SetActive(false);
     }
 
     void SetTeam(int team)
     {
-        if (PlayerTeam > (byte)1)
+        if (PlayerTeam > 1)
         {
             PlayerTeam = (byte)team;
             MessageManager.SendMessage("ChangedTeam");
@@ -454,7 +454,7 @@ public class ZoccerScene : MonoBehaviour
         }
     }
 
-    [RFC((byte)TNet_StartMatch)]
+    [RFC(TNet_StartMatch)]
     public void ClientStartMatch(int type, float limit)
     {
         matchType = type;
@@ -496,7 +496,7 @@ public class ZoccerScene : MonoBehaviour
         StartCoroutine(EndMatchProcess());
     }
 
-    [RFC((byte)TNet_EndMatch)]
+    [RFC(TNet_EndMatch)]
     public void ClientEndMatch(int winningSide)
     {
         if(redPlayers.Count + greenPlayers.Count > 1)
@@ -629,7 +629,7 @@ public class ZoccerScene : MonoBehaviour
         tnObject.Send(TNet_PlayerJoinedSide, Target.Host, (byte)0, TNManager.playerID);
     }
 
-    [RFC((byte)TNet_PlayerJoinedSide)]
+    [RFC(TNet_PlayerJoinedSide)]
     void PlayerJoinedSide(byte side, int playerId)
     {
         if(!TNManager.isHosting)
@@ -683,11 +683,11 @@ public class ZoccerScene : MonoBehaviour
 		}
     }
 
-    [RFC((byte)TNet_AllowPlayerJoinedSide)]
+    [RFC(TNet_AllowPlayerJoinedSide)]
     void AllowPlayerJoinedSide(byte side, int num)
     {
         numInTeam = num;
-        if(side == (byte)0)
+        if(side == 0)
         {
             playerDamageHandler.SetRepawnPosition(redSpawns[num].position);
             playerTransform.position = redSpawns[num].position;
@@ -698,7 +698,7 @@ public class ZoccerScene : MonoBehaviour
             playerTransform.position = greenSpawns[num].position;
         }
 
-        if(PlayerTeam > (byte)1)
+        if(PlayerTeam > 1)
         {
             SetTeam(side);
             JoinedMatch();
@@ -724,11 +724,11 @@ public class ZoccerScene : MonoBehaviour
         SetNameLabels();
     }
 
-    [RFC((byte)TNet_SetPlayerNum)]
+    [RFC(TNet_SetPlayerNum)]
     void SetPlayerNum(int num)
     {
         numInTeam = num;
-        if(PlayerTeam == (byte)0)
+        if(PlayerTeam == 0)
         {
             playerDamageHandler.SetRepawnPosition(redSpawns[num].position);
         }
@@ -738,7 +738,7 @@ public class ZoccerScene : MonoBehaviour
         }
     }
 
-    [RFC((byte)TNet_PlayerCreate)]
+    [RFC(TNet_PlayerCreate)]
     void PlayerCreate(int playerId, int side)
     {
         TNet.Player player = TNManager.GetPlayer(playerId);
@@ -782,7 +782,7 @@ public class ZoccerScene : MonoBehaviour
         SetNameLabels();
     }
 
-    [RFC((byte)TNet_PlayerChangedTeam)]
+    [RFC(TNet_PlayerChangedTeam)]
     void PlayerChangedTeam(int playerId, int side)
     {
         zoccerPlayers[TNManager.GetPlayer(playerId)].SetTeam(side);
@@ -835,7 +835,7 @@ public class ZoccerScene : MonoBehaviour
 				}
 
 				// Also send ourselves (the host)
-				if(PlayerTeam < (byte)2)
+				if(PlayerTeam < 2)
 					tnObject.Send(TNet_PlayerCreate, p, TNManager.playerID, PlayerTeam);
 
 				if(Started)
@@ -890,7 +890,7 @@ public class ZoccerScene : MonoBehaviour
         MessageManager.SendMessage("PlayersChanged");
     }
 
-    [RFC((byte)TNet_SyncPlayer)]
+    [RFC(TNet_SyncPlayer)]
     void SyncPlayer(Vector3 position, float yRot, Vector3 velocity, int playerId)
     {
         ZoccerPlayer plr = null;
@@ -935,7 +935,7 @@ public class ZoccerScene : MonoBehaviour
         tnObject.Send(TNet_KickBall, Target.Others, force, TNManager.playerID);
     }
 
-    [RFC((byte)TNet_KickBall)]
+    [RFC(TNet_KickBall)]
     public void SyncKickBall(Vector3 force, int playerId)
     {
         if(TNManager.isHosting)
@@ -972,7 +972,7 @@ public class ZoccerScene : MonoBehaviour
         tnObject.Send(TNet_HitBall, Target.Others, force, position, TNManager.playerID);
     }
 
-    [RFC((byte)TNet_HitBall)]
+    [RFC(TNet_HitBall)]
     public void SyncHitBall(Vector3 force, Vector3 position, int playerId)
     {
         lastPlayerToHitBall = playerId;
@@ -1003,7 +1003,7 @@ public class ZoccerScene : MonoBehaviour
         }
     }
 
-    [RFC((byte)TNet_DamagePlayerHost)]
+    [RFC(TNet_DamagePlayerHost)]
     public void SyncPlayerDamageHost(int hitPlayerId, float damage, byte damageType, int fromPlayerID)
     {
         if(!TNManager.isHosting) return;
@@ -1022,7 +1022,7 @@ public class ZoccerScene : MonoBehaviour
         }
     }
 
-    [RFC((byte)TNet_KilledSomeone)]
+    [RFC(TNet_KilledSomeone)]
     public void KilledSomeone(int killedPlayer, byte damageType)
     {
         if(killedPlayer == TNManager.playerID) return;
@@ -1035,7 +1035,7 @@ public class ZoccerScene : MonoBehaviour
         Stats.IncrementStat("GP_Zoccer_Kills_Total", 1);
     }
 
-    [RFC((byte)TNet_DamagePlayer)]
+    [RFC(TNet_DamagePlayer)]
     public void SyncPlayerDamage(float damage, byte damageType, int playerID)
     {
         float hiPlrOldHealth = player.Health.Get();
@@ -1068,7 +1068,7 @@ public class ZoccerScene : MonoBehaviour
                 deathMessage = TNManager.playerName  + " was gunned down by " + TNManager.GetPlayer(playerID).name;
             }
 
-            ChatInput.ChatWindow.AddMessageToChat(deathMessage, string.Empty, PlayerTeam == (byte)1 ? ChatLabel.GreenTeam : ChatLabel.RedTeam);
+            ChatInput.ChatWindow.AddMessageToChat(deathMessage, string.Empty, PlayerTeam == 1 ? ChatLabel.GreenTeam : ChatLabel.RedTeam);
         }
     }
 
@@ -1077,7 +1077,7 @@ public class ZoccerScene : MonoBehaviour
         tnObject.Send(TNet_PickedUpAmmo, Target.OthersSaved, newPosition);
     }
 
-    [RFC((byte)TNet_PickedUpAmmo)]
+    [RFC(TNet_PickedUpAmmo)]
     public void SyncPickedUpAmmo(Vector3 newPosition)
     {
         ammoPickup.ForceRespawn(newPosition);
@@ -1097,8 +1097,8 @@ public class ZoccerScene : MonoBehaviour
         soccerBall.position = new Vector3(0, 0.61f, 0);
         soccerBall.rigidbody.velocity = Vector3.zero;
         soccerBall.rigidbody.angularVelocity = Vector3.zero;
-        tnObject.Send(TNet_SetScore, Target.OthersSaved, (int)side1Score, (int)side2Score);
-        tnObject.Send(TNet_GoalScored, Target.All, (int)(againstSide == 0 ? 1 : 0), lastPlayerToHitBall);
+        tnObject.Send(TNet_SetScore, Target.OthersSaved, side1Score, side2Score);
+        tnObject.Send(TNet_GoalScored, Target.All, againstSide == 0 ? 1 : 0, lastPlayerToHitBall);
         
         if(matchType == 0)
         {
@@ -1109,7 +1109,7 @@ public class ZoccerScene : MonoBehaviour
         }
     }
 
-    [RFC((byte)TNet_SetScore)]
+    [RFC(TNet_SetScore)]
     public void SyncScore(int side1Score, int side2Score)
     {
         SetScore(side1Score, side2Score);
@@ -1128,7 +1128,7 @@ public class ZoccerScene : MonoBehaviour
             scoreLabel.text = "[FF0000]" + side1Score + "[-] - [0066FF]" + side2Score + "[-]";
     }
 
-    [RFC((byte)TNet_GoalScored)]
+    [RFC(TNet_GoalScored)]
     public void PostGoal(int team, int scoringPlayerId)
     {
         airHorn.Play();
@@ -1239,7 +1239,7 @@ public class ZoccerScene : MonoBehaviour
         Instance.tnObject.Send(TNet_BulletLine, Target.All, team, startPos, endPos);
     }
 
-    [RFC((byte)TNet_BulletLine)]
+    [RFC(TNet_BulletLine)]
     void SyncBulletLine(byte team, Vector3 startPos, Vector3 endPos)
     {
         if(team == 0)
@@ -1261,7 +1261,7 @@ public class ZoccerScene : MonoBehaviour
         ShootGunAnim();
     }
 
-    [RFC((byte)TNet_ShotFired)]
+    [RFC(TNet_ShotFired)]
     void SyncShotFired(Vector3 position)
     {
         AudioSource.PlayClipAtPoint(revolverFireSound, position);
@@ -1272,7 +1272,7 @@ public class ZoccerScene : MonoBehaviour
         tnObject.Send(TNet_DryShotFired, Target.Others, position);
     }
 
-    [RFC((byte)TNet_DryShotFired)]
+    [RFC(TNet_DryShotFired)]
     void SyncDryShotFired(Vector3 position)
     {
         AudioSource.PlayClipAtPoint(revolverDryFireSound, position);
@@ -1288,7 +1288,7 @@ public class ZoccerScene : MonoBehaviour
         tnObject.Send(TNet_HoldingBat, Target.Others, TNManager.playerID);
     }
 
-    [RFC((byte)TNet_HoldingBat)]
+    [RFC(TNet_HoldingBat)]
     void SyncHoldingBat(int playerId)
     {
         ZoccerPlayer player = null;
@@ -1304,7 +1304,7 @@ public class ZoccerScene : MonoBehaviour
         tnObject.Send(TNet_HoldingGun, Target.Others, TNManager.playerID);
     }
 
-    [RFC((byte)TNet_HoldingGun)]
+    [RFC(TNet_HoldingGun)]
     void SyncHoldingGun(int playerId)
     {
         ZoccerPlayer player = null;
@@ -1320,7 +1320,7 @@ public class ZoccerScene : MonoBehaviour
         tnObject.Send(TNet_ShootGun, Target.Others, TNManager.playerID);
     }
 
-    [RFC((byte)TNet_ShootGun)]
+    [RFC(TNet_ShootGun)]
     void SyncShootGunAnim(int playerId)
     {
         ZoccerPlayer player = null;
@@ -1336,7 +1336,7 @@ public class ZoccerScene : MonoBehaviour
         tnObject.Send(TNet_SwingBat, Target.Others, TNManager.playerID);
     }
 
-    [RFC((byte)TNet_SwingBat)]
+    [RFC(TNet_SwingBat)]
     void SyncSwingBatAnim(int playerId)
     {
         ZoccerPlayer player = null;
@@ -1386,7 +1386,7 @@ public class ZoccerScene : MonoBehaviour
         tnObject.Send(TNet_PlayerDied, Target.Others, TNManager.playerID);
     }
 
-    [RFC((byte)TNet_PlayerDied)]
+    [RFC(TNet_PlayerDied)]
     void SyncPlayerDied(int playerId)
     {
         ZoccerPlayer player = null;
@@ -1402,7 +1402,7 @@ public class ZoccerScene : MonoBehaviour
         tnObject.Send(TNet_PlayerRespawned, Target.Others, TNManager.playerID);
     }
 
-    [RFC((byte)TNet_PlayerRespawned)]
+    [RFC(TNet_PlayerRespawned)]
     void SyncPlayerRespawn(int playerId)
     {
         ZoccerPlayer player = null;
@@ -1436,7 +1436,7 @@ public class ZoccerScene : MonoBehaviour
             }
         }
 
-        if(redPlayers.Count == 5 || PlayerTeam == (byte)0)
+        if(redPlayers.Count == 5 || PlayerTeam == 0)
         {
             redTeamJoinSprite.SetActive(false);
             redTeamJoinedSprite.SetActive(true);
@@ -1447,7 +1447,7 @@ public class ZoccerScene : MonoBehaviour
             redTeamJoinedSprite.SetActive(false);
         }
 
-        if(greenPlayers.Count == 5 || PlayerTeam == (byte)1)
+        if(greenPlayers.Count == 5 || PlayerTeam == 1)
         {
             greenTeamJoinSprite.SetActive(false);
             greenTeamJoinedSprite.SetActive(true);
@@ -1528,7 +1528,7 @@ public class ZoccerScene : MonoBehaviour
         tnObject.SendQuickly(TNet_BallHitSound, Target.All, position);
     }
 
-    [RFC((byte)TNet_BallHitSound)]
+    [RFC(TNet_BallHitSound)]
     public void BallHitSoundSync(Vector3 position)
     {
         EffectManager.CreateEffect("Audio-BallHit", position, Quaternion.identity);
