@@ -684,18 +684,18 @@ public class ZoccerScene : MonoBehaviour
     }
 
     [RFC(TNet_AllowPlayerJoinedSide)]
-    void AllowPlayerJoinedSide(byte side, int num)
+    void AllowPlayerJoinedSide(byte side, int playerNum)
     {
-        numInTeam = num;
+        numInTeam = playerNum;
         if(side == 0)
         {
-            playerDamageHandler.SetRepawnPosition(redSpawns[num].position);
-            playerTransform.position = redSpawns[num].position;
+            playerDamageHandler.SetRepawnPosition(redSpawns[playerNum].position);
+            playerTransform.position = redSpawns[playerNum].position;
         }
         else
         {
-            playerDamageHandler.SetRepawnPosition(greenSpawns[num].position);
-            playerTransform.position = greenSpawns[num].position;
+            playerDamageHandler.SetRepawnPosition(greenSpawns[playerNum].position);
+            playerTransform.position = greenSpawns[playerNum].position;
         }
 
         if(PlayerTeam > 1)
@@ -725,16 +725,16 @@ public class ZoccerScene : MonoBehaviour
     }
 
     [RFC(TNet_SetPlayerNum)]
-    void SetPlayerNum(int num)
+    void SetPlayerNum(int playerNum)
     {
-        numInTeam = num;
+        numInTeam = playerNum;
         if(PlayerTeam == 0)
         {
-            playerDamageHandler.SetRepawnPosition(redSpawns[num].position);
+            playerDamageHandler.SetRepawnPosition(redSpawns[playerNum].position);
         }
         else
         {
-            playerDamageHandler.SetRepawnPosition(greenSpawns[num].position);
+            playerDamageHandler.SetRepawnPosition(greenSpawns[playerNum].position);
         }
     }
 
@@ -1495,32 +1495,32 @@ public class ZoccerScene : MonoBehaviour
 
     public void InputChangedPoints()
     {
-        int num = 5;
+        int scoreLimitValue = 5;
         
-        if(int.TryParse(scoreLimitInput.value, out num))
+        if(int.TryParse(scoreLimitInput.value, out scoreLimitValue))
         {
-            if(num < 1)
-                num = 1;
-            else if(num > 30)
-                num = 30;
+            if(scoreLimitValue < 1)
+                scoreLimitValue = 1;
+            else if(scoreLimitValue > 30)
+                scoreLimitValue = 30;
         }
         
-        scoreLimit = num;
+        scoreLimit = scoreLimitValue;
     }
 
     public void InputChangedTime()
     {
-        int num = 8;
+        int timeLimitMinutes = 8;
         
-        if(int.TryParse(timeLimitInput.value, out num))
+        if(int.TryParse(timeLimitInput.value, out timeLimitMinutes))
         {
-            if(num < 1)
-                num = 1;
-            else if(num > 60)
-                num = 60;
+            if(timeLimitMinutes < 1)
+                timeLimitMinutes = 1;
+            else if(timeLimitMinutes > 60)
+                timeLimitMinutes = 60;
         }
         
-        timeLimit = num*60;
+        timeLimit = timeLimitMinutes*60;
     }
 
     public void BallHitSound(Vector3 position)
