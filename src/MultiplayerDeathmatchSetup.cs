@@ -357,7 +357,7 @@ public class MultiplayerDeathmatchSetup : MultiplayerSetup
 		GameManager.InMenu = Started == false;
 		if( TNManager.isHosting )
 		{
-			if( ServerListManager.LastServerUpdateTime + 3.1f < Time.realtimeSinceStartup )
+			if( ServerListManager.LastServerUpdateTime + ServerListManager.TimeBetweenServerUpdates < Time.realtimeSinceStartup )
 			{
 				ServerListManager.UpdateServerOnDatabase();
 			}

@@ -289,7 +289,7 @@ public class ZoccerScene : MonoBehaviour
 
         if(TNManager.isHosting)
         {
-            if(ServerListManager.LastServerUpdateTime + 3.1f < Time.realtimeSinceStartup)
+            if(ServerListManager.LastServerUpdateTime + ServerListManager.TimeBetweenServerUpdates < Time.realtimeSinceStartup)
             {
                 ServerListManager.UpdateServerOnDatabase();
             }
