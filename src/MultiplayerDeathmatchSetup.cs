@@ -257,7 +257,7 @@ public class MultiplayerDeathmatchSetup : MultiplayerSetup
 		SceneSetup.CurrentSceneSetup.GameplayStart();
 		if( TNManager.isHosting )
 		{
-			ChatInput.ChatWindow.AddMessageToChat("Match Started","",3);
+			ChatInput.ChatWindow.AddMessageToChat("Match Started","",ChatLabel.Event);
 		}
 
 		CameraManager.CameraBase.transform.localPosition = Vector3.zero;
@@ -590,14 +590,14 @@ public class MultiplayerDeathmatchSetup : MultiplayerSetup
 				GreenPlayers.Add(p);
 				GreenPlayersLiving[p] = true;
 				playerNumber = GreenPlayers.Count-1;
-				ChatInput.ChatWindow.AddMessageToChat(p.name + " joined Blue Team","",3);
+				ChatInput.ChatWindow.AddMessageToChat(p.name + " joined Blue Team","",ChatLabel.Event);
 			}
 			else
 			{
 				RedPlayers.Add(p);
 				RedPlayersLiving[p] = true;
 				playerNumber = RedPlayers.Count-1;
-				ChatInput.ChatWindow.AddMessageToChat(p.name + " joined Red Team","",3);
+				ChatInput.ChatWindow.AddMessageToChat(p.name + " joined Red Team","",ChatLabel.Event);
 			}
 			tnObject.Send(TNet_PlayerAdded, TNet.Target.All, playerId,side);
 			tnObject.Send(TNet_AllowPlayerJoinedSide,p,side,playerNumber);
@@ -653,7 +653,7 @@ public class MultiplayerDeathmatchSetup : MultiplayerSetup
 		SetNameLabels();
 	}
 
-	[RFC(TNet_AllowPlayerJoinedSide)]void AllowPlayerJoinedSide( byte side,int num )
+	[RFC(TNet_AllowPlayerJoinedSide)]void AllowPlayerJoinedSide( byte side,int playerNumber )
 	{
 		if( PlayerTeam > 1 )
 			SetTeam(side);
@@ -706,7 +706,7 @@ public class MultiplayerDeathmatchSetup : MultiplayerSetup
 	{
 		PlayerLeft(p);
 		if( TNManager.isHosting )
-			ChatInput.ChatWindow.AddMessageToChat(p.name + " left the game","",3);
+			ChatInput.ChatWindow.AddMessageToChat(p.name + " left the game","",ChatLabel.Event);
 	}
 	void PlayerLeft( Player p )
 	{
@@ -845,33 +845,33 @@ public class MultiplayerDeathmatchSetup : MultiplayerSetup
 			GreenPlayersLiving[p] = false;
 		}
 		SetNameLabels();
-		bool redWin = false;
+		bool allRedDead = false;
 		for( int i = 0; i < RedPlayers.Count; ++i )
 		{
-			redWin = true;
+			allRedDead = true;
 			if( RedPlayersLiving[RedPlayers[i]] )
 			{
-				redWin = false;
+				allRedDead = false;
 				break;
 			}
 		}
-		if( redWin )
+		if( allRedDead )
 		{
 			tnObject.Send( TNet_MatchEnded,Target.All,1 );
 		}
 		else
 		{
-			bool greenWin = false;
+			bool allGreenDead = false;
 			for( int i = 0; i < GreenPlayers.Count; ++i )
 			{
-				greenWin = true;
+				allGreenDead = true;
 				if( GreenPlayersLiving[GreenPlayers[i]] )
 				{
-					greenWin = false;
+					allGreenDead = false;
 					break;
 				}
 			}
-			if( greenWin )
+			if( allGreenDead )
 			{
 				tnObject.Send( TNet_MatchEnded,Target.All,0 );
 			}
