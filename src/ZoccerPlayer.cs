@@ -168,16 +168,16 @@ public class ZoccerPlayer : MonoBehaviour {
 		float magnitude = velocity.magnitude;
 		if (magnitude < runSpeed)
 		{
-			float num = Mathf.Clamp01(magnitude / runSpeed);
-			animationComponent[Anim_Idle].weight = 1f - num;
-			animationComponent[Anim_Run].weight = num;
+			float runWeight = Mathf.Clamp01(magnitude / runSpeed);
+			animationComponent[Anim_Idle].weight = 1f - runWeight;
+			animationComponent[Anim_Run].weight = runWeight;
 			animationComponent[Anim_Sprint].weight = 0f;
 		}
 		else
 		{
-			float num2 = Mathf.Clamp01((magnitude - runSpeed) / (sprintSpeed - runSpeed));
-			animationComponent[Anim_Run].weight = 1f - num2;
-			animationComponent[Anim_Sprint].weight = num2;
+			float sprintWeight = Mathf.Clamp01((magnitude - runSpeed) / (sprintSpeed - runSpeed));
+			animationComponent[Anim_Run].weight = 1f - sprintWeight;
+			animationComponent[Anim_Sprint].weight = sprintWeight;
 			animationComponent[Anim_Idle].weight = 0f;
 		}
 	}
@@ -204,11 +204,11 @@ public class ZoccerPlayer : MonoBehaviour {
 		Debug.Log(ZoccerScene.Instance.player.CurrentWeaponID.Get());
 		if (ZoccerScene.Instance.player.CurrentWeaponID.Get() == 1)
 		{
-			ZoccerScene.Instance.PlayerDamage(thisTransform, damage * hitDamageMultiplier, 1);
+			ZoccerScene.Instance.PlayerDamage(thisTransform, damage * hitDamageMultiplier, ZoccerScene.DamageType_Gun);
 		}
 		else
 		{
-			ZoccerScene.Instance.PlayerDamage(thisTransform, damage * hitDamageMultiplier, 2);
+			ZoccerScene.Instance.PlayerDamage(thisTransform, damage * hitDamageMultiplier, ZoccerScene.DamageType_Bat);
 		}
 	}
 	
@@ -263,12 +263,12 @@ public class ZoccerPlayer : MonoBehaviour {
 	[ContextMenu("Anim-ShootGun")]
 	public void ShootGun()
 	{
-		animationComponent.Play("Shoot");
+		animationComponent.Play(Anim_Shoot);
 	}
 	
 	[ContextMenu("Anim-SwingBat")]
 	public void SwingBat()
 	{
-		animationComponent.Play("Hit");
+		animationComponent.Play(Anim_Hit);
 	}
 }
