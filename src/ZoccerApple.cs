@@ -22,7 +22,7 @@ public class ZoccerApple : MonoBehaviour {
 
 	void OnDisable()
 	{
-		MessageManager.UnregisterReceiver("ColourblindChange", new MessageManager.ReceiveMessage(SetMaterial));
+		MessageManager.UnregisterReceiver("ColourblindChange", SetMaterial);
 	}
 	
 
@@ -35,15 +35,15 @@ public class ZoccerApple : MonoBehaviour {
 
 	public void SetMaterial()
 	{
-		int num = zoccerPlayer.team;
-		if (ZoccerScene.Colourblind && num == 1)
+		int materialIndex = zoccerPlayer.team;
+		if (ZoccerScene.Colourblind && materialIndex == 1)
 		{
-			num = 2;
+			materialIndex = 2;
 		}
-		renderer.sharedMaterial = materials[num];
+		renderer.sharedMaterial = materials[materialIndex];
 		Material[] sharedMaterials = batRenderer.sharedMaterials;
-		sharedMaterials[1] = batMaterials[num];
+		sharedMaterials[1] = batMaterials[materialIndex];
 		batRenderer.sharedMaterials = sharedMaterials;
-		appleChildCollider.appleChunks = matchingAppleChunks[num];
+		appleChildCollider.appleChunks = matchingAppleChunks[materialIndex];
 	}
 }
