@@ -5,7 +5,7 @@ public class SoccerBall : MonoBehaviour {
 	private const byte TNet_Sync = 1;
 	public Transform ghostBall;
 	
-	private Rigidbody ghostRigibody;
+	private Rigidbody ghostRigidbody;
 	private Transform thisTransform;
 	private Rigidbody thisRigidbody;
 	private TNObject tnObject;
@@ -15,7 +15,7 @@ public class SoccerBall : MonoBehaviour {
 		thisTransform = transform;
 		thisRigidbody = rigidbody;
 		tnObject = GetComponent<TNObject>();
-		ghostRigibody = ghostBall.rigidbody;
+		ghostRigidbody = ghostBall.rigidbody;
 	}
 	
 
@@ -23,12 +23,7 @@ public class SoccerBall : MonoBehaviour {
 	{
 		if (TNManager.isHosting)
 		{
-			tnObject.SendQuickly(TNet_Sync, Target.Others, new object[]
-			{
-				thisTransform.position,
-				thisRigidbody.velocity,
-				thisRigidbody.angularVelocity
-			});
+			tnObject.SendQuickly(TNet_Sync, Target.Others, thisTransform.position, thisRigidbody.velocity, thisRigidbody.angularVelocity);
 		}
 		else
 		{
@@ -36,15 +31,15 @@ public class SoccerBall : MonoBehaviour {
 		}
 	}
 	
-	[RFC(1)]
+	[RFC(TNet_Sync)]
 	private void Sync( Vector3 position, Vector3 velocity, Vector3 angularVelocity)
 	{
 		thisRigidbody.velocity = velocity;
 		thisRigidbody.angularVelocity = angularVelocity;
 		ghostBall.position = position;
-		ghostRigibody.position = position;
-		ghostRigibody.velocity = velocity;
-		ghostRigibody.angularVelocity = angularVelocity;
+		ghostRigidbody.position = position;
+		ghostRigidbody.velocity = velocity;
+		ghostRigidbody.angularVelocity = angularVelocity;
 	}
 	
 
