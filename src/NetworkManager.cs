@@ -31,7 +31,7 @@ public class NetworkManager : MonoBehaviour
 		void Awake()
 		{
 				udpPort = 31100;
-				CompatibleVersions.Add("1.0.4");
+				CompatibleVersions.Add(GameManager.Version);
 		}
 
 		void OnEnable()
@@ -83,7 +83,7 @@ public class NetworkManager : MonoBehaviour
 
 				while (enabled && !HasGotCompatList)
 				{
-						WWW versionCompat = new WWW(VersionCompatURL + "1.0.4" + ".txt");
+						WWW versionCompat = new WWW(VersionCompatURL + GameManager.Version + ".txt");
 						yield return versionCompat;
 
 						if (string.IsNullOrEmpty(versionCompat.error))
@@ -91,11 +91,11 @@ public class NetworkManager : MonoBehaviour
 								if (!string.IsNullOrEmpty(versionCompat.text))
 								{
 										HasGotCompatList = true;
-										if (!versionCompat.text.Contains("1.0.4"))
+										if (!versionCompat.text.Contains(GameManager.Version))
 										{
-												Debug.Log("Network Version Compatibility file does not contain this version! Ignoring it. " + "1.0.4" + "(" + versionCompat.text + ")");
+												Debug.Log("Network Version Compatibility file does not contain this version! Ignoring it. " + GameManager.Version + "(" + versionCompat.text + ")");
 												CompatibleVersions.Clear();
-												CompatibleVersions.Add("1.0.4");
+												CompatibleVersions.Add(GameManager.Version);
 
 												break; // Exit loop if the file does not contain our game's version
 										}
@@ -104,7 +104,7 @@ public class NetworkManager : MonoBehaviour
 										CompatibleVersions.Clear();
 										// Else, the file contains our game version, so add every listed version
 										string[] versions = versionCompat.text.Split(';');
-										string logVersions = "Compatible Network Versions found for " + "1.0.4" + ": ";
+										string logVersions = "Compatible Network Versions found for " + GameManager.Version + ": ";
 										for (int a = 0; a < versions.Length; a++)
 										{
 												CompatibleVersions.Add(versions[a]);
@@ -140,7 +140,7 @@ public class NetworkManager : MonoBehaviour
 		{
 				if (CompatibleVersions == null || CompatibleVersions.Count == 0)
 				{
-						return (version == "1.0.4");
+						return (version == GameManager.Version);
 				}
 
 				for (int a = 0; a < CompatibleVersions.Count; a++)
@@ -201,7 +201,7 @@ public class NetworkManager : MonoBehaviour
 				ServerPassword = password;
 				MaxPlayers = maxPlayers;
 
-				ServerListManager.thisServer = new ServerInfo(serverName, password != string.Empty, gameMode, maxPlayers, 1, "1.0.4");
+				ServerListManager.thisServer = new ServerInfo(serverName, password != string.Empty, gameMode, maxPlayers, 1, GameManager.Version);
 				ServerListManager.AddServerToDatabase();
 
 				//Connect to the local TNServerInstance that we created

@@ -57,7 +57,7 @@ public class ServerInfo : System.IComparable<ServerInfo>
 					"&gamemode="+this.gameMode +
 					"&maxplayers="+this.maxPlayers +
 					"&numplayers="+this.numPlayers +
-					"&version="+NetUtils.URLEncode("1.0.4", new char[]{';','\\','/'});
+					"&version="+NetUtils.URLEncode(GameManager.Version, new char[]{';','\\','/'});
 		}
 	}
 		
