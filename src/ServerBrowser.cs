@@ -229,17 +229,17 @@ public class ServerBrowser : MonoBehaviour {
 				if (ServerBrowser.ModeFilter == 3	&&	ServerBrowser.serverList[i].gameMode != (int)ProbablyArcheryDefinitions.GameMode.Zoccer)
 					continue;				
 				
-				string lastBackground = PadString((i+10).ToString());
+				string rowSortKey = PadString((i+10).ToString());
 				
 				//column 0: server name
-				if ((UnityEngine.Object)this.columnServerName == null)
+				if (this.columnServerName == null)
 				{
 					return;
 				}
 
 				this.createdColumns[childIndex] = (GameObject)Object.Instantiate(this.columnServerName.gameObject);
 				this.createdColumns[childIndex].SetActive(true);
-				this.createdColumns[childIndex].name = "Label"+lastBackground+"A";	//name label with suffix for sort order
+				this.createdColumns[childIndex].name = "Label"+rowSortKey+"A";	//name label with suffix for sort order
 				this.createdColumns[childIndex].transform.parent = listParent;
 				this.createdColumns[childIndex].transform.localScale = columnServerName.transform.localScale;//reset scale (UITable has scaled it to 0.1)
 				//get the name of the server
@@ -248,7 +248,7 @@ public class ServerBrowser : MonoBehaviour {
 				//column 1: Game/Level
 				this.createdColumns[childIndex] = (GameObject)Object.Instantiate(this.columnServerMode.gameObject);
 				this.createdColumns[childIndex].SetActive(true);
-				this.createdColumns[childIndex].name = "Label"+lastBackground+"B";	//name label with suffix for sort order
+				this.createdColumns[childIndex].name = "Label"+rowSortKey+"B";	//name label with suffix for sort order
 				this.createdColumns[childIndex].transform.parent = listParent;
 				this.createdColumns[childIndex].transform.localScale = columnServerName.transform.localScale;//reset scale (UITable has scaled it to 0.1)
 				//get the game mode name of the server
@@ -257,7 +257,7 @@ public class ServerBrowser : MonoBehaviour {
 				//column 2: players count
 				this.createdColumns[childIndex] = (GameObject)Object.Instantiate(this.columnServerPlayers.gameObject);
 				this.createdColumns[childIndex].SetActive(true);
-				this.createdColumns[childIndex].name = "Label"+lastBackground+"C";	//name label with suffix for sort order
+				this.createdColumns[childIndex].name = "Label"+rowSortKey+"C";	//name label with suffix for sort order
 				this.createdColumns[childIndex].transform.parent = listParent;
 				this.createdColumns[childIndex].transform.localScale = columnServerName.transform.localScale;//reset scale (UITable has scaled it to 0.1)
 				//get the number of players of the server
@@ -266,7 +266,7 @@ public class ServerBrowser : MonoBehaviour {
 				//column 3: server ping
 				this.createdColumns[childIndex] = (GameObject)Object.Instantiate(this.columnServerPing.gameObject);
 				this.createdColumns[childIndex].SetActive(true);
-				this.createdColumns[childIndex].name = "Label"+lastBackground+"D";	//name label with suffix for sort order
+				this.createdColumns[childIndex].name = "Label"+rowSortKey+"D";	//name label with suffix for sort order
 				this.createdColumns[childIndex].transform.parent = listParent;
 				this.createdColumns[childIndex].transform.localScale = columnServerName.transform.localScale;//reset scale (UITable has scaled it to 0.1)
 				//get the ping of the server
@@ -292,7 +292,7 @@ public class ServerBrowser : MonoBehaviour {
 				{
 					this.createdColumns[childIndex] = (GameObject)Object.Instantiate(this.columnServerError.gameObject);
 					this.createdColumns[childIndex].SetActive(true);
-					this.createdColumns[childIndex].name = "Label"+lastBackground+"E";	//name label with suffix for sort order
+					this.createdColumns[childIndex].name = "Label"+rowSortKey+"E";	//name label with suffix for sort order
 					this.createdColumns[childIndex].transform.parent = listParent;
 					this.createdColumns[childIndex].transform.localScale = columnServerLocked.transform.localScale;//reset scale (UITable has scaled it to 0.1)
 				}
@@ -300,7 +300,7 @@ public class ServerBrowser : MonoBehaviour {
 				{
 					this.createdColumns[childIndex] = (GameObject)Object.Instantiate(this.columnServerLocked.gameObject);
 					this.createdColumns[childIndex].SetActive(true);
-					this.createdColumns[childIndex].name = "Label"+lastBackground+"E";	//name label with suffix for sort order
+					this.createdColumns[childIndex].name = "Label"+rowSortKey+"E";	//name label with suffix for sort order
 					this.createdColumns[childIndex].transform.parent = listParent;
 					this.createdColumns[childIndex].transform.localScale = columnServerLocked.transform.localScale;//reset scale (UITable has scaled it to 0.1)
 				}
@@ -308,7 +308,7 @@ public class ServerBrowser : MonoBehaviour {
 				{
 					this.createdColumns[childIndex] = (GameObject)Object.Instantiate(this.columnServerUnlocked.gameObject);
 					this.createdColumns[childIndex].SetActive(true);
-					this.createdColumns[childIndex].name = "Label"+lastBackground+"E";	//name label with suffix for sort order
+					this.createdColumns[childIndex].name = "Label"+rowSortKey+"E";	//name label with suffix for sort order
 					this.createdColumns[childIndex].transform.parent = listParent;
 					this.createdColumns[childIndex].transform.localScale = columnServerLocked.transform.localScale;//reset scale (UITable has scaled it to 0.1)
 				}
