@@ -130,17 +130,17 @@ public class MultiplayerSiegeSetup : MultiplayerSetup
 	public override void SetPlayer()
 	{
 		int spawn = Random.Range(0, (PlayerSide == 1 ? side1SpawnPoints : side2SpawnPoints).Length);
-		Transform side;
+		Transform playerSpawn;
 		if (PlayerSide == 1)
 		{
-			side = side1SpawnPoints[spawn];
+			playerSpawn = side1SpawnPoints[spawn];
 		}
 		else
 		{
-			side = side2SpawnPoints[spawn];
+			playerSpawn = side2SpawnPoints[spawn];
 		}
 
-		GameManager.PlayerArcherObject.transform.parent = side;
+		GameManager.PlayerArcherObject.transform.parent = playerSpawn;
 		GameManager.PlayerArcherObject.transform.localRotation = Quaternion.identity;
 		GameManager.PlayerArcherObject.transform.localPosition = Vector3.zero;
 		GameManager.PlayerArcher.canDodge = true;
