@@ -70,7 +70,7 @@ public class SoccerSpawn : MonoBehaviour {
 		for (int i = 0; i < numStartZombies; i++)
 		{
 			Vector3 position = fieldArea.GetRandomPoint(true);
-			TNet.TNManager.Create(spawnObjects[Random.Range(0, spawnObjects.Length)], position, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), true);
+			TNet.TNManager.Create(spawnObjects[Random.Range(0, spawnObjects.Length)], position, Quaternion.Euler(0f, Random.Range(0f, 360f), 0f), true);
 			numZombies++;
 		}
 	}
