@@ -550,7 +550,7 @@ public class Menu : MonoBehaviour {
     {
         Analytics.LogSEG(Analytics.Stats.HostZoccer, (ushort)Time.realtimeSinceStartup);
 
-        NetworkManager.HostServer(zoccerServerName.value, 2, "Zoccer",
+        NetworkManager.HostServer(zoccerServerName.value, (int)ProbablyArcheryDefinitions.GameMode.Zoccer, "Zoccer",
             zoccerPassword.value, (ushort) zoccerMaxPlayers.value);
     }
 	
@@ -558,7 +558,7 @@ public class Menu : MonoBehaviour {
     {
 		Analytics.LogSEG(Analytics.Stats.HostDM, (ushort)Time.realtimeSinceStartup);
 
-        NetworkManager.HostServer(deathmatchServerName.value, 0, "MPDeathmatch",
+        NetworkManager.HostServer(deathmatchServerName.value, (int)ProbablyArcheryDefinitions.GameMode.Deathmatch, "MPDeathmatch",
             deathmatchPassword.value, (ushort) deathmatchMaxPlayers.value);
     }
 
@@ -566,7 +566,7 @@ public class Menu : MonoBehaviour {
     {
 		Analytics.LogSEG(Analytics.Stats.HostHorde, (ushort)Time.realtimeSinceStartup);
 
-        NetworkManager.HostServer(hordeServerName.value, 1, "MPHorde",
+        NetworkManager.HostServer(hordeServerName.value, (int)ProbablyArcheryDefinitions.GameMode.Horde, "MPHorde",
             hordePassword.value, (ushort) hordeMaxPlayers.value);
     }
 	
