@@ -68,8 +68,8 @@ public class Menu : MonoBehaviour {
 	public static Menu MenuInstance;
 	
 	private void Awake() {
-		Menu.showingOptions = false;
-		Menu.MenuInstance = this;
+		showingOptions = false;
+		MenuInstance = this;
 		
 		CameraManager.FadeIn( true );
 
@@ -82,7 +82,7 @@ public class Menu : MonoBehaviour {
 	}
 	
 	private void OnEnable() {
-		Menu.MenuInstance = this;
+		MenuInstance = this;
 		ServerBrowser.ModeFilter = 0;
 		serverBrowserFilterLabel.text = "Mode Filter: All";
 		versionLabel.text = "Version 1.0.4";
@@ -96,7 +96,7 @@ public class Menu : MonoBehaviour {
 		
 		MessageManager.RegisterReceiver("ResolutionChanged", ResChanged);
 		
-		base.StartCoroutine(PeriodicAnchorFix());
+		StartCoroutine(PeriodicAnchorFix());
 	}
 	
 	private void OnDisable() {
@@ -116,7 +116,7 @@ public class Menu : MonoBehaviour {
 	}
 	
 	private IEnumerator PeriodicAnchorFix() {
-		while (this.enabled) {
+		while (enabled) {
 			yield return new WaitForSeconds(1.0f);
 			UICamera.FakeScreenResize = true;
 		}
@@ -146,7 +146,7 @@ public class Menu : MonoBehaviour {
 		float joyY = Input.GetAxis("Joy-Vertical1");
 		
 		if (Input.GetKeyDown(KeyCode.Joystick1Button3)) {
-            if (SceneSetup.Paused || this.isMainMenu) {
+            if (SceneSetup.Paused || isMainMenu) {
 				showingOptions = true;
 				optionsButton.SendMessage("OnClick");
 				
@@ -245,11 +245,11 @@ public class Menu : MonoBehaviour {
 		if (resolutionPopup.isOpen) {
 			resolutionPopup.SendMessage("OnKey", KeyCode.UpArrow);
 		} else {
-			this.optionSelected--;
-			if (this.optionSelected < 0) {
-				this.optionSelected = this.optionsHorizontal.Length - 1;
+			optionSelected--;
+			if (optionSelected < 0) {
+				optionSelected = optionsHorizontal.Length - 1;
 			}
-			this.SelectOption();
+			SelectOption();
 		}
 	}
 	
@@ -257,16 +257,16 @@ public class Menu : MonoBehaviour {
 		if (resolutionPopup.isOpen) {
 			resolutionPopup.SendMessage("OnKey", KeyCode.DownArrow);
 		} else {
-			this.optionSelected++;
-			if (this.optionSelected > this.optionsHorizontal.Length - 1) {
-				this.optionSelected = 0;
+			optionSelected++;
+			if (optionSelected > optionsHorizontal.Length - 1) {
+				optionSelected = 0;
 			}
-			this.SelectOption();
+			SelectOption();
 		}
 	}
 	
 	public void SelectOption() {
-		UICamera.selectedObject = this.optionsHorizontal[this.optionSelected];
+		UICamera.selectedObject = optionsHorizontal[optionSelected];
 	}
 	
 	public void SelectLeft() {
@@ -330,7 +330,7 @@ public class Menu : MonoBehaviour {
 	}
 	
 	private void OptionButton() {
-		Menu.showingOptions = true;
+		showingOptions = true;
 		HUDManager.ShowScenePanel = false;
 		HUDManager.ShowOptionsPanel = true;
 		HUDManager.ShowMultiplayerPanel = false;
@@ -338,7 +338,7 @@ public class Menu : MonoBehaviour {
 	}
 	
 	private void OptionBackButton() {
-		Menu.showingOptions = false;
+		showingOptions = false;
 		HUDManager.ShowScenePanel = true;
 		HUDManager.ShowOptionsPanel = false;
 		HUDManager.ShowMultiplayerPanel = false;
