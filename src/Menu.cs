@@ -222,7 +222,7 @@ public class Menu : MonoBehaviour {
 			}
 			
 			if (UICamera.selectedObject) {
-				UICamera.fakeMousePosition = (Vector2)SceneSetup.CurrentSceneSetup.uiCamera.WorldToScreenPoint(UICamera.selectedObject.transform.position);
+				UICamera.fakeMousePosition = SceneSetup.CurrentSceneSetup.uiCamera.WorldToScreenPoint(UICamera.selectedObject.transform.position);
 			}
 			
 			if (found && UICamera.selectedObject) {
