@@ -103,10 +103,10 @@ public class GameManager : MonoBehaviour {
 			}
 		}
 		
-		Analytics.Version = NetUtils.URLEncode(Version, new char[0]);
+		Analytics.Version = NetUtils.URLEncode(Version);
 		Analytics.Username = Analytics.EncyrptString(System.Environment.UserName);
 		Analytics.Username = Analytics.Username.Substring(0, Mathf.Min(Analytics.Username.Length, 21));
-		Analytics.Username = NetUtils.URLEncode(Analytics.Username, new char[0]);
+		Analytics.Username = NetUtils.URLEncode(Analytics.Username);
 		Analytics.Steam = Steam ? "1" : "0";
 		
 		Analytics.ConnectGoogleAnalytics("ExampleStudio", "PA-F", "UA-00000000-0", "127.0.0.1");
