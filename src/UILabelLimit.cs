@@ -29,7 +29,7 @@ public class UILabelLimit : MonoBehaviour {
 			}
 		}
 		else outText = newText;
-		outText = outText.TrimStart(new char[0]);
+		outText = outText.TrimStart();
 
 		if(outText.Length < minCharacters && associatedButton != null)
 		{
