@@ -8,12 +8,12 @@ public class MenuAspectRatio : MonoBehaviour
 
 	void OnEnable()
 	{
-		MessageManager.RegisterReceiver("ResolutionChanged",new MessageManager.ReceiveMessage(ResChanged));
+		MessageManager.RegisterReceiver("ResolutionChanged",ResChanged);
 	}
 
 	void OnDisable()
 	{
-		MessageManager.UnregisterReceiver("ResolutionChanged",new MessageManager.ReceiveMessage(ResChanged));
+		MessageManager.UnregisterReceiver("ResolutionChanged",ResChanged);
 	}
 
 	void Start()
