@@ -444,7 +444,7 @@ public class Options : MonoBehaviour
 		private IEnumerator TrailColChangeCR()
 		{
 				yield return null; // wait a frame for network channel joins etc to be handled
-				for (int a = 0; a < (trailColours).Length; a++)
+				for (int a = 0; a < trailColours.Length; a++)
 				{
 						if (trailColours[a].value)
 						{
@@ -465,7 +465,7 @@ public class Options : MonoBehaviour
 		private IEnumerator ArmColChangeCR()
 		{
 				yield return null; // wait a frame for network channel joins etc to be handled
-				for (int a = 0; a < (armColours).Length; a++)
+				for (int a = 0; a < armColours.Length; a++)
 				{
 						if (armColours[a].value)
 						{
@@ -474,7 +474,7 @@ public class Options : MonoBehaviour
 						}
 				}
 
-				for (int a = 0; a < (armColours).Length; a++)
+				for (int a = 0; a < armColours.Length; a++)
 				{
 						armMaleSprites[a].enabled = (Archer.ArmColour == a);
 						armFemaleSprites[a].enabled = (Archer.ArmColour == a);
